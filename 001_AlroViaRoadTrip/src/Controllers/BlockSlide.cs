@@ -467,7 +467,7 @@ namespace AlroVia.RoadTrip.Controllers
             {
                 blockSlideView.IsInteractable = false;
                 dialogHelp.Load();
-                dialogHelp.Show(help);
+                dialogHelp.Show(help, null);
                 dialogHelp.UpdateOpenedCount(help.name);
                 dialogHelp.OnAfterClose((DialogHelp dialog) =>
                 {

@@ -30,7 +30,7 @@ namespace AlroVia.RoadTrip.Controllers
             {
                 app.UnloadSceneAsync("mapBack", () =>
                 {
-                    gameManager.LoadGameMode(OnGameModeLoaded);
+                    gameManager.LoadGameMode(OnGameModeLoaded, null);
                 });
             });
         }

@@ -247,8 +247,8 @@ namespace AlroVia.RoadTrip.Controllers
 
 		private void OnUnlimitedModeButtonClicked()
 		{
-			// The count here is taken with the flag set to true, while OnStartButtonClicked uses
-			// the default. Both results are compared against the same totalScenes.
+			// The count here is taken with the flag set to true, while OnStartButtonClicked passes
+			// false. Both results are compared against the same totalScenes.
 			var count = playerProgress.GetSceneLevelsCompleteCount(true);
 
 			// Once every scene is done, entering unlimited mode again asks before clearing its
@@ -483,7 +483,7 @@ namespace AlroVia.RoadTrip.Controllers
 
 		private void OnStartButtonClicked()
 		{
-			var count = playerProgress.GetSceneLevelsCompleteCount();
+			var count = playerProgress.GetSceneLevelsCompleteCount(false);
 
 			// if game complete show dialog asking to restart
 			if (count >= totalScenes)

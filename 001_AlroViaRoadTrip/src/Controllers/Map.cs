@@ -640,7 +640,7 @@ namespace AlroVia.RoadTrip.Controllers
 
             var gameMode = sceneLevelInfo.GameMode;
 
-            if (gameMode.GameModeType == GameModeTypes.None)
+            if (gameMode.GameModeType == GameModeType.None)
             {
                 return;
             }

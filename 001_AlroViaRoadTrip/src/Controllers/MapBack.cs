@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using AlroVia.RoadTrip.Controllers.Stops;
 using AlroVia.RoadTrip.Views;
 using QFSW.QC;
 using UnityEngine;

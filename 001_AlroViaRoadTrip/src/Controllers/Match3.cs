@@ -5,17 +5,12 @@ using System.Linq;
 using DG.Tweening;
 using I2.Loc;
 using ObreMex.SuperInvoke;
-using AlroVia.GameKit.Common.Controllers;
 using AlroVia.GameKit.Misc;
-using AlroVia.GameKit.Utilities.Animations;
-using AlroVia.RoadTrip.GameData.Progress;
 using AlroVia.RoadTrip.HelpInfo;
 using AlroVia.RoadTrip.MiniGames.Match3;
 using AlroVia.RoadTrip.MiniGames.Match3.Goals;
-using AlroVia.RoadTrip.UserInterface.Dialogs;
 using AlroVia.RoadTrip.Views;
 using AlroVia.RoadTrip.MiniGames;
-using AlroVia.RoadTrip.Misc;
 using QFSW.QC;
 using UnityEngine;
 using Zenject;
@@ -667,7 +662,7 @@ namespace AlroVia.RoadTrip.Controllers
             dialogNotification.OnAfterClose(moves =>
             {
                 OnExit();
-                ReturnToMap(true);
+                ReturnToMap(true, false);
             });
             dialogNotification.Open();  
         }

@@ -308,12 +308,12 @@ namespace AlroVia.RoadTrip.Controllers
         {
             return gameManager.CurrentMiniGameBackground;
         }
-        private void ShowBadge(System.Collections.Generic.Queue<Achievements.Achievement> achievements)
+        private void ShowBadge(System.Collections.Generic.Queue<Achievement> achievements)
         {
             // Each badge's close handler calls this again, draining the queue one by one. If a
             // badge is already open, nothing is taken from the queue.
             if(!badgeAchievementUnlocked.IsOpen && achievements.Count > 0){
-                Achievements.Achievement achievement = achievements.Dequeue();
+                Achievement achievement = achievements.Dequeue();
                 // A null entry ends the chain, and any achievements still queued are not shown.
                 if(achievement != null){
                     badgeAchievementUnlocked.Load();

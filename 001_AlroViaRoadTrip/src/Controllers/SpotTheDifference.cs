@@ -2,14 +2,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using GameKit.Extensions;
-using GameKit.Utility;
 using AlroVia.GameKit;
 using AlroVia.GameKit.Collections;
-using AlroVia.GameKit.Extensions;
 using AlroVia.RoadTrip.Game;
-using AlroVia.RoadTrip.KeyboardManager;
-using AlroVia.RoadTrip.Log;
 using AlroVia.RoadTrip.MiniGames.SpotTheDifference;
 using AlroVia.RoadTrip.Views;
 using UnityEngine;
@@ -24,7 +19,7 @@ namespace AlroVia.RoadTrip.Controllers
         private global::AlroVia.RoadTrip.Views.SpotTheDifference stdView;
 
         [SerializeField]
-        private Scene scenePrefab;
+        private Game.Scene scenePrefab;
 
         [SerializeField]
         private Camera leftCamera;
@@ -73,9 +68,9 @@ namespace AlroVia.RoadTrip.Controllers
 
         private Coroutine showHintCoroutine;
 
-        private Scene leftScene;
+        private Game.Scene leftScene;
 
-        private Scene rightScene;
+        private Game.Scene rightScene;
 
         private GameObject hintFx;
 
@@ -281,7 +276,7 @@ namespace AlroVia.RoadTrip.Controllers
             dialogHelp.Load();
 
             // show help
-            dialogHelp.Show(helpMenu);
+            dialogHelp.Show(helpMenu, null);
 
             // update count
             dialogHelp.UpdateOpenedCount(helpMenu.name);
@@ -493,7 +488,7 @@ namespace AlroVia.RoadTrip.Controllers
         private bool GetIsInBounds(Item item, Bounds clipBounds)
         {
             // get overlap
-            float overlap = item.Bounds.GetIntersectionPercentage(clipBounds);
+            float overlap = BoundsUtility.GetIntersectionPercentage(item.Bounds, clipBounds);
 
             // check
             string direction = (overlap >= tolerance) ? "IN" : "OUT";
@@ -570,7 +565,7 @@ namespace AlroVia.RoadTrip.Controllers
         private Item GetItemFromSide(RectTransform side, Camera sideCamera, Vector2 screenPosition)
         {
             // screen position => local point
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(side, screenPosition, Camera.main, out Vector2 localPoint);
+            UnityEngine.RectTransformUtility.ScreenPointToLocalPointInRectangle(side, screenPosition, Camera.main, out Vector2 localPoint);
 
             // point => normalized
             Vector2 normalized = Rect.PointToNormalized(side.rect, localPoint);

@@ -302,7 +302,7 @@ namespace AlroVia.RoadTrip.Controllers
 			tileSwapView.IsInteractable = false;
 
 			dialogHelp.Load();
-			dialogHelp.Show(helpMenu);
+			dialogHelp.Show(helpMenu, null);
 			dialogHelp.UpdateOpenedCount(helpMenu.name);
 
 			dialogHelp.OnAfterClose(

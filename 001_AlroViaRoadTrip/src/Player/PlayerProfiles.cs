@@ -199,7 +199,7 @@ namespace AlroVia.RoadTrip.Player
 
             if (playerSettings.IsFullScreen != Screen.fullScreen)
             {
-                app.ChangeScreen(playerSettings.IsFullScreen);
+                app.ChangeScreen(playerSettings.IsFullScreen, null);
             }
 
             // Indexes QualitySettings.names, so a saved level outside the project's range throws.

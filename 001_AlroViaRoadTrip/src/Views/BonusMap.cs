@@ -4,7 +4,6 @@ using System.Linq;
 using DG.Tweening;
 using AlroVia.GameKit.UI;
 using AlroVia.RoadTrip.Layout;
-using AlroVia.RoadTrip.Models;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

@@ -26,12 +26,12 @@ namespace AlroVia.RoadTrip.Views
 
     public void ShowMoves(int numMoves)
     {
-      this.panelMoves.ShowCount(numMoves);
+      this.panelMoves.ShowCount(numMoves, false);
     }
 
     public void ShowMinScore(int score)
     {
-      this.panelTargetScore.ShowCount(score);
+      this.panelTargetScore.ShowCount(score, false);
     }
 
     /// <summary>

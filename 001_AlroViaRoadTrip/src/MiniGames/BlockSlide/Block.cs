@@ -5,6 +5,7 @@ using AlroVia.GameKit.UI;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using Direction = AlroVia.RoadTrip.MiniGames.BlockSlide.Solver.Block.Orientation;
 
 namespace AlroVia.RoadTrip.MiniGames.BlockSlide
 {

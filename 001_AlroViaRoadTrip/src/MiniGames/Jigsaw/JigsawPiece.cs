@@ -5,6 +5,7 @@ using AlroVia.GameKit.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using UIBehaviour = AlroVia.GameKit.UI.UIBehaviour;
 
 namespace AlroVia.RoadTrip.MiniGames.Jigsaw
 {

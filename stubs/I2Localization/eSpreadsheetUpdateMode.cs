@@ -1,0 +1,12 @@
+// Stand-in for I2.Loc.eSpreadsheetUpdateMode (I2 Localization): how an imported spreadsheet (CSV)
+// updates a LanguageSourceData.
+namespace I2.Loc
+{
+    public enum eSpreadsheetUpdateMode
+    {
+        None,        // nothing is imported
+        Replace,     // all terms and languages of the source are dropped, then the sheet is imported
+        Merge,       // terms of the sheet are added or updated; other terms stay
+        AddNewTerms  // only terms the source does not have yet are added
+    }
+}

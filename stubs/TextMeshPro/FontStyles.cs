@@ -1,0 +1,14 @@
+// Stand-in for TMPro.FontStyles (TextMeshPro): the style flags a text carries.
+using System;
+
+namespace TMPro
+{
+    [Flags]
+    public enum FontStyles
+    {
+        Normal = 0,
+        Bold = 1,
+        Italic = 2,
+        Underline = 4
+    }
+}

@@ -1,0 +1,23 @@
+// Stand-in for UnityEngine.Profiling.Profiler (Unity engine): memory figures from the .NET garbage collector.
+using System;
+
+namespace UnityEngine.Profiling
+{
+    public static class Profiler
+    {
+        public static long GetTotalAllocatedMemoryLong()
+        {
+            return GC.GetTotalMemory(false);
+        }
+
+        public static long GetTotalReservedMemoryLong()
+        {
+            return GC.GetGCMemoryInfo().HeapSizeBytes;
+        }
+
+        public static long GetMonoUsedSizeLong()
+        {
+            return GC.GetTotalMemory(false);
+        }
+    }
+}

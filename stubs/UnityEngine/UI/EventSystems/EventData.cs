@@ -1,0 +1,23 @@
+// Stand-in for the UnityEngine.EventSystems event data classes (Unity UI): AbstractEventData,
+// BaseEventData and PointerEventData, the argument of the pointer handler interfaces. The game only
+// receives them and reads nothing from them.
+namespace UnityEngine.EventSystems
+{
+    public abstract class AbstractEventData
+    {
+    }
+
+    public class BaseEventData : AbstractEventData
+    {
+        public BaseEventData(EventSystem eventSystem)
+        {
+        }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+        {
+        }
+    }
+}

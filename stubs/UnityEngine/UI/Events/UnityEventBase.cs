@@ -1,0 +1,41 @@
+// Stand-in for UnityEngine.Events.UnityEventBase (Unity): the ordered list of runtime listeners that
+// UnityEvent and UnityEvent<T0> share. Listeners run in the order they were added.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public abstract class UnityEventBase
+    {
+        private readonly List<Delegate> listeners = new List<Delegate>();
+
+        public void RemoveAllListeners()
+        {
+            listeners.Clear();
+        }
+
+        internal void AddDelegate(Delegate call)
+        {
+            if (call != null)
+            {
+                listeners.Add(call);
+            }
+        }
+
+        internal void RemoveDelegate(Delegate call)
+        {
+            // Delegates compare equal when target and method match, so a method group added twice
+            // is removed with both of its entries.
+            listeners.RemoveAll(listener => listener.Equals(call));
+        }
+
+        /// <summary>
+        /// A copy taken before the calls, so listeners added or removed by a listener take effect
+        /// from the next Invoke on.
+        /// </summary>
+        internal Delegate[] GetListeners()
+        {
+            return listeners.ToArray();
+        }
+    }
+}
