@@ -1,0 +1,118 @@
+using System.Linq;
+using AlroVia.RoadTrip.Game;
+using AlroVia.RoadTrip.HelpInfo;
+using AlroVia.RoadTrip.Views;
+using UnityEngine;
+using Xunit;
+
+namespace AlroVia.Tests.Flow
+{
+    /// <summary>J11: a hidden-object level, from the greetings to the postcard.</summary>
+    public class LevelTests : FlowTest
+    {
+        // The scene's item words, read by the word list from StreamingAssets.
+        private readonly DataFolder data = new DataFolder("Assets/StreamingAssets/en.scene1.json",
+            "{\"lamp\":\"lamp\",\"lamp1\":\"lamp\",\"lamp2\":\"lamp\",\"cup\":\"cup\",\"hat\":\"hat\",\"key\":\"key\"}");
+
+        private RoadTrip.Game.Scene level;
+        private HudScene hud;
+
+        public LevelTests()
+        {
+            Screen("scene1", root =>
+            {
+                hud = Build<HudScene>(root);
+                // The play area takes the screen; the area the HUD covers lies below it.
+                Get<RectTransform>(hud, "clipRect").sizeDelta = new Vector2(1000, 1000);
+                Get<RectTransform>(hud, "exclusionRect").anchoredPosition = new Vector2(0, -1000);
+                Set(Child<RoadTrip.Controllers.Scene>(root, "Scene"), "sceneView", hud,
+                    "sequenceTimings", Set(ScriptableObject.CreateInstance<SequenceTimings>(), "timings", new float[0]),
+                    "clipTolerance", 0.75f, "itemScore", 100, "hintBonusScore", 500, "accuracyBonusScore", 600,
+                    "speedBonusTime", 10f, "speedBonusInc", 10, "speedBonusMax", 50);
+                level = new GameObject("scene1").AddComponent<RoadTrip.Game.Scene>();
+                Set(level, "sets", List(new Set("lamp", List("lamp1", "lamp2")), new Set("cup", List("cup")),
+                    new Set("hat", List("hat")), new Set("key", List("key"))));
+                var x = 0f;
+                foreach (var name in new[] { "lamp1", "lamp2", "cup", "hat", "key" })
+                {
+                    Item<Item>(name, x += 0.1f);
+                }
+                for (var i = 1; i <= 3; i++)
+                {
+                    Item<SpecialItem>($"sc_scene1_specialitem{i}", x += 0.1f);
+                }
+            });
+            InstallDialogs();
+            var help = ScriptableObject.CreateInstance<HelpMenu>();
+            help.name = "help_word";
+            Set(Resources.Load<GameMode>("GameModes/word"), "helpMenu", help);
+            Progress.SetHelpOpenedCount("help_word", 1);
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            data.Dispose();
+        }
+
+        private void Item<T>(string name, float x) where T : Item
+        {
+            var item = new GameObject(name, typeof(SpriteRenderer), typeof(Animator), typeof(ItemBase), typeof(T));
+            item.GetComponent<SpriteRenderer>().sprite = Art(name);
+            item.transform.SetParent(level.transform, false);
+            item.transform.localPosition = new Vector3(x, 0, 0);
+        }
+
+        private void Play(SceneLevelInfo info)
+        {
+            GameManager.Map = "map";
+            GameManager.CurrentLevelIndex = 0;
+            GameManager.LoadGreetings("scene1", "", info, null, null, null, null);
+            Assert.True(EngineLoop.RunUntil(() => Loaded("scene1") && !Loaded("greetings"), 600));
+            Assert.True(EngineLoop.RunUntil(() => hud.IsInteractable, 600));
+        }
+
+        [Fact]
+        public void TheLeastUsedSetsAreListedAndTheirFindsScoredAndRecorded()
+        {
+            Progress.GetPlayerItemCount("scene1", "items").OnFound("key");
+            Progress.GetPlayerItemCount("scene1", "items").OnFound("key");
+            var order = Progress.GetSpecialItemOrder("scene1", 5, new System.Random());
+            order.Clear();
+            order.AddRange(new[] { 3, 1, 2, 4, 5 });
+            Progress.GePlayerItemCountForSpecialItems("scene1").OnFound("sc_scene1_specialitem3");
+
+            Play(Levels("scene1").Levels[0]);
+
+            // The special item shown is the first unfound one in the player's order.
+            Assert.True(level.GetItemById("sc_scene1_specialitem1").gameObject.activeSelf);
+            Assert.False(level.GetItemById("sc_scene1_specialitem2").gameObject.activeSelf);
+            var labels = Get<System.Collections.Generic.List<ItemLabel>>(hud.ItemListWord, "itemLabels");
+            var listed = new System.Collections.Generic.HashSet<string>();
+            while (Shown<RoadTrip.Views.DialogSceneComplete>() == null && listed.Count < 10)
+            {
+                var set = labels.Select(label => label.Set).First(s => s != null && !s.IsClicked);
+                listed.Add(set.Id);
+                var item = set.Items.First(i => !i.IsClicked);
+                item.OnMouseDown();
+                EngineLoop.Step();
+                item.GetComponent<ItemBase>().OnFoundComplete();
+                Settle();
+            }
+
+            Assert.Equal(new[] { "cup", "hat", "lamp" }, listed.OrderBy(id => id));
+            var saved = Saved;
+            var record = saved.GetPlayerLevelProgress("scene1", 0);
+            // 4 finds of 100, speed bonuses 10 + 20 + 30, hint bonus 500, accuracy bonus 600.
+            Assert.Equal(1560, record.Score);
+            Assert.Equal(1560, saved.TotalScore);
+            Assert.Equal("word", record.GameMode);
+            Assert.Equal(1, saved.GetLevelIndex("scene1", false));
+            Assert.Equal(2, saved.GetPlayerItemCount("scene1", "items")["key"]);
+            Assert.Equal(1, saved.GetPlayerItemCount("scene1", "items")["lamp2"]);
+
+            Close<RoadTrip.Views.DialogSceneComplete>();
+            Assert.True(EngineLoop.RunUntil(() => Loaded("map") && !Loaded("scene1") && !Loaded("postcard"), 600));
+        }
+    }
+}
