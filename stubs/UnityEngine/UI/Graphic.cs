@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.UI.Graphic and MaskableGraphic (Unity UI): the base of Image, Text and
 // TextMeshPro. Nothing is drawn; color and raycastTarget are kept, rectTransform is the object's
-// RectTransform, SetNativeSize does nothing.
+// RectTransform, SetNativeSize does nothing here (Image sizes itself to its sprite).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI

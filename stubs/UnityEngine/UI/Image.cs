@@ -18,6 +18,15 @@ namespace UnityEngine.UI
         [SerializeField] private bool imagePreserveAspect;
         private float hitTestThreshold;
 
+        /// <summary>Sizes the RectTransform to the sprite's size in pixels.</summary>
+        public override void SetNativeSize()
+        {
+            if (sprite != null)
+            {
+                rectTransform.sizeDelta = sprite.rect.size;
+            }
+        }
+
         public Sprite sprite
         {
             get { return imageSprite; }

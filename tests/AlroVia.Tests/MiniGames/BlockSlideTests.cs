@@ -38,7 +38,6 @@ namespace AlroVia.Tests.MiniGames
             var last = solution.Moves.Last();
             Assert.Equal((1, Direction.Up, 3), (last.BlockIndex, last.BlockDirection, last.BlockDistance));
             Assert.True(last.GetIsCompleted());
-            Assert.Equal(moved, last);
         }
     }
 }

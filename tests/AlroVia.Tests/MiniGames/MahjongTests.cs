@@ -71,8 +71,8 @@ namespace AlroVia.Tests.MiniGames
         {
             var tile = Prefab<Tile>("Tile");
             tile.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(1.2f, 1.6f);
-            return Set(tile, "faceSpriteRenderer", Sprite(tile, "Face"), "shadowSpriteRenderer", Sprite(tile, "Shadow"),
-                "highlightSpriteRenderer", Sprite(tile, "Highlight"), "hintSpriteRenderer", Sprite(tile, "Hint"), "matchedDuration", 0.1f);
+            return Set(tile, "faceSpriteRenderer", SpriteIn(tile, "Face"), "shadowSpriteRenderer", SpriteIn(tile, "Shadow"),
+                "highlightSpriteRenderer", SpriteIn(tile, "Highlight"), "hintSpriteRenderer", SpriteIn(tile, "Hint"), "matchedDuration", 0.1f);
         }
     }
 }

@@ -78,7 +78,7 @@ namespace AlroVia.Tests.MiniGames
             Set(view, "panelMoves", Counter<PanelMiniGame>(view, "Moves"), "panelTargetScore", Counter<PanelMiniGame>(view, "MinScore"),
                 "targetPanels", new List<PanelMatch3> { Set(target, "target", Child<Image>(target, "Image")) });
             var gridTile = Prefab<GridTile>("GridTile");
-            Set(gridTile, "spriteRenderer", Sprite(gridTile, "Sprite"), "shadowSpriteRenderer", Sprite(gridTile, "Shadow"));
+            Set(gridTile, "spriteRenderer", SpriteIn(gridTile, "Sprite"), "shadowSpriteRenderer", SpriteIn(gridTile, "Shadow"));
             var grid = Add<Grid>("Grid", null, "gridTilePrefab", gridTile, "tileSize", Vector3.one);
             board = Add<Board>("Board", null, "grid", grid);
             var scoring = Set(ScriptableObject.CreateInstance<Scoring>(), "scoreInfos",
@@ -100,7 +100,7 @@ namespace AlroVia.Tests.MiniGames
             {
                 Set(bomb, arrow, Child<Transform>(bomb, arrow).gameObject);
             }
-            return Set(tile, "spriteRenderer", Sprite(tile, "Sprite"), "directionalBomb", bomb, "clearDuration", 0.1f);
+            return Set(tile, "spriteRenderer", SpriteIn(tile, "Sprite"), "directionalBomb", bomb, "clearDuration", 0.1f);
         }
     }
 }

@@ -66,9 +66,9 @@ namespace AlroVia.Tests.MiniGames
         {
             var card = Prefab<Card>("Card");
             card.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(1f, 1.4f);
-            return Set(card, "shadowSpriteRenderer", Sprite(card, "Shadow"), "rankSpriteRenderer", Sprite(card, "Rank"),
-                "suitSpriteRenderer", Sprite(card, "Suit"), "backSpriteRenderer", Sprite(card, "Back"),
-                "hintSpriteRenderer", Sprite(card, "Hint"), "orderMultiplier", 10, "shakeDuration", 0.1f);
+            return Set(card, "shadowSpriteRenderer", SpriteIn(card, "Shadow"), "rankSpriteRenderer", SpriteIn(card, "Rank"),
+                "suitSpriteRenderer", SpriteIn(card, "Suit"), "backSpriteRenderer", SpriteIn(card, "Back"),
+                "hintSpriteRenderer", SpriteIn(card, "Hint"), "orderMultiplier", 10, "shakeDuration", 0.1f);
         }
     }
 }

@@ -80,7 +80,7 @@ namespace AlroVia.Tests.MiniGames
         }
 
         /// <summary>A sprite prefab's renderer under parent.</summary>
-        protected static SpriteRenderer Sprite(Component parent, string name) => Child<SpriteRenderer>(parent, name);
+        protected static SpriteRenderer SpriteIn(Component parent, string name) => Child<SpriteRenderer>(parent, name);
 
         protected static Vector3 ScreenPoint(Component target) => Camera.main.WorldToScreenPoint(target.transform.position);
 

@@ -44,8 +44,8 @@ namespace AlroVia.RoadTrip.MiniGames.Match3
         public float ClearingDelay { get; private set; }
         public MatchType ClearingMatchType { get; private set; }
         /// <summary>
-        /// Set from ClearTile until the tile is cleared or UnclearTile runs; a clearing tile
-        /// matches nothing.
+        /// Set from ClearTile until UnclearTile runs, or until the delay ends on a locked tile;
+        /// a clearing tile matches nothing.
         /// </summary>
         public bool IsClearing { get; private set; }
         public bool IsClearable => !IsClearing;

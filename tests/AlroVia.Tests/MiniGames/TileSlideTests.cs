@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using System.Linq;
+using AlroVia.RoadTrip.Game;
+using AlroVia.RoadTrip.HelpInfo;
+using AlroVia.RoadTrip.MiniGames.TileSlide;
+using AlroVia.RoadTrip.Views;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Board = AlroVia.RoadTrip.MiniGames.TileSlide.Solver.Board;
+
+namespace AlroVia.Tests.MiniGames
+{
+    /// <summary>J17: the 3x3 tile slide of the layout loaded through GameManager, shuffled, then solved by the solver's moves.</summary>
+    public class TileSlideTests : MiniGameTest
+    {
+        [Fact]
+        public void TheShuffledBoardIsSolvedMoveByMoveWithTheSolversSolution()
+        {
+            var mode = Set(ScriptableObject.CreateInstance<GameMode>(), "helpMenu", ScriptableObject.CreateInstance<HelpMenu>());
+            GameManager.LoadGreetings(mode, "State", null, Art(100, 100), null, null);
+            GameManager.Map = "bonusMap";
+            GameManager.ResourcePath = "MiniGames/TileSlide/tileslide_00";
+            Camera.main.orthographicSize = 300f;
+            var view = MiniGameView<RoadTrip.Views.TileSlide>();
+            Set(view, "panelMoves", Counter<PanelMiniGame>(view, "InPosition"), "restartButtonContainer", ButtonIn(view, "Restart"));
+            var grid = Add<RectTransform>("Grid");
+            Add<RoadTrip.Controllers.TileSlide>("TileSlide", null, "tileSlideView", view, "grid", grid, "tilePrefab", TilePrefab(),
+                "tileSize", new Vector2(100f, 100f), "moveDuration", 0.1f, "completionScore", 100, "skipDialogs", true);
+            Play();
+            var tiles = grid.GetComponentsInChildren<Tile>();
+            Assert.True(EngineLoop.RunUntil(() => tiles.All(tile => tile.IsInteractable), 600));
+
+            // The board as the shuffle left it.
+            var cells = new List<byte>(new byte[9]);
+            foreach (var tile in tiles)
+            {
+                cells[tile.Row * 3 + tile.Col] = (byte)tile.Value;
+            }
+            var board = new Board(3, Board.Heuristic.Manhattan);
+            board.Populate(cells);
+            Assert.False(board.GetIsCompleted());
+            var solution = new RoadTrip.MiniGames.TileSlide.Solver.Solver().Solve(board);
+            Assert.Equal(solution.MoveCount, solution.Moves.Count - 1);
+
+            foreach (var move in solution.Moves.Skip(1))
+            {
+                ClickOn(tiles.Single(tile => tile.Value == move.CellValue));
+                EngineLoop.Run(10);
+            }
+            Assert.True(tiles.All(tile => tile.GetIsAtOrigin()));
+            EngineLoop.Run(90);
+            Assert.Equal("100", Text(view, "Score"));
+            Assert.NotNull(Shown<RoadTrip.Views.DialogMiniGameComplete>());
+        }
+
+        private static Sprite Art(int width, int height) =>
+            Sprite.Create(new Texture2D(width, height), new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f), 100);
+
+        private Tile TilePrefab()
+        {
+            var tile = Prefab<Tile>("Tile");
+            tile.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(100f, 100f);
+            return Set(tile, "shadow", Child<Image>(tile, "Shadow"), "background", Child<Image>(tile, "Background"),
+                "highlight", Child<Image>(tile, "Highlight"), "overlay", Child<Image>(tile, "Overlay"),
+                "indexLabel", Child<TextMeshProUGUI>(tile, "Index"), "highlightDuration", 0.1f);
+        }
+    }
+}
