@@ -13,7 +13,6 @@ namespace DG.Tweening.Plugins.Options
 
     public struct FloatOptions : IPlugOptions
     {
-        internal bool snapping;
     }
 
     public struct VectorOptions : IPlugOptions
@@ -38,7 +37,6 @@ namespace DG.Tweening.Plugins.Options
     {
         None,
         X,
-        Y,
-        Z
+        Y
     }
 }

@@ -111,7 +111,7 @@ namespace DG.Tweening.Core
 
         internal override float Evaluate(TweenerCore<float, float, FloatOptions> t, float fraction)
         {
-            return Snap(Lerp(t.startValue, t.endValue, fraction), t.plugOptions.snapping);
+            return Lerp(t.startValue, t.endValue, fraction);
         }
     }
 

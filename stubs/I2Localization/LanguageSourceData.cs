@@ -17,9 +17,6 @@ namespace I2.Loc
 
         internal sealed class TermData
         {
-            public string Term;
-            public string Type;
-            public string Description;
             public readonly List<string> Translations = new List<string>();
 
             public string GetTranslation(int languageIndex)
@@ -44,11 +41,6 @@ namespace I2.Loc
         internal IReadOnlyList<LanguageData> Languages
         {
             get { return languages; }
-        }
-
-        internal int TermCount
-        {
-            get { return terms.Count; }
         }
 
         /// <summary>
@@ -144,18 +136,8 @@ namespace I2.Loc
 
                 if (!exists)
                 {
-                    term = new TermData { Term = key };
+                    term = new TermData();
                     terms[key] = term;
-                }
-
-                if (typeColumn >= 0 && typeColumn < row.Count && (!exists || row[typeColumn].Length > 0))
-                {
-                    term.Type = row[typeColumn];
-                }
-
-                if (descColumn >= 0 && descColumn < row.Count && (!exists || row[descColumn].Length > 0))
-                {
-                    term.Description = row[descColumn];
                 }
 
                 for (int column = firstLanguageColumn; column < row.Count && column < header.Count; column++)
@@ -176,29 +158,6 @@ namespace I2.Loc
             }
 
             return string.Empty;
-        }
-
-        /// <summary>
-        /// Translation of the term in the language given by name or code (the current language when
-        /// null), or null when the source has no text for it.
-        /// </summary>
-        public string GetTranslation(string term, string language = null)
-        {
-            int index;
-            if (language == null)
-            {
-                index = IndexOfLanguage(LocalizationManager.CurrentLanguage, LocalizationManager.CurrentLanguageCode);
-            }
-            else
-            {
-                index = IndexOfLanguageCode(language);
-                if (index < 0)
-                {
-                    index = IndexOfLanguageName(language);
-                }
-            }
-
-            return GetTranslation(term, index);
         }
 
         internal string GetTranslation(string term, int languageIndex)

@@ -6,7 +6,6 @@ namespace I2.Loc
     {
         None,        // nothing is imported
         Replace,     // all terms and languages of the source are dropped, then the sheet is imported
-        Merge,       // terms of the sheet are added or updated; other terms stay
         AddNewTerms  // only terms the source does not have yet are added
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for QFSW.QC.CommandPrefixAttribute (Quantum Console): marks a class whose console
-// commands get a name prefix. It only keeps the prefix; no commands are registered.
+// commands get a name prefix. A marker only: no commands are registered.
 using System;
 
 namespace QFSW.QC
@@ -9,9 +9,6 @@ namespace QFSW.QC
     {
         public CommandPrefixAttribute(string prefix = "")
         {
-            Prefix = prefix;
         }
-
-        public string Prefix { get; }
     }
 }

@@ -1,8 +1,7 @@
 // Stand-in for TMPro.TMP_Text (TextMeshPro): text, font size, style and alpha are kept; nothing is
 // drawn. The size of the text is measured plainly: each character is half the font size wide and each
 // line one font size high (width = longest line length x fontSize x 0.5, height = line count x
-// fontSize). textBounds is that size around the centre of the text's rect; preferredWidth and
-// preferredHeight are that width and height.
+// fontSize). textBounds is that size around the centre of the text's rect; preferredWidth is that width.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -52,8 +51,6 @@ namespace TMPro
         }
 
         public virtual float preferredWidth => MeasureText().x;
-
-        public virtual float preferredHeight => MeasureText().y;
 
         public Bounds textBounds
         {

@@ -498,7 +498,6 @@ namespace Zenject
         private sealed class InjectMember
         {
             private readonly FieldInfo field;
-            private readonly PropertyInfo property;
             private readonly MethodInfo setter;
 
             internal InjectMember(FieldInfo field, bool optional)
@@ -512,7 +511,6 @@ namespace Zenject
 
             internal InjectMember(PropertyInfo property, Type declaringType, bool optional)
             {
-                this.property = property;
                 Optional = optional;
                 MemberType = property.PropertyType;
                 Name = property.Name;

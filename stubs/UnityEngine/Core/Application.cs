@@ -5,7 +5,6 @@
 // EngineLoop.QuitRequested.
 using System;
 using System.IO;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -20,8 +19,6 @@ namespace UnityEngine
 
         /// <summary>Raised by Quit() after OnApplicationQuit.</summary>
         public static event Action quitting;
-
-        public static event Action<bool> focusChanged;
 
         public static string dataPath
         {
@@ -58,11 +55,6 @@ namespace UnityEngine
             get { return Path.Combine(dataPath, "StreamingAssets"); }
         }
 
-        public static string temporaryCachePath
-        {
-            get { return Path.Combine(Path.GetTempPath(), companyName, productName); }
-        }
-
         internal static string DefaultPersistentDataPath()
         {
             var fromEnvironment = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
@@ -84,27 +76,6 @@ namespace UnityEngine
             get { return "RoadTrip"; }
         }
 
-        public static string identifier
-        {
-            get { return "com." + companyName + "." + productName; }
-        }
-
-        /// <summary>The version of the program being run (its entry assembly).</summary>
-        public static string version
-        {
-            get
-            {
-                var assembly = Assembly.GetEntryAssembly();
-                var informational = assembly?.GetCustomAttribute<AssemblyInformationalVersionAttribute>()?.InformationalVersion;
-                if (!string.IsNullOrEmpty(informational))
-                {
-                    int plus = informational.IndexOf('+');
-                    return plus >= 0 ? informational.Substring(0, plus) : informational;
-                }
-                return assembly?.GetName().Version?.ToString() ?? "0.0";
-            }
-        }
-
         /// <summary>No Unity here: the version of the .NET runtime standing in for the engine.</summary>
         public static string unityVersion
         {
@@ -116,41 +87,9 @@ namespace UnityEngine
             get { return false; }
         }
 
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
         public static bool isMobilePlatform
         {
             get { return false; }
-        }
-
-        public static bool isConsolePlatform
-        {
-            get { return false; }
-        }
-
-        public static bool isBatchMode
-        {
-            get { return false; }
-        }
-
-        public static bool isFocused { get; internal set; } = true;
-
-        public static int targetFrameRate { get; set; } = -1;
-
-        public static bool runInBackground { get; set; }
-
-        public static string absoluteURL
-        {
-            get { return string.Empty; }
-        }
-
-        /// <summary>Nothing opens here; the request is logged.</summary>
-        public static void OpenURL(string url)
-        {
-            Debug.Log("Application.OpenURL " + url);
         }
 
         public static void Quit()
@@ -166,7 +105,7 @@ namespace UnityEngine
                 return;
             }
             EngineLoop.RequestQuit();
-            EngineLoop.SendToAll("OnApplicationQuit", null);
+            EngineLoop.SendToAll("OnApplicationQuit");
             var handler = quitting;
             if (handler != null)
             {
@@ -187,20 +126,11 @@ namespace UnityEngine
             logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
         }
 
-        internal static void RaiseFocusChanged(bool focus)
-        {
-            focusChanged?.Invoke(focus);
-        }
-
         internal static void Reset()
         {
             logMessageReceived = null;
             logMessageReceivedThreaded = null;
             quitting = null;
-            focusChanged = null;
-            isFocused = true;
-            targetFrameRate = -1;
-            runInBackground = false;
         }
     }
 }

@@ -80,7 +80,7 @@ namespace UnityEngine
             {
                 cloneTransform.position = worldPosition;
                 cloneTransform.rotation = worldRotation;
-                var parentScale = cloneTransform.m_Parent != null ? cloneTransform.m_Parent.lossyScale : TransformMath.V(1f, 1f, 1f);
+                var parentScale = cloneTransform.m_Parent != null ? cloneTransform.m_Parent.lossyScale : new Vector3(1f, 1f, 1f);
                 cloneTransform.m_LocalScale = TransformMath.InverseScale(worldScale, parentScale);
             }
 

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Coroutine (Unity engine) and the engine's coroutine scheduler. A coroutine runs
 // its first step when started, then resumes on the player loop according to what it yielded:
 // null or anything unknown (next frame), WaitForSeconds (Time.time reached, computed at each yield),
-// WaitForEndOfFrame / WaitForFixedUpdate (end-of-frame pass), CustomYieldInstruction (WaitWhile, WaitUntil,
+// WaitForEndOfFrame / WaitForFixedUpdate (end-of-frame pass), CustomYieldInstruction (WaitWhile,
 // tween completion…: while keepWaiting), Coroutine (until it finishes), AsyncOperation (until isDone), and a
 // nested IEnumerator (run inside this coroutine, first step at once).
 using System;
@@ -13,7 +13,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour m_Owner;
-        internal readonly IEnumerator m_Routine;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Done;
 
@@ -30,7 +29,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             m_Owner = owner;
-            m_Routine = routine;
             m_Stack.Push(routine);
         }
 
@@ -62,17 +60,6 @@ namespace UnityEngine
         internal static void Stop(Coroutine coroutine)
         {
             Finish(coroutine);
-        }
-
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var coroutine in s_Running.ToArray())
-            {
-                if (ReferenceEquals(coroutine.m_Owner, owner) && ReferenceEquals(coroutine.m_Routine, routine))
-                {
-                    Finish(coroutine);
-                }
-            }
         }
 
         internal static void StopAll(MonoBehaviour owner)

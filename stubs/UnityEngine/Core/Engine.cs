@@ -1,6 +1,6 @@
 // Engine-internal state of the Unity stand-in: the live GameObjects, components and ScriptableObjects,
 // activation (Awake / OnEnable / OnDisable as objects become active or inactive), destruction (deferred to
-// the end of the frame or immediate, with OnDisable and OnDestroy), Invoke timers, and FindObjectOfType.
+// the end of the frame or immediate, with OnDisable and OnDestroy), and FindObjectOfType.
 using System;
 using System.Collections.Generic;
 
@@ -12,22 +12,12 @@ namespace UnityEngine
         private static readonly List<Component> s_Components = new List<Component>();
         private static readonly List<ScriptableObject> s_ScriptableObjects = new List<ScriptableObject>();
         private static readonly List<PendingDestroy> s_PendingDestroys = new List<PendingDestroy>();
-        private static readonly List<PendingInvoke> s_Invokes = new List<PendingInvoke>();
         private static int s_DeadCount;
 
         private struct PendingDestroy
         {
             public Object Target;
             public double Time;
-        }
-
-        private sealed class PendingInvoke
-        {
-            public MonoBehaviour Target;
-            public string Method;
-            public double Time;
-            public float Repeat;
-            public bool Cancelled;
         }
 
         // ---- registries --------------------------------------------------------------------------
@@ -63,11 +53,6 @@ namespace UnityEngine
         {
             Compact();
             return s_Components.ToArray();
-        }
-
-        internal static ScriptableObject[] ScriptableObjectsSnapshot()
-        {
-            return s_ScriptableObjects.ToArray();
         }
 
         private static void Compact()
@@ -265,7 +250,6 @@ namespace UnityEngine
                     if (component is MonoBehaviour behaviour)
                     {
                         Coroutines.StopAll(behaviour);
-                        CancelInvoke(behaviour, null);
                     }
                 }
             }
@@ -315,7 +299,6 @@ namespace UnityEngine
             if (component is MonoBehaviour behaviour)
             {
                 Coroutines.StopAll(behaviour);
-                CancelInvoke(behaviour, null);
             }
             if (component.m_Awoken)
             {
@@ -332,66 +315,6 @@ namespace UnityEngine
             Messages.Send(so, "OnDestroy");
             so.m_Destroyed = true;
             s_DeadCount++;
-        }
-
-        // ---- Invoke ------------------------------------------------------------------------------
-
-        internal static void AddInvoke(MonoBehaviour target, string method, float delay, float repeat)
-        {
-            s_Invokes.Add(new PendingInvoke { Target = target, Method = method, Time = Time.s_Time + Math.Max(0f, delay), Repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour target, string method)
-        {
-            foreach (var invoke in s_Invokes)
-            {
-                if (ReferenceEquals(invoke.Target, target) && (method == null || invoke.Method == method))
-                {
-                    invoke.Cancelled = true;
-                }
-            }
-            s_Invokes.RemoveAll(i => i.Cancelled);
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            foreach (var invoke in s_Invokes)
-            {
-                if (!invoke.Cancelled && ReferenceEquals(invoke.Target, target) && (method == null || invoke.Method == method))
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        internal static void RunInvokes()
-        {
-            foreach (var invoke in s_Invokes.ToArray())
-            {
-                if (invoke.Cancelled || invoke.Time > Time.s_Time + 1e-6)
-                {
-                    continue;
-                }
-                if (!invoke.Target.IsAlive)
-                {
-                    invoke.Cancelled = true;
-                    continue;
-                }
-                if (invoke.Repeat > 0f)
-                {
-                    invoke.Time += invoke.Repeat;
-                }
-                else
-                {
-                    invoke.Cancelled = true;
-                }
-                if (invoke.Target.isActiveAndEnabled || invoke.Repeat <= 0f)
-                {
-                    Messages.InvokeWithOptionalArg(invoke.Target, invoke.Method, null);
-                }
-            }
-            s_Invokes.RemoveAll(i => i.Cancelled);
         }
 
         // ---- reset -------------------------------------------------------------------------------
@@ -424,7 +347,6 @@ namespace UnityEngine
             s_Components.Clear();
             s_ScriptableObjects.Clear();
             s_PendingDestroys.Clear();
-            s_Invokes.Clear();
             s_DeadCount = 0;
         }
     }

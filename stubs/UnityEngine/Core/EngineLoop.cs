@@ -1,7 +1,7 @@
 // Stand-in-only (no Unity counterpart): the player loop that the host program and the tests drive frame by
-// frame. One Step(): Time advances; Start for enabled behaviours not yet started; FixedUpdate; input messages; Update; coroutines waiting
-// on null / WaitForSeconds / WaitWhile / WaitUntil / Coroutine / CustomYieldInstruction / AsyncOperation, and
-// Invoke timers; the Updating event (DOTween, SuperInvoke); LateUpdate; coroutines waiting on
+// frame. One Step(): Time advances; Start for enabled behaviours not yet started; FixedUpdate; input messages;
+// Update; coroutines waiting on null / WaitForSeconds / WaitWhile / Coroutine / CustomYieldInstruction /
+// AsyncOperation; the Updating event (DOTween, SuperInvoke); LateUpdate; coroutines waiting on
 // WaitForEndOfFrame / WaitForFixedUpdate; pending scene loads and unloads advance; pending Destroy()s are
 // carried out.
 using System;
@@ -78,7 +78,6 @@ namespace UnityEngine
             BeforeUpdate?.Invoke();
             RunMessage("Update");
             Coroutines.UpdatePass();
-            Engine.RunInvokes();
             RaiseUpdating();
             RunMessage("LateUpdate");
 
@@ -127,30 +126,6 @@ namespace UnityEngine
             return done();
         }
 
-        /// <summary>Calls OnApplicationFocus(focus) on every live behaviour (a window gaining or losing focus).</summary>
-        public static void SetApplicationFocus(bool focus)
-        {
-            Application.isFocused = focus;
-            SendToAll("OnApplicationFocus", focus);
-            Application.RaiseFocusChanged(focus);
-        }
-
-        /// <summary>Calls OnApplicationPause(pause) on every live behaviour (the application being paused or resumed).</summary>
-        public static void SetApplicationPause(bool pause)
-        {
-            SendToAll("OnApplicationPause", pause);
-        }
-
-        /// <summary>
-        /// Creates a prefab: a GameObject in no scene, as a prefab asset is. It gets no Awake, OnEnable, Start or
-        /// Update; Instantiate makes live copies of it. Children made with CreatePrefab and parented under it
-        /// are part of it.
-        /// </summary>
-        public static GameObject CreatePrefab(string name, params Type[] components)
-        {
-            return new GameObject(name, true, components);
-        }
-
         /// <summary>Destroys all objects, unloads the scenes (back to the one loaded scene "main"), clears static state.</summary>
         public static void Reset()
         {
@@ -190,13 +165,13 @@ namespace UnityEngine
             s_QuitRequested = true;
         }
 
-        internal static void SendToAll(string message, object argument)
+        internal static void SendToAll(string message)
         {
             foreach (var component in Engine.ComponentsSnapshot())
             {
                 if (component.IsAlive && component is MonoBehaviour && component.m_GameObject != null && component.m_GameObject.activeInHierarchy)
                 {
-                    Messages.Send(component, message, argument);
+                    Messages.Send(component, message);
                 }
             }
         }

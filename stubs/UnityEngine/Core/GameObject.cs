@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.GameObject (Unity engine): a named node holding components, the first of which is
 // its Transform (or RectTransform). Real hierarchy, activation (activeSelf / activeInHierarchy with Awake,
-// OnEnable, OnDisable and coroutine stop on deactivation), component lookup (incl. in children / parents),
-// scene membership and tag.
+// OnEnable, OnDisable and coroutine stop on deactivation), component lookup (incl. in children), scene
+// membership and tag.
 using System;
 using System.Collections.Generic;
 
@@ -35,12 +35,6 @@ namespace UnityEngine
         public GameObject(string name, params Type[] components)
         {
             Init(name, SceneManagement.SceneManager.ReceivingSceneHandle, components);
-        }
-
-        /// <summary>Creates a GameObject in no scene (a prefab asset): no lifecycle messages until instantiated.</summary>
-        internal GameObject(string name, bool asset, Type[] components)
-        {
-            Init(name, asset ? 0 : SceneManagement.SceneManager.ReceivingSceneHandle, components);
         }
 
         /// <summary>Bare object for the cloner: no transform, not registered yet.</summary>
@@ -136,15 +130,6 @@ namespace UnityEngine
         }
 
         public bool isStatic { get; set; }
-
-        public SceneManagement.Scene scene
-        {
-            get
-            {
-                var root = m_Transform != null ? m_Transform.root.gameObject : this;
-                return new SceneManagement.Scene(root.m_SceneHandle);
-            }
-        }
 
         /// <summary>Scene handle of this object's root (0 for prefab assets).</summary>
         internal int RootSceneHandle
@@ -259,24 +244,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type type)
-        {
-            foreach (var component in m_Components)
-            {
-                if (type.IsInstanceOfType(component) && component.IsAlive)
-                {
-                    return component;
-                }
-            }
-            return null;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null && !(component is Object o && o == null);
-        }
-
         public T[] GetComponents<T>()
         {
             var result = new List<T>();
@@ -296,24 +263,6 @@ namespace UnityEngine
             }
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            var result = new List<Component>();
-            foreach (var component in m_Components)
-            {
-                if (type.IsInstanceOfType(component) && component.IsAlive)
-                {
-                    result.Add(component);
-                }
-            }
-            return result.ToArray();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentInChildren<T>(false);
-        }
-
         /// <summary>Depth first, this object first; inactive objects only when includeInactive.</summary>
         public T GetComponentInChildren<T>(bool includeInactive)
         {
@@ -328,19 +277,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            foreach (var go in Hierarchy(includeInactive))
-            {
-                var found = go.GetComponent(type);
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return null;
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return GetComponentsInChildren<T>(false);
@@ -351,11 +287,6 @@ namespace UnityEngine
             var result = new List<T>();
             GetComponentsInChildren(includeInactive, result);
             return result.ToArray();
-        }
-
-        public void GetComponentsInChildren<T>(List<T> results)
-        {
-            GetComponentsInChildren(false, results);
         }
 
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
@@ -371,51 +302,6 @@ namespace UnityEngine
                     }
                 }
             }
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return GetComponentInParent<T>(false);
-        }
-
-        /// <summary>This object first, then its parents; inactive objects only when includeInactive.</summary>
-        public T GetComponentInParent<T>(bool includeInactive)
-        {
-            for (var t = m_Transform; t != null; t = t.parent)
-            {
-                var go = t.gameObject;
-                if (!includeInactive && !go.activeInHierarchy)
-                {
-                    continue;
-                }
-                var found = go.GetComponent<T>();
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return default(T);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var result = new List<T>();
-            for (var t = m_Transform; t != null; t = t.parent)
-            {
-                var go = t.gameObject;
-                if (!includeInactive && !go.activeInHierarchy)
-                {
-                    continue;
-                }
-                foreach (var component in go.m_Components)
-                {
-                    if (component is T found && component.IsAlive)
-                    {
-                        result.Add(found);
-                    }
-                }
-            }
-            return result.ToArray();
         }
 
         /// <summary>This object and its descendants, depth first (pre-order).</summary>
@@ -440,22 +326,6 @@ namespace UnityEngine
         }
 
         // ---- messages ----------------------------------------------------------------------------
-
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            foreach (var component in m_Components.ToArray())
-            {
-                if (component.IsAlive && component is MonoBehaviour)
-                {
-                    Messages.InvokeWithOptionalArg(component, methodName, value);
-                }
-            }
-        }
 
         public static GameObject Find(string name)
         {

@@ -28,11 +28,6 @@ namespace UnityEngine
             Converters = new List<JsonConverter>()
         };
 
-        public static string ToJson(object obj)
-        {
-            return ToJson(obj, false);
-        }
-
         public static string ToJson(object obj, bool prettyPrint)
         {
             if (obj == null)
@@ -48,34 +43,6 @@ namespace UnityEngine
                 serializer.Serialize(json, obj);
                 json.Flush();
                 return writer.ToString();
-            }
-        }
-
-        public static T FromJson<T>(string json)
-        {
-            var result = FromJson(json, typeof(T));
-            return result == null ? default(T) : (T)result;
-        }
-
-        public static object FromJson(string json, Type type)
-        {
-            if (string.IsNullOrEmpty(json))
-            {
-                return null;
-            }
-            if (type == null)
-            {
-                throw new ArgumentNullException(nameof(type));
-            }
-            if (typeof(Object).IsAssignableFrom(type))
-            {
-                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-            }
-            var token = JToken.Parse(json);
-            Prune(token, type);
-            using (var reader = token.CreateReader())
-            {
-                return JsonSerializer.Create(s_Settings).Deserialize(reader, type);
             }
         }
 

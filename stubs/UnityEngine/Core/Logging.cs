@@ -24,35 +24,9 @@ namespace UnityEngine
 
     public interface ILogger : ILogHandler
     {
-        ILogHandler logHandler { get; set; }
-
-        bool logEnabled { get; set; }
-
-        LogType filterLogType { get; set; }
-
-        bool IsLogTypeAllowed(LogType logType);
-
         void Log(LogType logType, object message);
 
-        void Log(LogType logType, object message, Object context);
-
-        void Log(LogType logType, string tag, object message);
-
-        void Log(LogType logType, string tag, object message, Object context);
-
         void Log(object message);
-
-        void Log(string tag, object message);
-
-        void Log(string tag, object message, Object context);
-
-        void LogWarning(string tag, object message);
-
-        void LogWarning(string tag, object message, Object context);
-
-        void LogError(string tag, object message);
-
-        void LogError(string tag, object message, Object context);
 
         void LogFormat(LogType logType, string format, params object[] args);
 
@@ -61,8 +35,6 @@ namespace UnityEngine
 
     public class Logger : ILogger
     {
-        private const string TagFormat = "{0}: {1}";
-
         public Logger(ILogHandler logHandler)
         {
             this.logHandler = logHandler;
@@ -115,63 +87,9 @@ namespace UnityEngine
             }
         }
 
-        public void Log(LogType logType, object message, Object context)
-        {
-            if (IsLogTypeAllowed(logType))
-            {
-                logHandler.LogFormat(logType, context, "{0}", GetString(message));
-            }
-        }
-
-        public void Log(LogType logType, string tag, object message)
-        {
-            if (IsLogTypeAllowed(logType))
-            {
-                logHandler.LogFormat(logType, null, TagFormat, tag, GetString(message));
-            }
-        }
-
-        public void Log(LogType logType, string tag, object message, Object context)
-        {
-            if (IsLogTypeAllowed(logType))
-            {
-                logHandler.LogFormat(logType, context, TagFormat, tag, GetString(message));
-            }
-        }
-
         public void Log(object message)
         {
             Log(LogType.Log, message);
-        }
-
-        public void Log(string tag, object message)
-        {
-            Log(LogType.Log, tag, message);
-        }
-
-        public void Log(string tag, object message, Object context)
-        {
-            Log(LogType.Log, tag, message, context);
-        }
-
-        public void LogWarning(string tag, object message)
-        {
-            Log(LogType.Warning, tag, message);
-        }
-
-        public void LogWarning(string tag, object message, Object context)
-        {
-            Log(LogType.Warning, tag, message, context);
-        }
-
-        public void LogError(string tag, object message)
-        {
-            Log(LogType.Error, tag, message);
-        }
-
-        public void LogError(string tag, object message, Object context)
-        {
-            Log(LogType.Error, tag, message, context);
         }
 
         public void LogFormat(LogType logType, string format, params object[] args)

@@ -42,11 +42,6 @@ namespace UnityEngine
             m_Name = value ?? string.Empty;
         }
 
-        public int GetInstanceID()
-        {
-            return m_InstanceId;
-        }
-
         public override int GetHashCode()
         {
             return m_InstanceId;
@@ -106,11 +101,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original)
         {
             return Cloner.Clone(original, null, false, true, default(Vector3), default(Quaternion), false);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Instantiate(original, parent, false);
         }
 
         public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
@@ -194,31 +184,11 @@ namespace UnityEngine
             Engine.DestroyNow(obj);
         }
 
-        /// <summary>Moves a root GameObject (or the GameObject of a component) to the DontDestroyOnLoad scene.</summary>
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target as GameObject;
-            if (go == null && target is Component component)
-            {
-                go = component.gameObject;
-            }
-            if (go == null)
-            {
-                return;
-            }
-            SceneManagement.SceneManager.MoveToDontDestroyOnLoad(go.transform.root.gameObject);
-        }
-
         // ---- Find --------------------------------------------------------------------------------
 
         public static T FindObjectOfType<T>() where T : Object
         {
             return (T)FindObjectOfType(typeof(T));
-        }
-
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T), includeInactive);
         }
 
         public static Object FindObjectOfType(Type type)
@@ -248,11 +218,6 @@ namespace UnityEngine
                 result.Add((T)found);
             }
             return result.ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return new List<Object>(Engine.FindObjects(type, false)).ToArray();
         }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.PlayerPrefs (Unity engine): int, float and string preferences kept in the JSON
+// Stand-in for UnityEngine.PlayerPrefs (Unity engine): int and string preferences (and float ones already
+// in the file, which are kept) in the JSON
 // file "PlayerPrefs.json" in Application.persistentDataPath. The file is read lazily (again whenever the
 // persistent data path changes, as between tests) and written on every change and on Save(), so values
 // survive a restart of the program.
@@ -122,11 +123,6 @@ namespace UnityEngine
             Set(key, value);
         }
 
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, value);
-        }
-
         public static void SetString(string key, string value)
         {
             Set(key, value ?? string.Empty);
@@ -145,19 +141,6 @@ namespace UnityEngine
             }
         }
 
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            lock (s_Lock)
-            {
-                return key != null && Values.TryGetValue(key, out var value) && value is float f ? f : defaultValue;
-            }
-        }
-
         public static string GetString(string key)
         {
             return GetString(key, string.Empty);
@@ -168,34 +151,6 @@ namespace UnityEngine
             lock (s_Lock)
             {
                 return key != null && Values.TryGetValue(key, out var value) && value is string s ? s : defaultValue;
-            }
-        }
-
-        public static bool HasKey(string key)
-        {
-            lock (s_Lock)
-            {
-                return key != null && Values.ContainsKey(key);
-            }
-        }
-
-        public static void DeleteKey(string key)
-        {
-            lock (s_Lock)
-            {
-                if (key != null && Values.Remove(key))
-                {
-                    Write();
-                }
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            lock (s_Lock)
-            {
-                Values.Clear();
-                Write();
             }
         }
 

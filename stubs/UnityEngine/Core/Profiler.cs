@@ -9,15 +9,5 @@ namespace UnityEngine.Profiling
         {
             return GC.GetTotalMemory(false);
         }
-
-        public static long GetTotalReservedMemoryLong()
-        {
-            return GC.GetGCMemoryInfo().HeapSizeBytes;
-        }
-
-        public static long GetMonoUsedSizeLong()
-        {
-            return GC.GetTotalMemory(false);
-        }
     }
 }

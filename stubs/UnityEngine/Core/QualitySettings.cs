@@ -32,15 +32,9 @@ namespace UnityEngine
             }
         }
 
-        public static int vSyncCount { get; set; } = 1;
-
-        public static int antiAliasing { get; set; }
-
         internal static void Reset()
         {
             s_Level = DefaultLevel;
-            vSyncCount = 1;
-            antiAliasing = 0;
         }
     }
 }

@@ -1,25 +1,11 @@
 // Stand-in for UnityEngine.RectTransform (Unity engine): a Transform with a rectangle. Kept plain:
 // anchoredPosition is localPosition x/y (no layout pass moves it); the rect is sizeDelta (plus the parent's
-// size times the anchor spread when the anchors are apart) placed around the pivot; offsetMin/offsetMax and
-// SetSizeWithCurrentAnchors follow Unity's formulas; GetWorldCorners maps the rect through the hierarchy.
+// size times the anchor spread when the anchors are apart) placed around the pivot; offsetMin/offsetMax
+// follow Unity's formulas; GetWorldCorners maps the rect through the hierarchy.
 namespace UnityEngine
 {
     public sealed partial class RectTransform : Transform
     {
-        public enum Axis
-        {
-            Horizontal = 0,
-            Vertical = 1
-        }
-
-        public enum Edge
-        {
-            Left = 0,
-            Right = 1,
-            Top = 2,
-            Bottom = 3
-        }
-
         private Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
         private Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
         private Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
@@ -169,56 +155,6 @@ namespace UnityEngine
             {
                 fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
             }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            var parentSize = ParentSize;
-            int i = (int)axis;
-            var s = m_SizeDelta;
-            if (i == 0)
-            {
-                s.x = size - parentSize.x * (m_AnchorMax.x - m_AnchorMin.x);
-            }
-            else
-            {
-                s.y = size - parentSize.y * (m_AnchorMax.y - m_AnchorMin.y);
-            }
-            m_SizeDelta = s;
-        }
-
-        /// <summary>Anchors to one parent edge at an inset, with the given size along that axis.</summary>
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            int axis = (edge == Edge.Top || edge == Edge.Bottom) ? 1 : 0;
-            bool end = edge == Edge.Top || edge == Edge.Right;
-            float anchor = end ? 1f : 0f;
-            var min = m_AnchorMin;
-            var max = m_AnchorMax;
-            var s = m_SizeDelta;
-            var a = anchoredPosition;
-            if (axis == 0)
-            {
-                min.x = anchor;
-                max.x = anchor;
-                s.x = size;
-                a.x = end ? -inset - size * (1f - m_Pivot.x) : inset + size * m_Pivot.x;
-            }
-            else
-            {
-                min.y = anchor;
-                max.y = anchor;
-                s.y = size;
-                a.y = end ? -inset - size * (1f - m_Pivot.y) : inset + size * m_Pivot.y;
-            }
-            m_AnchorMin = min;
-            m_AnchorMax = max;
-            m_SizeDelta = s;
-            anchoredPosition = a;
-        }
-
-        public void ForceUpdateRectTransforms()
-        {
         }
 
         internal override void CopyLocalValuesFrom(Transform source)

@@ -26,11 +26,6 @@ namespace UnityEngine
             return Load(path, typeof(T)) as T;
         }
 
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
-        }
-
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (path == null)
@@ -53,64 +48,6 @@ namespace UnityEngine
                 s_Cache[key] = asset;
             }
             return asset;
-        }
-
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var result = new List<T>();
-            foreach (var asset in LoadAll(path, typeof(T)))
-            {
-                result.Add((T)asset);
-            }
-            return result.ToArray();
-        }
-
-        /// <summary>Every asset of the type in the folder at path (and below).</summary>
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            var result = new List<Object>();
-            path = (path ?? string.Empty).Replace('\\', '/').Trim('/');
-            var folder = Path.Combine(Root, path);
-            if (!Directory.Exists(folder))
-            {
-                return result.ToArray();
-            }
-            var seen = new HashSet<string>();
-            var files = Directory.GetFiles(folder, "*", SearchOption.AllDirectories);
-            Array.Sort(files, StringComparer.Ordinal);
-            foreach (var file in files)
-            {
-                var relative = Path.GetRelativePath(Root, file).Replace('\\', '/');
-                var withoutExtension = relative.Substring(0, relative.Length - Path.GetExtension(relative).Length);
-                if (!seen.Add(withoutExtension))
-                {
-                    continue;
-                }
-                var asset = Load(withoutExtension, systemTypeInstance);
-                if (asset != null)
-                {
-                    result.Add(asset);
-                }
-            }
-            return result.ToArray();
-        }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
-            foreach (var pair in new List<KeyValuePair<(string, Type), Object>>(s_Cache))
-            {
-                if (ReferenceEquals(pair.Value, assetToUnload))
-                {
-                    s_Cache.Remove(pair.Key);
-                }
-            }
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            var operation = new AsyncOperation();
-            operation.Complete();
-            return operation;
         }
 
         private static Object LoadUncached(string path, Type type)

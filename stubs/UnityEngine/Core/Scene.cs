@@ -1,7 +1,5 @@
 // Stand-in for UnityEngine.SceneManagement.Scene (Unity engine): a handle to a scene known to the
-// SceneManager stand-in: name, path "Assets/Scenes/<name>.unity", build index, whether it is loaded and
-// valid, and its root GameObjects.
-using System.Collections.Generic;
+// SceneManager stand-in: name, path "Assets/Scenes/<name>.unity" and whether it is loaded.
 
 namespace UnityEngine.SceneManagement
 {
@@ -34,63 +32,9 @@ namespace UnityEngine.SceneManagement
             get { return Data != null ? Data.Path : null; }
         }
 
-        public int buildIndex
-        {
-            get { return Data != null && Data.IsValid ? Data.BuildIndex : -1; }
-        }
-
         public bool isLoaded
         {
             get { return Data != null && Data.IsValid && Data.IsLoaded; }
-        }
-
-        public bool isDirty
-        {
-            get { return false; }
-        }
-
-        public int rootCount
-        {
-            get { return Data != null && Data.IsValid ? Data.Roots.Count : 0; }
-        }
-
-        public bool IsValid()
-        {
-            return Data != null && Data.IsValid;
-        }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            var list = new List<GameObject>();
-            GetRootGameObjects(list);
-            return list.ToArray();
-        }
-
-        public void GetRootGameObjects(List<GameObject> rootGameObjects)
-        {
-            rootGameObjects.Clear();
-            var data = Data;
-            if (data == null || !data.IsValid)
-            {
-                return;
-            }
-            foreach (var go in data.Roots)
-            {
-                if (go.IsAlive)
-                {
-                    rootGameObjects.Add(go);
-                }
-            }
-        }
-
-        public static bool operator ==(Scene lhs, Scene rhs)
-        {
-            return lhs.m_Handle == rhs.m_Handle;
-        }
-
-        public static bool operator !=(Scene lhs, Scene rhs)
-        {
-            return lhs.m_Handle != rhs.m_Handle;
         }
 
         public override bool Equals(object other)

@@ -19,7 +19,6 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         internal const string MainSceneName = "main";
-        private const string DontDestroyOnLoadName = "DontDestroyOnLoad";
         private const float LoadStep = 0.3f;
 
         /// <summary>Everything known about a scene, by handle.</summary>
@@ -28,7 +27,6 @@ namespace UnityEngine.SceneManagement
             public int Handle;
             public string Name;
             public string Path;
-            public int BuildIndex;
             public bool IsLoaded;
             public bool IsValid;
             public bool Unloading;
@@ -46,11 +44,9 @@ namespace UnityEngine.SceneManagement
         private static readonly Dictionary<int, SceneData> s_Scenes = new Dictionary<int, SceneData>();
         private static readonly List<SceneData> s_Loaded = new List<SceneData>();
         private static readonly List<Operation> s_Operations = new List<Operation>();
-        private static readonly Dictionary<string, int> s_BuildIndices = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
         private static int s_NextHandle;
         private static SceneData s_Active;
         private static SceneData s_Building;
-        private static SceneData s_DontDestroyOnLoad;
         private static readonly List<GameObject> s_Deferred = new List<GameObject>();
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
@@ -64,39 +60,9 @@ namespace UnityEngine.SceneManagement
 
         // ---- queries -----------------------------------------------------------------------------
 
-        public static int sceneCount
-        {
-            get { return s_Loaded.Count; }
-        }
-
-        public static int loadedSceneCount
-        {
-            get
-            {
-                int count = 0;
-                foreach (var data in s_Loaded)
-                {
-                    if (data.IsLoaded)
-                    {
-                        count++;
-                    }
-                }
-                return count;
-            }
-        }
-
         public static Scene GetActiveScene()
         {
             return new Scene(s_Active != null ? s_Active.Handle : 0);
-        }
-
-        public static Scene GetSceneAt(int index)
-        {
-            if (index < 0 || index >= s_Loaded.Count)
-            {
-                throw new ArgumentException("Invalid scene index " + index);
-            }
-            return new Scene(s_Loaded[index].Handle);
         }
 
         /// <summary>A loaded (or loading) scene by name or path; an invalid Scene when there is none.</summary>
@@ -125,18 +91,6 @@ namespace UnityEngine.SceneManagement
             return new Scene(0);
         }
 
-        public static Scene GetSceneByBuildIndex(int buildIndex)
-        {
-            foreach (var data in s_Loaded)
-            {
-                if (data.BuildIndex == buildIndex)
-                {
-                    return new Scene(data.Handle);
-                }
-            }
-            return new Scene(0);
-        }
-
         // ---- active scene ------------------------------------------------------------------------
 
         public static bool SetActiveScene(Scene scene)
@@ -146,7 +100,7 @@ namespace UnityEngine.SceneManagement
             {
                 throw new ArgumentException("SceneManager.SetActiveScene failed; invalid scene");
             }
-            if (!data.IsLoaded || data == s_DontDestroyOnLoad)
+            if (!data.IsLoaded)
             {
                 return false;
             }
@@ -161,11 +115,6 @@ namespace UnityEngine.SceneManagement
         }
 
         // ---- load / unload -----------------------------------------------------------------------
-
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            return LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        }
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
@@ -182,34 +131,16 @@ namespace UnityEngine.SceneManagement
             return operation.Handle;
         }
 
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            foreach (var pair in s_BuildIndices)
-            {
-                if (pair.Value == sceneBuildIndex)
-                {
-                    return LoadSceneAsync(pair.Key, mode);
-                }
-            }
-            Debug.LogError("Cannot load scene: Invalid scene name (empty string) and invalid build index " + sceneBuildIndex);
-            return null;
-        }
-
         /// <summary>Unloads a loaded scene by name or path; null when there is no such scene or it is the last one.</summary>
         public static AsyncOperation UnloadSceneAsync(string sceneName)
         {
             return UnloadSceneAsync(GetSceneByName(sceneName));
         }
 
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex)
-        {
-            return UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
-        }
-
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
             var data = Get(scene.handle);
-            if (data == null || !data.IsValid || !data.IsLoaded || data.Unloading || data == s_DontDestroyOnLoad)
+            if (data == null || !data.IsValid || !data.IsLoaded || data.Unloading)
             {
                 Debug.LogError("Scene to unload is invalid");
                 return null;
@@ -231,39 +162,6 @@ namespace UnityEngine.SceneManagement
             var operation = new Operation { Handle = new AsyncOperation(), Scene = data, Load = false };
             s_Operations.Add(operation);
             return operation.Handle;
-        }
-
-        public static void MoveGameObjectToScene(GameObject go, Scene scene)
-        {
-            var data = Get(scene.handle);
-            if (go == null || data == null || !data.IsValid || !data.IsLoaded)
-            {
-                throw new ArgumentException("Invalid GameObject or scene");
-            }
-            if (go.transform.parent != null)
-            {
-                throw new ArgumentException("Gameobject is not a root in a scene");
-            }
-            RemoveRoot(go);
-            go.m_SceneHandle = data.Handle;
-            AddRoot(go);
-        }
-
-        internal static void MoveToDontDestroyOnLoad(GameObject root)
-        {
-            if (s_DontDestroyOnLoad == null)
-            {
-                s_DontDestroyOnLoad = NewScene(DontDestroyOnLoadName);
-                s_DontDestroyOnLoad.IsLoaded = true;
-                s_DontDestroyOnLoad.BuildIndex = -1;
-            }
-            if (root.RootSceneHandle == 0)
-            {
-                return;
-            }
-            RemoveRoot(root);
-            root.m_SceneHandle = s_DontDestroyOnLoad.Handle;
-            AddRoot(root);
         }
 
         /// <summary>One frame of the pending operations, one at a time in order, as Unity queues them.</summary>
@@ -345,7 +243,6 @@ namespace UnityEngine.SceneManagement
             {
                 var previous = s_Active ?? previousActive;
                 s_Active = data;
-                Time.MarkLevelLoad();
                 RaiseActiveSceneChanged(previous, data);
             }
             operation.Handle.Complete();
@@ -506,17 +403,11 @@ namespace UnityEngine.SceneManagement
 
         private static SceneData NewScene(string name)
         {
-            if (!s_BuildIndices.TryGetValue(name, out int buildIndex))
-            {
-                buildIndex = s_BuildIndices.Count;
-                s_BuildIndices[name] = buildIndex;
-            }
             var data = new SceneData
             {
                 Handle = ++s_NextHandle,
                 Name = name,
                 Path = "Assets/Scenes/" + name + ".unity",
-                BuildIndex = buildIndex,
                 IsValid = true
             };
             s_Scenes[data.Handle] = data;
@@ -544,11 +435,9 @@ namespace UnityEngine.SceneManagement
             s_Scenes.Clear();
             s_Loaded.Clear();
             s_Operations.Clear();
-            s_BuildIndices.Clear();
             s_AssetRoots.Clear();
             s_Building = null;
             s_Deferred.Clear();
-            s_DontDestroyOnLoad = null;
             sceneLoaded = null;
             sceneUnloaded = null;
             activeSceneChanged = null;

@@ -44,11 +44,6 @@ namespace UnityEngine
             set { s_FullScreen = value; }
         }
 
-        public static float dpi
-        {
-            get { return 96f; }
-        }
-
         /// <summary>The display's mode when windowed; the game's resolution when full screen.</summary>
         public static Resolution currentResolution
         {
@@ -86,8 +81,6 @@ namespace UnityEngine
             get { return new Rect(0f, 0f, s_Width, s_Height); }
         }
 
-        public static int sleepTimeout { get; set; } = -2;
-
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             s_Width = width;
@@ -95,17 +88,11 @@ namespace UnityEngine
             s_FullScreen = fullscreen;
         }
 
-        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
-        {
-            SetResolution(width, height, fullscreen);
-        }
-
         internal static void Reset()
         {
             s_Width = DisplayWidth;
             s_Height = DisplayHeight;
             s_FullScreen = true;
-            sleepTimeout = -2;
         }
     }
 }

@@ -57,9 +57,5 @@ namespace UnityEngine
                 Messages.Send(so, "OnEnable");
             }
         }
-
-        public void SetDirty()
-        {
-        }
     }
 }

@@ -12,9 +12,9 @@ namespace UnityEngine
     {
         internal Transform m_Parent;
         internal readonly List<Transform> m_Children = new List<Transform>();
-        internal Vector3 m_LocalPosition = TransformMath.V(0f, 0f, 0f);
-        internal Quaternion m_LocalRotation = TransformMath.Identity;
-        internal Vector3 m_LocalScale = TransformMath.V(1f, 1f, 1f);
+        internal Vector3 m_LocalPosition = new Vector3(0f, 0f, 0f);
+        internal Quaternion m_LocalRotation = Quaternion.identity;
+        internal Vector3 m_LocalScale = new Vector3(1f, 1f, 1f);
 
         protected Transform()
         {
@@ -31,19 +31,13 @@ namespace UnityEngine
         public Quaternion localRotation
         {
             get { return m_LocalRotation; }
-            set { m_LocalRotation = TransformMath.Normalize(value); }
+            set { m_LocalRotation = Quaternion.Normalize(value); }
         }
 
         public Vector3 localScale
         {
             get { return m_LocalScale; }
             set { m_LocalScale = value; }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return TransformMath.ToEuler(m_LocalRotation); }
-            set { m_LocalRotation = TransformMath.FromEuler(value); }
         }
 
         // ---- world values ------------------------------------------------------------------------
@@ -56,11 +50,11 @@ namespace UnityEngine
 
         public Quaternion rotation
         {
-            get { return m_Parent == null ? m_LocalRotation : TransformMath.Normalize(TransformMath.Mul(m_Parent.rotation, m_LocalRotation)); }
+            get { return m_Parent == null ? m_LocalRotation : Quaternion.Normalize(m_Parent.rotation * m_LocalRotation); }
             set
             {
-                var q = TransformMath.Normalize(value);
-                m_LocalRotation = m_Parent == null ? q : TransformMath.Normalize(TransformMath.Mul(TransformMath.Inverse(m_Parent.rotation), q));
+                var q = Quaternion.Normalize(value);
+                m_LocalRotation = m_Parent == null ? q : Quaternion.Normalize(Quaternion.Inverse(m_Parent.rotation) * q);
             }
         }
 
@@ -73,101 +67,43 @@ namespace UnityEngine
         /// <summary>World scale, the product of the local scales up the chain (like Unity, ignoring skew).</summary>
         public Vector3 lossyScale
         {
-            get { return m_Parent == null ? m_LocalScale : TransformMath.Scale(m_Parent.lossyScale, m_LocalScale); }
+            get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
         }
 
         public Vector3 right
         {
-            get { return TransformMath.Rotate(rotation, TransformMath.V(1f, 0f, 0f)); }
-            set { rotation = FromToRotation(TransformMath.V(1f, 0f, 0f), value); }
+            get { return rotation * new Vector3(1f, 0f, 0f); }
+            set { rotation = Quaternion.FromToRotation(new Vector3(1f, 0f, 0f), value); }
         }
 
         public Vector3 up
         {
-            get { return TransformMath.Rotate(rotation, TransformMath.V(0f, 1f, 0f)); }
-            set { rotation = FromToRotation(TransformMath.V(0f, 1f, 0f), value); }
+            get { return rotation * new Vector3(0f, 1f, 0f); }
+            set { rotation = Quaternion.FromToRotation(new Vector3(0f, 1f, 0f), value); }
         }
 
         public Vector3 forward
         {
-            get { return TransformMath.Rotate(rotation, TransformMath.V(0f, 0f, 1f)); }
-            set { rotation = TransformMath.LookRotation(value, TransformMath.V(0f, 1f, 0f)); }
-        }
-
-        private static Quaternion FromToRotation(Vector3 from, Vector3 to)
-        {
-            double fl = Math.Sqrt(from.x * from.x + from.y * from.y + from.z * from.z);
-            double tl = Math.Sqrt(to.x * to.x + to.y * to.y + to.z * to.z);
-            if (fl < 1e-9 || tl < 1e-9)
-            {
-                return TransformMath.Identity;
-            }
-            double fx = from.x / fl, fy = from.y / fl, fz = from.z / fl;
-            double tx = to.x / tl, ty = to.y / tl, tz = to.z / tl;
-            double d = fx * tx + fy * ty + fz * tz;
-            if (d < -0.999999)
-            {
-                // opposite: rotate 180 degrees about any perpendicular axis
-                double ax = 0, ay = -fz, az = fy;
-                if (ay * ay + az * az < 1e-9)
-                {
-                    ax = fz; ay = 0; az = -fx;
-                }
-                double al = Math.Sqrt(ax * ax + ay * ay + az * az);
-                return TransformMath.Q((float)(ax / al), (float)(ay / al), (float)(az / al), 0f);
-            }
-            double cx = fy * tz - fz * ty, cy = fz * tx - fx * tz, cz = fx * ty - fy * tx;
-            return TransformMath.Normalize(TransformMath.Q((float)cx, (float)cy, (float)cz, (float)(1 + d)));
+            get { return rotation * new Vector3(0f, 0f, 1f); }
+            set { rotation = Quaternion.LookRotation(value, new Vector3(0f, 1f, 0f)); }
         }
 
         public Vector3 TransformPoint(Vector3 position)
         {
-            var p = TransformMath.Add(TransformMath.Rotate(m_LocalRotation, TransformMath.Scale(m_LocalScale, position)), m_LocalPosition);
+            var p = m_LocalRotation * Vector3.Scale(m_LocalScale, position) + m_LocalPosition;
             return m_Parent == null ? p : m_Parent.TransformPoint(p);
-        }
-
-        public Vector3 TransformPoint(float x, float y, float z)
-        {
-            return TransformPoint(TransformMath.V(x, y, z));
         }
 
         public Vector3 InverseTransformPoint(Vector3 position)
         {
             var local = m_Parent == null ? position : m_Parent.InverseTransformPoint(position);
-            var unrotated = TransformMath.Rotate(TransformMath.Inverse(m_LocalRotation), TransformMath.Sub(local, m_LocalPosition));
+            var unrotated = Quaternion.Inverse(m_LocalRotation) * (local - m_LocalPosition);
             return TransformMath.InverseScale(unrotated, m_LocalScale);
-        }
-
-        public Vector3 InverseTransformPoint(float x, float y, float z)
-        {
-            return InverseTransformPoint(TransformMath.V(x, y, z));
         }
 
         public Vector3 TransformDirection(Vector3 direction)
         {
-            return TransformMath.Rotate(rotation, direction);
-        }
-
-        public Vector3 TransformDirection(float x, float y, float z)
-        {
-            return TransformDirection(TransformMath.V(x, y, z));
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return TransformMath.Rotate(TransformMath.Inverse(rotation), direction);
-        }
-
-        public Vector3 TransformVector(Vector3 vector)
-        {
-            var v = TransformMath.Rotate(m_LocalRotation, TransformMath.Scale(m_LocalScale, vector));
-            return m_Parent == null ? v : m_Parent.TransformVector(v);
-        }
-
-        public Vector3 InverseTransformVector(Vector3 vector)
-        {
-            var local = m_Parent == null ? vector : m_Parent.InverseTransformVector(vector);
-            return TransformMath.InverseScale(TransformMath.Rotate(TransformMath.Inverse(m_LocalRotation), local), m_LocalScale);
+            return rotation * direction;
         }
 
         public Matrix4x4 localToWorldMatrix
@@ -175,54 +111,15 @@ namespace UnityEngine
             get { return Matrix4x4.TRS(position, rotation, lossyScale); }
         }
 
-        public Matrix4x4 worldToLocalMatrix
-        {
-            get { return localToWorldMatrix.inverse; }
-        }
-
         /// <summary>Moves by translation in local axes (Space.Self), i.e. position += TransformDirection(translation).</summary>
         public void Translate(Vector3 translation)
         {
-            position = TransformMath.Add(position, TransformDirection(translation));
+            position = position + TransformDirection(translation);
         }
 
         public void Translate(float x, float y, float z)
         {
-            Translate(TransformMath.V(x, y, z));
-        }
-
-        /// <summary>Rotates by Euler angles about the local axes (Space.Self).</summary>
-        public void Rotate(Vector3 eulers)
-        {
-            m_LocalRotation = TransformMath.Normalize(TransformMath.Mul(m_LocalRotation, TransformMath.FromEuler(eulers)));
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle)
-        {
-            Rotate(TransformMath.V(xAngle, yAngle, zAngle));
-        }
-
-        public void LookAt(Transform target)
-        {
-            if (target != null)
-            {
-                LookAt(target.position);
-            }
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            var direction = TransformMath.Sub(worldPosition, position);
-            if (direction.x != 0f || direction.y != 0f || direction.z != 0f)
-            {
-                rotation = TransformMath.LookRotation(direction, TransformMath.V(0f, 1f, 0f));
-            }
-        }
-
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-        {
-            this.position = position;
-            this.rotation = rotation;
+            Translate(new Vector3(x, y, z));
         }
 
         // ---- hierarchy ---------------------------------------------------------------------------
@@ -310,7 +207,7 @@ namespace UnityEngine
             {
                 position = worldPosition;
                 rotation = worldRotation;
-                var parentScale = parent != null ? parent.lossyScale : TransformMath.V(1f, 1f, 1f);
+                var parentScale = parent != null ? parent.lossyScale : new Vector3(1f, 1f, 1f);
                 m_LocalScale = TransformMath.InverseScale(worldScale, parentScale);
             }
 
@@ -330,14 +227,6 @@ namespace UnityEngine
                 }
             }
             return false;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (var child in m_Children.ToArray())
-            {
-                child.SetParent(null, true);
-            }
         }
 
         /// <summary>Finds a descendant by name or by a path of names separated by '/'.</summary>

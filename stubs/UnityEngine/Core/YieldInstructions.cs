@@ -1,6 +1,5 @@
 // Stand-ins for Unity's yield instructions (Unity engine): YieldInstruction, WaitForSeconds,
-// WaitForEndOfFrame, WaitForFixedUpdate, CustomYieldInstruction, WaitWhile, WaitUntil and
-// WaitForSecondsRealtime. They carry no state of their own: the coroutine scheduler (Coroutines) works out
+// WaitForEndOfFrame, WaitForFixedUpdate, CustomYieldInstruction and WaitWhile. They carry no state of their own: the coroutine scheduler (Coroutines) works out
 // each wait when it is yielded, so one instance can be yielded again and again (GameKit caches them).
 // Deviation: CustomYieldInstruction derives from YieldInstruction here (Unity's doesn't) so that
 // DOTween's WaitForCompletion() can return one as a YieldInstruction.
@@ -66,56 +65,6 @@ namespace UnityEngine
         public override bool keepWaiting
         {
             get { return m_Predicate(); }
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            m_Predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !m_Predicate(); }
-        }
-    }
-
-    /// <summary>Waits unscaled seconds (Time.unscaledTime, which advances with the player loop).</summary>
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private float m_WaitUntil = -1f;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            waitTime = time;
-        }
-
-        public float waitTime { get; set; }
-
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_WaitUntil < 0f)
-                {
-                    m_WaitUntil = Time.unscaledTime + waitTime;
-                }
-                bool wait = Time.unscaledTime < m_WaitUntil - 1e-5f;
-                if (!wait)
-                {
-                    m_WaitUntil = -1f;
-                }
-                return wait;
-            }
-        }
-
-        public override void Reset()
-        {
-            m_WaitUntil = -1f;
         }
     }
 }

@@ -67,18 +67,6 @@ namespace UnityEngine
             Encapsulate(bounds.m_Center + bounds.m_Extents);
         }
 
-        // Grows the size by 'amount' along every axis (half of it on each side).
-        public void Expand(float amount)
-        {
-            amount *= 0.5f;
-            m_Extents += new Vector3(amount, amount, amount);
-        }
-
-        public void Expand(Vector3 amount)
-        {
-            m_Extents += amount * 0.5f;
-        }
-
         public bool Contains(Vector3 point)
         {
             Vector3 lo = min;
@@ -100,77 +88,6 @@ namespace UnityEngine
                 && lo.z <= otherHi.z && hi.z >= otherLo.z;
         }
 
-        // The point of the box nearest to 'point' (the point itself when it is inside).
-        public Vector3 ClosestPoint(Vector3 point)
-        {
-            Vector3 lo = min;
-            Vector3 hi = max;
-            return new Vector3(
-                Mathf.Clamp(point.x, lo.x, hi.x),
-                Mathf.Clamp(point.y, lo.y, hi.y),
-                Mathf.Clamp(point.z, lo.z, hi.z));
-        }
-
-        public float SqrDistance(Vector3 point)
-        {
-            return (ClosestPoint(point) - point).sqrMagnitude;
-        }
-
-        public bool IntersectRay(Ray ray)
-        {
-            return IntersectRay(ray, out _);
-        }
-
-        // Slab test. 'distance' is how far along the ray it enters the box (negative when the
-        // origin is inside the box, as the entry point lies behind it).
-        public bool IntersectRay(Ray ray, out float distance)
-        {
-            Vector3 lo = min;
-            Vector3 hi = max;
-            Vector3 origin = ray.origin;
-            Vector3 dir = ray.direction;
-            double tNear = double.NegativeInfinity;
-            double tFar = double.PositiveInfinity;
-            for (int axis = 0; axis < 3; axis++)
-            {
-                double o = origin[axis];
-                double d = dir[axis];
-                if (Math.Abs(d) < 1e-12)
-                {
-                    if (o < lo[axis] || o > hi[axis])
-                    {
-                        distance = 0f;
-                        return false;
-                    }
-                    continue;
-                }
-                double t1 = (lo[axis] - o) / d;
-                double t2 = (hi[axis] - o) / d;
-                if (t1 > t2)
-                {
-                    double swap = t1;
-                    t1 = t2;
-                    t2 = swap;
-                }
-                tNear = Math.Max(tNear, t1);
-                tFar = Math.Min(tFar, t2);
-                if (tNear > tFar || tFar < 0.0)
-                {
-                    distance = 0f;
-                    return false;
-                }
-            }
-            distance = double.IsNegativeInfinity(tNear) ? 0f : (float)tNear;
-            return true;
-        }
-
-        public static bool operator ==(Bounds lhs, Bounds rhs)
-        {
-            return lhs.m_Center == rhs.m_Center && lhs.m_Extents == rhs.m_Extents;
-        }
-
-        public static bool operator !=(Bounds lhs, Bounds rhs) => !(lhs == rhs);
-
         public override bool Equals(object other)
         {
             return other is Bounds b && Equals(b);
@@ -187,8 +104,6 @@ namespace UnityEngine
         }
 
         public override string ToString() => ToString(null, null);
-
-        public string ToString(string format) => ToString(format, null);
 
         public string ToString(string format, IFormatProvider formatProvider)
         {

@@ -9,8 +9,6 @@ namespace UnityEngine
     [JsonObject(MemberSerialization.Fields)]
     public struct Quaternion : IEquatable<Quaternion>, IFormattable
     {
-        public const float kEpsilon = 0.000001f;
-
         public float x;
         public float y;
         public float z;
@@ -24,41 +22,7 @@ namespace UnityEngine
             this.w = w;
         }
 
-        public float this[int index]
-        {
-            get
-            {
-                switch (index)
-                {
-                    case 0: return x;
-                    case 1: return y;
-                    case 2: return z;
-                    case 3: return w;
-                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-                }
-            }
-            set
-            {
-                switch (index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    case 3: w = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-                }
-            }
-        }
-
         public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
-
-        public void Set(float newX, float newY, float newZ, float newW)
-        {
-            x = newX;
-            y = newY;
-            z = newZ;
-            w = newW;
-        }
 
         // ---- Euler angles ------------------------------------------------------------------
 
@@ -146,88 +110,65 @@ namespace UnityEngine
 
         // ---- Construction ------------------------------------------------------------------
 
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
-        {
-            Vector3 n = axis.normalized;
-            if (n.sqrMagnitude < Vector3.kEpsilon)
-            {
-                return identity;
-            }
-            double half = angle * Math.PI / 360.0;
-            double s = Math.Sin(half);
-            return new Quaternion((float)(n.x * s), (float)(n.y * s), (float)(n.z * s), (float)Math.Cos(half));
-        }
-
-        public void ToAngleAxis(out float angle, out Vector3 axis)
-        {
-            Quaternion q = Normalize(this);
-            double w = Math.Max(-1.0, Math.Min(1.0, q.w));
-            angle = (float)(2.0 * Math.Acos(w) * 180.0 / Math.PI);
-            double s = Math.Sqrt(1.0 - w * w);
-            if (s < 1e-6)
-            {
-                axis = Vector3.right;
-            }
-            else
-            {
-                axis = new Vector3((float)(q.x / s), (float)(q.y / s), (float)(q.z / s));
-            }
-        }
-
         public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
         {
-            Vector3 from = fromDirection.normalized;
-            Vector3 to = toDirection.normalized;
-            float dot = Vector3.Dot(from, to);
-            if (dot >= 1f - kEpsilon)
+            double fl = Math.Sqrt(fromDirection.x * fromDirection.x + fromDirection.y * fromDirection.y + fromDirection.z * fromDirection.z);
+            double tl = Math.Sqrt(toDirection.x * toDirection.x + toDirection.y * toDirection.y + toDirection.z * toDirection.z);
+            if (fl < 1e-9 || tl < 1e-9)
             {
                 return identity;
             }
-            if (dot <= -1f + kEpsilon)
+            double fx = fromDirection.x / fl, fy = fromDirection.y / fl, fz = fromDirection.z / fl;
+            double tx = toDirection.x / tl, ty = toDirection.y / tl, tz = toDirection.z / tl;
+            double d = fx * tx + fy * ty + fz * tz;
+            if (d < -0.999999)
             {
-                // Opposite directions: half a turn about any axis perpendicular to 'from'.
-                Vector3 axis = Vector3.Cross(Vector3.right, from);
-                if (axis.sqrMagnitude < 1e-6f)
+                // opposite: rotate 180 degrees about any perpendicular axis
+                double ax = 0, ay = -fz, az = fy;
+                if (ay * ay + az * az < 1e-9)
                 {
-                    axis = Vector3.Cross(Vector3.up, from);
+                    ax = fz; ay = 0; az = -fx;
                 }
-                return AngleAxis(180f, axis);
+                double al = Math.Sqrt(ax * ax + ay * ay + az * az);
+                return new Quaternion((float)(ax / al), (float)(ay / al), (float)(az / al), 0f);
             }
-            Vector3 c = Vector3.Cross(from, to);
-            return Normalize(new Quaternion(c.x, c.y, c.z, 1f + dot));
-        }
-
-        public static Quaternion LookRotation(Vector3 forward)
-        {
-            return LookRotation(forward, Vector3.up);
+            double cx = fy * tz - fz * ty, cy = fz * tx - fx * tz, cz = fx * ty - fy * tx;
+            return Normalize(new Quaternion((float)cx, (float)cy, (float)cz, (float)(1 + d)));
         }
 
         // Rotation whose local Z axis points along forward and whose Y axis is as close to upwards as possible.
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
-            Vector3 f = forward.normalized;
-            if (f.sqrMagnitude < Vector3.kEpsilon)
+            double fl = Math.Sqrt(forward.x * forward.x + forward.y * forward.y + forward.z * forward.z);
+            if (fl < 1e-9)
             {
                 return identity;
             }
-            Vector3 r = Vector3.Cross(upwards, f);
-            if (r.sqrMagnitude < 1e-12f)
+            double fx = forward.x / fl, fy = forward.y / fl, fz = forward.z / fl;
+            // right = upwards x forward
+            double rx = upwards.y * fz - upwards.z * fy, ry = upwards.z * fx - upwards.x * fz, rz = upwards.x * fy - upwards.y * fx;
+            double rl = Math.Sqrt(rx * rx + ry * ry + rz * rz);
+            if (rl < 1e-9)
             {
-                // 'upwards' is parallel to forward: any perpendicular will do.
-                r = Vector3.Cross(Math.Abs(f.y) < 0.9f ? Vector3.up : Vector3.right, f);
+                // forward parallel to upwards: pick any perpendicular right
+                rx = 1; ry = 0; rz = 0;
+                if (Math.Abs(fx) > 0.9)
+                {
+                    rx = 0; ry = 0; rz = 1;
+                }
+                double d = rx * fx + ry * fy + rz * fz;
+                rx -= d * fx; ry -= d * fy; rz -= d * fz;
+                rl = Math.Sqrt(rx * rx + ry * ry + rz * rz);
             }
-            r = r.normalized;
-            Vector3 u = Vector3.Cross(f, r);
-            return FromBasis(r, u, f);
+            rx /= rl; ry /= rl; rz /= rl;
+            // up' = forward x right
+            double ux = fy * rz - fz * ry, uy = fz * rx - fx * rz, uz = fx * ry - fy * rx;
+            // matrix columns: right, up, forward
+            return FromRotationMatrix(rx, ux, fx, ry, uy, fy, rz, uz, fz);
         }
 
-        // Quaternion of the rotation matrix whose columns are the given orthonormal axes.
-        internal static Quaternion FromBasis(Vector3 xAxis, Vector3 yAxis, Vector3 zAxis)
-        {
-            return FromRotationMatrix(xAxis.x, yAxis.x, zAxis.x, xAxis.y, yAxis.y, zAxis.y, xAxis.z, yAxis.z, zAxis.z);
-        }
-
-        internal static Quaternion FromRotationMatrix(double m00, double m01, double m02, double m10, double m11, double m12, double m20, double m21, double m22)
+        // Quaternion of a rotation matrix (row by row).
+        private static Quaternion FromRotationMatrix(double m00, double m01, double m02, double m10, double m11, double m12, double m20, double m21, double m22)
         {
             double trace = m00 + m11 + m22;
             double qx, qy, qz, qw;
@@ -268,105 +209,24 @@ namespace UnityEngine
 
         // ---- Operations --------------------------------------------------------------------
 
-        public static float Dot(Quaternion a, Quaternion b)
-        {
-            return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-        }
-
         public static Quaternion Inverse(Quaternion rotation)
         {
-            float norm = Dot(rotation, rotation);
-            if (norm <= 0f)
+            float n = rotation.x * rotation.x + rotation.y * rotation.y + rotation.z * rotation.z + rotation.w * rotation.w;
+            if (n < 1e-12f)
             {
-                return rotation;
+                return identity;
             }
-            float inv = 1f / norm;
-            return new Quaternion(-rotation.x * inv, -rotation.y * inv, -rotation.z * inv, rotation.w * inv);
+            return new Quaternion(-rotation.x / n, -rotation.y / n, -rotation.z / n, rotation.w / n);
         }
 
         public static Quaternion Normalize(Quaternion q)
         {
-            float mag = (float)Math.Sqrt(Dot(q, q));
-            if (mag < Mathf.Epsilon)
+            double n = Math.Sqrt((double)q.x * q.x + (double)q.y * q.y + (double)q.z * q.z + (double)q.w * q.w);
+            if (n < 1e-12)
             {
                 return identity;
             }
-            return new Quaternion(q.x / mag, q.y / mag, q.z / mag, q.w / mag);
-        }
-
-        public void Normalize()
-        {
-            this = Normalize(this);
-        }
-
-        public Quaternion normalized => Normalize(this);
-
-        // Angle in degrees between two rotations.
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            return IsEqualUsingDot(dot) ? 0f : (float)(Math.Acos(dot) * 2.0 * 180.0 / Math.PI);
-        }
-
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-        {
-            return LerpUnclamped(a, b, Mathf.Clamp01(t));
-        }
-
-        // Component-wise blend along the shorter arc, normalized afterwards.
-        public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
-        {
-            if (Dot(a, b) < 0f)
-            {
-                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-            }
-            Quaternion r = new Quaternion(
-                a.x + (b.x - a.x) * t,
-                a.y + (b.y - a.y) * t,
-                a.z + (b.z - a.z) * t,
-                a.w + (b.w - a.w) * t);
-            return Normalize(r);
-        }
-
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-        {
-            return SlerpUnclamped(a, b, Mathf.Clamp01(t));
-        }
-
-        // Constant-speed interpolation along the shorter arc.
-        public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-        {
-            a = Normalize(a);
-            b = Normalize(b);
-            double dot = Dot(a, b);
-            if (dot < 0.0)
-            {
-                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-                dot = -dot;
-            }
-            if (dot > 0.9995)
-            {
-                return LerpUnclamped(a, b, t);
-            }
-            double theta = Math.Acos(Math.Min(dot, 1.0));
-            double sinTheta = Math.Sin(theta);
-            double wa = Math.Sin((1.0 - t) * theta) / sinTheta;
-            double wb = Math.Sin(t * theta) / sinTheta;
-            return new Quaternion(
-                (float)(a.x * wa + b.x * wb),
-                (float)(a.y * wa + b.y * wb),
-                (float)(a.z * wa + b.z * wb),
-                (float)(a.w * wa + b.w * wb));
-        }
-
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            float angle = Angle(from, to);
-            if (angle == 0f)
-            {
-                return to;
-            }
-            return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
+            return new Quaternion((float)(q.x / n), (float)(q.y / n), (float)(q.z / n), (float)(q.w / n));
         }
 
         // Combined rotation: first rhs, then lhs.
@@ -401,19 +261,6 @@ namespace UnityEngine
                 (xz - wy) * point.x + (yz + wx) * point.y + (1f - (xx + yy)) * point.z);
         }
 
-        private static bool IsEqualUsingDot(float dot)
-        {
-            return dot > 1f - kEpsilon;
-        }
-
-        // Unity treats two rotations as equal when they are (almost) the same orientation.
-        public static bool operator ==(Quaternion lhs, Quaternion rhs)
-        {
-            return IsEqualUsingDot(Dot(lhs, rhs));
-        }
-
-        public static bool operator !=(Quaternion lhs, Quaternion rhs) => !(lhs == rhs);
-
         public override bool Equals(object other)
         {
             return other is Quaternion q && Equals(q);
@@ -430,8 +277,6 @@ namespace UnityEngine
         }
 
         public override string ToString() => ToString(null, null);
-
-        public string ToString(string format) => ToString(format, null);
 
         public string ToString(string format, IFormatProvider formatProvider)
         {

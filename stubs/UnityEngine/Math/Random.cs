@@ -1,7 +1,5 @@
 // Stand-in for UnityEngine.Random (Unity engine): the engine's global random source, backed by
 // System.Random. Range(int, int) excludes max; Range(float, float) and value include both ends.
-using System;
-
 namespace UnityEngine
 {
     public static class Random
@@ -41,17 +39,6 @@ namespace UnityEngine
                 return (int)(minInclusive - generator.NextInt64(span));
             }
             return minInclusive;
-        }
-
-        // Uniform point inside the unit circle.
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                double angle = generator.NextDouble() * 2.0 * Math.PI;
-                double radius = Math.Sqrt(generator.NextDouble());
-                return new Vector2((float)(Math.Cos(angle) * radius), (float)(Math.Sin(angle) * radius));
-            }
         }
     }
 }

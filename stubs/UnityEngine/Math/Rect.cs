@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Rect (Unity engine): an axis-aligned 2D rectangle stored as
 // (x, y, width, height); xMin/yMin setters move that edge and keep the opposite one; a negative
-// width or height is kept as is (Contains/Overlaps only accept it with allowInverse).
+// width or height is kept as is.
 using System;
 using System.Globalization;
 using Newtonsoft.Json;
@@ -31,27 +31,9 @@ namespace UnityEngine
             m_Height = size.y;
         }
 
-        public Rect(Rect source)
-        {
-            m_XMin = source.m_XMin;
-            m_YMin = source.m_YMin;
-            m_Width = source.m_Width;
-            m_Height = source.m_Height;
-        }
-
-        public static Rect zero => new Rect(0f, 0f, 0f, 0f);
-
         public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax)
         {
             return new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
-        }
-
-        public void Set(float x, float y, float width, float height)
-        {
-            m_XMin = x;
-            m_YMin = y;
-            m_Width = width;
-            m_Height = height;
         }
 
         public float x
@@ -76,16 +58,6 @@ namespace UnityEngine
         {
             get { return m_Height; }
             set { m_Height = value; }
-        }
-
-        public Vector2 position
-        {
-            get { return new Vector2(m_XMin, m_YMin); }
-            set
-            {
-                m_XMin = value.x;
-                m_YMin = value.y;
-            }
         }
 
         public Vector2 size
@@ -153,65 +125,10 @@ namespace UnityEngine
             }
         }
 
-        public Vector2 max
-        {
-            get { return new Vector2(xMax, yMax); }
-            set
-            {
-                xMax = value.x;
-                yMax = value.y;
-            }
-        }
-
         // Inside when min <= point < max on both axes (the far edges are excluded).
         public bool Contains(Vector2 point)
         {
             return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
-        // The z coordinate is ignored.
-        public bool Contains(Vector3 point)
-        {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
-        public bool Contains(Vector3 point, bool allowInverse)
-        {
-            if (!allowInverse)
-            {
-                return Contains(point);
-            }
-            return OrderMinMax(this).Contains(point);
-        }
-
-        private static Rect OrderMinMax(Rect rect)
-        {
-            if (rect.m_Width < 0f)
-            {
-                rect.m_XMin += rect.m_Width;
-                rect.m_Width = -rect.m_Width;
-            }
-            if (rect.m_Height < 0f)
-            {
-                rect.m_YMin += rect.m_Height;
-                rect.m_Height = -rect.m_Height;
-            }
-            return rect;
-        }
-
-        // True when the two rectangles share some area (touching edges do not count).
-        public bool Overlaps(Rect other)
-        {
-            return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-        }
-
-        public bool Overlaps(Rect other, bool allowInverse)
-        {
-            if (!allowInverse)
-            {
-                return Overlaps(other);
-            }
-            return OrderMinMax(this).Overlaps(OrderMinMax(other));
         }
 
         // Point inside the rectangle as (0..1, 0..1) from its min corner; outside points are clamped.
@@ -221,20 +138,6 @@ namespace UnityEngine
                 Mathf.InverseLerp(rectangle.x, rectangle.xMax, point.x),
                 Mathf.InverseLerp(rectangle.y, rectangle.yMax, point.y));
         }
-
-        public static Vector2 NormalizedToPoint(Rect rectangle, Vector2 normalizedRectCoordinates)
-        {
-            return new Vector2(
-                Mathf.Lerp(rectangle.x, rectangle.xMax, normalizedRectCoordinates.x),
-                Mathf.Lerp(rectangle.y, rectangle.yMax, normalizedRectCoordinates.y));
-        }
-
-        public static bool operator ==(Rect lhs, Rect rhs)
-        {
-            return lhs.m_XMin == rhs.m_XMin && lhs.m_YMin == rhs.m_YMin && lhs.m_Width == rhs.m_Width && lhs.m_Height == rhs.m_Height;
-        }
-
-        public static bool operator !=(Rect lhs, Rect rhs) => !(lhs == rhs);
 
         public override bool Equals(object other)
         {
@@ -252,8 +155,6 @@ namespace UnityEngine
         }
 
         public override string ToString() => ToString(null, null);
-
-        public string ToString(string format) => ToString(format, null);
 
         public string ToString(string format, IFormatProvider formatProvider)
         {

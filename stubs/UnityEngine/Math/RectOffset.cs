@@ -16,16 +16,6 @@ namespace UnityEngine
         {
         }
 
-        public RectOffset(int left, int right, int top, int bottom)
-        {
-            this.left = left;
-            this.right = right;
-            this.top = top;
-            this.bottom = bottom;
-        }
-
-        public int horizontal => left + right;
-
         public int vertical => top + bottom;
 
         public override string ToString()

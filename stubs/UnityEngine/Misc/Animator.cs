@@ -1,15 +1,11 @@
-// Stand-in for UnityEngine.Animator (Unity animation): nothing is animated and no animation events fire; it keeps
-// the state last asked for with Play. StringToHash gives a stable hash of the name.
+// Stand-in for UnityEngine.Animator (Unity animation): nothing is animated and no animation events fire, so Play
+// does nothing. StringToHash gives a stable hash of the name.
 namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        /// <summary>Stand-in-only: the state hash last passed to Play (0 before any).</summary>
-        internal int playedStateHash;
-
         public void Play(int stateNameHash)
         {
-            playedStateHash = stateNameHash;
         }
 
         public static int StringToHash(string name)

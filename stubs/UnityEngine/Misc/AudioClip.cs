@@ -5,7 +5,6 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         private int clipSamples;
-        private int clipChannels;
         private int clipFrequency;
 
         private AudioClip()
@@ -18,27 +17,11 @@ namespace UnityEngine
             get { return clipFrequency > 0 ? (float)clipSamples / clipFrequency : 0f; }
         }
 
-        public int samples
-        {
-            get { return clipSamples; }
-        }
-
-        public int channels
-        {
-            get { return clipChannels; }
-        }
-
-        public int frequency
-        {
-            get { return clipFrequency; }
-        }
-
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
             var clip = new AudioClip();
             clip.name = name;
             clip.clipSamples = lengthSamples;
-            clip.clipChannels = channels;
             clip.clipFrequency = frequency;
             return clip;
         }

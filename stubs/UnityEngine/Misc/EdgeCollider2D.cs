@@ -10,12 +10,6 @@ namespace UnityEngine
             new Vector2(0.5f, 0f)
         };
 
-        public Vector2[] points
-        {
-            get { return (Vector2[])edgePoints.Clone(); }
-            set { edgePoints = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
-        }
-
         internal override Vector2[] LocalShape()
         {
             return edgePoints;

@@ -1,10 +1,13 @@
-// Stand-in for UnityEngine.Event (Unity IMGUI): the GUI event being processed. Event.current is set only while
-// InputSimulation delivers a key event to the OnGUI methods; otherwise it is null, as outside OnGUI in Unity.
+// Stand-in for UnityEngine.Event (Unity IMGUI): the GUI event being processed. There is no GUI event loop here
+// (OnGUI is never called), so Event.current is always null, as outside OnGUI in Unity.
 namespace UnityEngine
 {
     public class Event
     {
-        public static Event current { get; internal set; }
+        public static Event current
+        {
+            get { return null; }
+        }
 
         public EventType type { get; set; }
 

@@ -1,9 +1,8 @@
-// Stand-in for UnityEngine.EventType (Unity IMGUI): the kinds of Event the stand-in raises (key down and up).
+// Stand-in for UnityEngine.EventType (Unity IMGUI): the kind of an Event (only KeyDown, which the game checks for).
 namespace UnityEngine
 {
     public enum EventType
     {
-        KeyDown = 4,
-        KeyUp = 5
+        KeyDown = 4
     }
 }

@@ -16,19 +16,15 @@ namespace UnityEngine
             get { return InputSimulation.MousePresent; }
         }
 
+        /// <summary>No finger is ever on the screen.</summary>
         public static int touchCount
         {
-            get { return InputSimulation.s_Touches.Count; }
+            get { return 0; }
         }
 
         public static Touch GetTouch(int index)
         {
-            if (index < 0 || index >= InputSimulation.s_Touches.Count)
-            {
-                throw new System.ArgumentException("Index out of bounds.");
-            }
-
-            return InputSimulation.s_Touches[index];
+            throw new System.ArgumentException("Index out of bounds.");
         }
 
         /// <summary>True during the frame in which the button went down.</summary>

@@ -1,7 +1,6 @@
 // Stand-in-only (no Unity counterpart): the input device of the Unity stand-in. Tests and the host move the
-// pointer, press and release mouse buttons, put fingers on the screen and type keys here; Input, Event and the
-// OnMouse* messages read it. A press or release takes effect in the next frame (the next EngineLoop.Step).
-using System;
+// pointer and press and release mouse buttons here; Input and the OnMouse* messages read it. A press or
+// release takes effect in the next frame (the next EngineLoop.Step).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,7 +15,6 @@ namespace UnityEngine
         }
 
         internal static Vector3 s_MousePosition;
-        internal static readonly List<Touch> s_Touches = new List<Touch>();
         private static readonly Dictionary<int, ButtonState> s_Buttons = new Dictionary<int, ButtonState>();
 
         static InputSimulation()
@@ -58,45 +56,12 @@ namespace UnityEngine
             s_Buttons[button] = state;
         }
 
-        /// <summary>Adds a finger to the screen (Input.touchCount / GetTouch); it stays, as given, until cleared.</summary>
-        public static void AddTouch(Touch touch)
-        {
-            s_Touches.Add(touch);
-        }
-
-        /// <summary>Replaces the fingers on the screen, in this order.</summary>
-        public static void SetTouches(params Touch[] touches)
-        {
-            s_Touches.Clear();
-            if (touches != null)
-            {
-                s_Touches.AddRange(touches);
-            }
-        }
-
-        public static void ClearTouches()
-        {
-            s_Touches.Clear();
-        }
-
-        /// <summary>
-        /// Types a key at once: a KeyDown then a KeyUp Event (with these modifiers) is made Event.current and handed to
-        /// OnGUI of every enabled behaviour on an active object, as Unity's GUI event loop does.
-        /// </summary>
-        public static void SendKey(KeyCode keyCode, EventModifiers modifiers = EventModifiers.None)
-        {
-            SendGuiEvent(new Event { type = EventType.KeyDown, keyCode = keyCode, modifiers = modifiers });
-            SendGuiEvent(new Event { type = EventType.KeyUp, keyCode = keyCode, modifiers = modifiers });
-        }
-
-        /// <summary>No pointer, buttons, touches or mouse; also done by EngineLoop.Reset().</summary>
+        /// <summary>No pointer, buttons or mouse; also done by EngineLoop.Reset().</summary>
         public static void Reset()
         {
             s_MousePosition = Vector3.zero;
             MousePresent = false;
-            s_Touches.Clear();
             s_Buttons.Clear();
-            Event.current = null;
             PointerMessages.Reset();
         }
 
@@ -127,27 +92,6 @@ namespace UnityEngine
         internal static bool IsButtonUp(int button)
         {
             return GetButton(button).UpFrame == Time.frameCount;
-        }
-
-        private static void SendGuiEvent(Event guiEvent)
-        {
-            var previous = Event.current;
-            Event.current = guiEvent;
-            try
-            {
-                foreach (var component in Engine.ComponentsSnapshot())
-                {
-                    var behaviour = component as MonoBehaviour;
-                    if (behaviour != null && behaviour.isActiveAndEnabled)
-                    {
-                        Messages.Send(behaviour, "OnGUI");
-                    }
-                }
-            }
-            finally
-            {
-                Event.current = previous;
-            }
         }
     }
 }

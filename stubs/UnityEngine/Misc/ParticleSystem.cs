@@ -174,28 +174,10 @@ namespace UnityEngine
                 set { system.duration = value; }
             }
 
-            public bool loop
-            {
-                get { return system.loop; }
-                set { system.loop = value; }
-            }
-
-            public bool playOnAwake
-            {
-                get { return system.playOnAwake; }
-                set { system.playOnAwake = value; }
-            }
-
             public MinMaxCurve startDelay
             {
                 get { return system.startDelay; }
                 set { system.startDelay = value; }
-            }
-
-            public MinMaxCurve startLifetime
-            {
-                get { return system.startLifetime; }
-                set { system.startLifetime = value; }
             }
 
             public float simulationSpeed
@@ -205,34 +187,15 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Stand-in for ParticleSystem.MinMaxCurve: a constant or a range of two constants (no curves).</summary>
+        /// <summary>Stand-in for ParticleSystem.MinMaxCurve: a constant only (no ranges or curves).</summary>
         public struct MinMaxCurve
         {
             public MinMaxCurve(float constant)
             {
-                constantMin = constant;
                 constantMax = constant;
             }
 
-            public MinMaxCurve(float min, float max)
-            {
-                constantMin = min;
-                constantMax = max;
-            }
-
-            public float constantMin { get; set; }
-
             public float constantMax { get; set; }
-
-            public float constant
-            {
-                get { return constantMax; }
-                set
-                {
-                    constantMin = value;
-                    constantMax = value;
-                }
-            }
 
             public static implicit operator MinMaxCurve(float constant)
             {

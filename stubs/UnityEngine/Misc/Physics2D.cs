@@ -31,7 +31,7 @@ namespace UnityEngine
                 return default(RaycastHit2D);
             }
 
-            return new RaycastHit2D(nearest, origin + dir * nearestDistance, nearestDistance);
+            return new RaycastHit2D(nearest, origin + dir * nearestDistance);
         }
 
         /// <summary>
@@ -85,7 +85,7 @@ namespace UnityEngine
                 return default(RaycastHit2D);
             }
 
-            return new RaycastHit2D(nearest, nearestPoint, nearestDistance);
+            return new RaycastHit2D(nearest, nearestPoint);
         }
 
         private static bool Contains2D(Bounds bounds, float x, float y)

@@ -13,12 +13,6 @@ namespace UnityEngine
             new Vector2(-0.5f, 0.5f)
         };
 
-        public Vector2[] points
-        {
-            get { return (Vector2[])polygonPoints.Clone(); }
-            set { polygonPoints = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
-        }
-
         internal override Vector2[] LocalShape()
         {
             return polygonPoints;

@@ -30,17 +30,6 @@ namespace UnityEngine
             get { return spriteRect; }
         }
 
-        /// <summary>Pivot in pixels from the bottom-left of the rect, as in Unity.</summary>
-        public Vector2 pivot
-        {
-            get { return spritePivot; }
-        }
-
-        public float pixelsPerUnit
-        {
-            get { return spritePixelsPerUnit; }
-        }
-
         /// <summary>Local-space bounds: the rect in world units, placed so the pivot is at the origin.</summary>
         public Bounds bounds
         {

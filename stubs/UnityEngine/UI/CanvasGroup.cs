@@ -1,6 +1,5 @@
-// Stand-in for UnityEngine.CanvasGroup (Unity UI): alpha (0..1), interactable, blocksRaycasts and
-// ignoreParentGroups kept. Selectables below a non-interactable group are not interactable; when
-// interactable or ignoreParentGroups changes, every UIBehaviour below is told
+// Stand-in for UnityEngine.CanvasGroup (Unity UI): alpha (0..1), interactable and ignoreParentGroups
+// kept; when interactable or ignoreParentGroups changes, every UIBehaviour below is told
 // (OnCanvasGroupChanged), as Unity does.
 using UnityEngine.EventSystems;
 
@@ -10,7 +9,6 @@ namespace UnityEngine
     {
         [SerializeField] private float groupAlpha = 1f;
         [SerializeField] private bool groupInteractable = true;
-        [SerializeField] private bool groupBlocksRaycasts = true;
         [SerializeField] private bool groupIgnoreParentGroups;
 
         public float alpha
@@ -31,12 +29,6 @@ namespace UnityEngine
                 groupInteractable = value;
                 NotifyChildren();
             }
-        }
-
-        public bool blocksRaycasts
-        {
-            get { return groupBlocksRaycasts; }
-            set { groupBlocksRaycasts = value; }
         }
 
         public bool ignoreParentGroups

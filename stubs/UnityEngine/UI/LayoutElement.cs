@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.UI.ILayoutElement, LayoutElement and LayoutRebuilder (Unity UI): the
-// preferred size a layout element reports (TextMeshPro measures its text), a LayoutElement's kept
+// preferred width a layout element reports (TextMeshPro measures its text), a LayoutElement's kept
 // minimum height, and a rebuild request that does nothing (layout is presentation here).
 using UnityEngine.EventSystems;
 
@@ -8,8 +8,6 @@ namespace UnityEngine.UI
     public interface ILayoutElement
     {
         float preferredWidth { get; }
-
-        float preferredHeight { get; }
     }
 
     public class LayoutElement : UIBehaviour

@@ -47,23 +47,17 @@ namespace UnityEngine.UI
     {
         public enum Corner
         {
-            UpperLeft,
-            UpperRight,
-            LowerLeft,
-            LowerRight
+            UpperLeft
         }
 
         public enum Axis
         {
-            Horizontal,
-            Vertical
+            Horizontal
         }
 
         public enum Constraint
         {
-            Flexible,
-            FixedColumnCount,
-            FixedRowCount
+            Flexible
         }
 
         [SerializeField] private Corner gridStartCorner = Corner.UpperLeft;

@@ -1,6 +1,5 @@
-// Stand-in for UnityEngine.UI.Slider (Unity UI): value kept within [minValue, maxValue] (0..1 by
-// default); onValueChanged(float) fires when the value changes (SetValueWithoutNotify changes it
-// silently).
+// Stand-in for UnityEngine.UI.Slider (Unity UI): value kept within its serialized min and max (0..1 by
+// default); onValueChanged(float) fires when the value changes.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -27,38 +26,13 @@ namespace UnityEngine.UI
             set { valueChangedEvent = value; }
         }
 
-        public float minValue
-        {
-            get { return sliderMinValue; }
-            set
-            {
-                sliderMinValue = value;
-                Set(sliderValue, true);
-            }
-        }
-
-        public float maxValue
-        {
-            get { return sliderMaxValue; }
-            set
-            {
-                sliderMaxValue = value;
-                Set(sliderValue, true);
-            }
-        }
-
         public float value
         {
             get { return sliderValue; }
-            set { Set(value, true); }
+            set { Set(value); }
         }
 
-        public void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
-        }
-
-        private void Set(float input, bool sendCallback)
+        private void Set(float input)
         {
             float low = Mathf.Min(sliderMinValue, sliderMaxValue);
             float high = Mathf.Max(sliderMinValue, sliderMaxValue);
@@ -68,10 +42,7 @@ namespace UnityEngine.UI
                 return;
             }
             sliderValue = clamped;
-            if (sendCallback)
-            {
-                valueChangedEvent.Invoke(clamped);
-            }
+            valueChangedEvent.Invoke(clamped);
         }
     }
 }

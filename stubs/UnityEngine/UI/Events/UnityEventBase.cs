@@ -22,13 +22,6 @@ namespace UnityEngine.Events
             }
         }
 
-        internal void RemoveDelegate(Delegate call)
-        {
-            // Delegates compare equal when target and method match, so a method group added twice
-            // is removed with both of its entries.
-            listeners.RemoveAll(listener => listener.Equals(call));
-        }
-
         /// <summary>
         /// A copy taken before the calls, so listeners added or removed by a listener take effect
         /// from the next Invoke on.
