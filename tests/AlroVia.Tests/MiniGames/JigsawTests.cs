@@ -1,13 +1,66 @@
+using System.Collections.Generic;
+using System.Linq;
+using AlroVia.RoadTrip.Game;
 using AlroVia.RoadTrip.MiniGames.Jigsaw;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
 namespace AlroVia.Tests.MiniGames
 {
-    /// <summary>J30: the two pieces of the jigsaw layout loaded through GameManager, side by side when solved.</summary>
+    /// <summary>J30: the two pieces of the jigsaw layout loaded through GameManager, side by side when solved,
+    /// and dealt, joined and completed through the controller.</summary>
     public class JigsawTests : MiniGameTest
     {
+        [Fact]
+        public void TheControllerDealsThePiecesAndJoiningThemCompletesTheGame()
+        {
+            GameManager.LoadGreetings("scene1", "State", new SceneLevelInfo { GameMode = ScriptableObject.CreateInstance<GameMode>() }, null, null, null, null);
+            GameManager.ResourcePath = "MiniGames/Jigsaw/jigsaw_00";
+            Camera.main.orthographicSize = 300f;
+            // The layout prefab: the picture's rect at the centre, one tray to the right.
+            var layout = Prefab<JigsawLayout>("Layout");
+            var scroll = Child<ScrollRect>(layout, "Tray");
+            scroll.transform.position = new Vector3(400f, 0f);
+            scroll.viewport = Child<RectTransform>(scroll, "View");
+            scroll.viewport.sizeDelta = new Vector2(150f, 400f);
+            scroll.content = Child<RectTransform>(scroll.viewport, "Content");
+            var tray = Set(scroll.gameObject.AddComponent<JigsawTray>(), "scrollRect", scroll, "scale", 0.5f);
+            Set(layout, "background", Child<Image>(layout, "Back"), "groupRect", Child<RectTransform>(layout, "Group"), "trays", new List<JigsawTray> { tray });
+            Set(GameManager.GetLayoutForJigsaw(), "layout", layout);
+            var table = Add<RectTransform>("Table");
+            Add<RoadTrip.Controllers.Jigsaw>("Jigsaw", null, "jigsawView", MiniGameView<RoadTrip.Views.MiniGameBase>(), "piecePrefab", PiecePrefab(),
+                "board", Add<RectTransform>("Board"), "table", table, "dragLayer", Add<RectTransform>("Drag"), "lockDuration", 0.2f, "matchScore", 100);
+            Play();
+            Settle();
+            var pieces = Level.GetComponentsInChildren<JigsawPiece>().OrderBy(p => p.name).ToArray();
+            Assert.Equal(new[] { "Content", "Content" }, pieces.Select(p => p.transform.parent.name)); // dealt to the tray
+
+            // a 80 right and 30 up of its solved spot, b overlapping it 3 left and 2 up of its own.
+            Drop(pieces[0], new Vector3(30f, 30f));
+            Drop(pieces[1], new Vector3(127f, 32f));
+            Assert.InRange(Vector2.Distance(new Vector2(130f, 30f), pieces[1].RectTransform.anchoredPosition), 0f, 1e-3f);
+            Assert.Equal((table, 2), (pieces[0].transform.parent, pieces[0].Group.Count));
+            EngineLoop.Run(60);
+
+            Assert.Equal(new Vector2(50f, 0f), pieces[1].RectTransform.anchoredPosition);
+            Assert.Equal("100", Text(Shown<RoadTrip.Views.DialogMiniGameComplete>(), "Now"));
+            CloseDialog<RoadTrip.Views.DialogMiniGameComplete>();
+            Assert.Equal((100, 100), (Progress.GetPlayerLevelProgress("scene1", 0).Score, Progress.TotalScore));
+        }
+
+        /// <summary>Press, a frame on the piece, a frame at to, release: the EventSystem's calls.</summary>
+        private static void Drop(JigsawPiece piece, Vector3 to)
+        {
+            InputSimulation.MousePosition = ScreenPoint(piece);
+            piece.OnPointerDown(new PointerEventData());
+            EngineLoop.Step();
+            InputSimulation.MousePosition = Camera.main.WorldToScreenPoint(to);
+            EngineLoop.Step();
+            piece.OnPointerUp(new PointerEventData());
+        }
+
         [Fact]
         public void PiecesFindTheirNeighbourAndAGroupSnapsAJoiningPieceToItsSolvedOffset()
         {
@@ -41,6 +94,7 @@ namespace AlroVia.Tests.MiniGames
         private JigsawPiece PiecePrefab()
         {
             var piece = Prefab<JigsawPiece>("Piece");
+            piece.gameObject.AddComponent<CanvasGroup>();
             var mask = Child<Image>(piece, "Mask");
             // The size the mask sprite gives it.
             mask.rectTransform.sizeDelta = new Vector2(100f, 100f);
