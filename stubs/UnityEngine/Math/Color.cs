@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.Color (Unity engine): RGBA floats in 0..1 with Unity's named colours and
-// the conversion to Vector4.
+// Stand-in for UnityEngine.Color (Unity engine): RGBA floats in 0..1 with Unity's named colours.
 using System;
 using System.Globalization;
 using Newtonsoft.Json;
@@ -40,8 +39,6 @@ namespace UnityEngine
         public static Color yellow => new Color(1f, 235f / 255f, 4f / 255f, 1f);
         public static Color magenta => new Color(1f, 0f, 1f, 1f);
 
-        public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
-
         public override bool Equals(object other)
         {
             return other is Color c && Equals(c);
@@ -54,7 +51,7 @@ namespace UnityEngine
 
         public override int GetHashCode()
         {
-            return ((Vector4)this).GetHashCode();
+            return HashCode.Combine(r, g, b, a);
         }
 
         public override string ToString() => ToString(null, null);
