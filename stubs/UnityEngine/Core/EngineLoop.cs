@@ -1,7 +1,7 @@
 // Stand-in-only (no Unity counterpart): the player loop that the host program and the tests drive frame by
-// frame. One Step(): Time advances; Start for enabled behaviours not yet started; FixedUpdate; input messages;
-// Update; coroutines waiting on null / WaitForSeconds / WaitWhile / Coroutine / CustomYieldInstruction /
-// AsyncOperation; the Updating event (DOTween, SuperInvoke); LateUpdate; coroutines waiting on
+// frame. One Step(): Time advances; Start for enabled behaviours not yet started; FixedUpdate; trigger messages;
+// input messages; Update; coroutines waiting on null / WaitForSeconds / WaitWhile / Coroutine /
+// CustomYieldInstruction / AsyncOperation; the Updating event (DOTween, SuperInvoke); LateUpdate; coroutines waiting on
 // WaitForEndOfFrame / WaitForFixedUpdate; pending scene loads and unloads advance; pending Destroy()s are
 // carried out.
 using System;
@@ -75,6 +75,7 @@ namespace UnityEngine
 
             RunStarts();
             RunMessage("FixedUpdate");
+            Physics2D.SendTriggerEnters();
             BeforeUpdate?.Invoke();
             RunMessage("Update");
             Coroutines.UpdatePass();
@@ -139,6 +140,7 @@ namespace UnityEngine
             QualitySettings.Reset();
             PlayerPrefs.Reset();
             Resources.Reset();
+            Physics2D.Reset();
             s_SceneBuilders.Clear();
             s_DeltaTime = DefaultDeltaTime;
             s_QuitRequested = false;

@@ -1,5 +1,6 @@
-// Engine-internal: finds parameterless Unity messages (Awake, Start, Update, OnApplicationQuit…) by name on an
-// object's runtime type and its bases, with any access modifier, like Unity, and calls them. An exception
+// Engine-internal: finds Unity messages (Awake, Start, Update, OnApplicationQuit…, or OnTriggerEnter2D with its
+// argument) by name and parameter count on an object's runtime type and its bases, with any access modifier, like
+// Unity, and calls them. An exception
 // thrown by a message is logged (Debug.LogException) and the engine goes on, as Unity does.
 using System;
 using System.Collections;
@@ -12,16 +13,16 @@ namespace UnityEngine
     {
         private const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        private static readonly ConcurrentDictionary<(Type, string), MethodInfo> s_Cache =
-            new ConcurrentDictionary<(Type, string), MethodInfo>();
+        private static readonly ConcurrentDictionary<(Type, string, int), MethodInfo> s_Cache =
+            new ConcurrentDictionary<(Type, string, int), MethodInfo>();
 
-        /// <summary>The message method with no parameters, or null.</summary>
-        private static MethodInfo Find(Type type, string name)
+        /// <summary>The message method with that many parameters, or null.</summary>
+        private static MethodInfo Find(Type type, string name, int count)
         {
-            return s_Cache.GetOrAdd((type, name), key => Lookup(key.Item1, key.Item2));
+            return s_Cache.GetOrAdd((type, name, count), key => Lookup(key.Item1, key.Item2, key.Item3));
         }
 
-        private static MethodInfo Lookup(Type type, string name)
+        private static MethodInfo Lookup(Type type, string name, int count)
         {
             for (var t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
             {
@@ -31,7 +32,7 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    if (method.GetParameters().Length == 0)
+                    if (method.GetParameters().Length == count)
                     {
                         return method;
                     }
@@ -40,26 +41,26 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>Calls a parameterless message; a returned IEnumerator (e.g. Start as a coroutine) is started.</summary>
-        internal static void Send(Object target, string name)
+        /// <summary>Calls a message with the given arguments; a returned IEnumerator (e.g. Start as a coroutine) is started.</summary>
+        internal static void Send(Object target, string name, params object[] args)
         {
-            var method = Find(target.GetType(), name);
+            var method = Find(target.GetType(), name, args.Length);
             if (method == null)
             {
                 return;
             }
-            object result = Call(method, target);
+            object result = Call(method, target, args);
             if (result is IEnumerator routine && target is MonoBehaviour behaviour && behaviour.IsAlive)
             {
                 behaviour.StartCoroutine(routine);
             }
         }
 
-        private static object Call(MethodInfo method, object target)
+        private static object Call(MethodInfo method, object target, object[] args)
         {
             try
             {
-                return method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, null, null);
+                return method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
             }
             catch (Exception e)
             {

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Collider2D (Unity 2D physics): no simulation. A collider is its shape (given by the
 // subclass) moved by offset and carried into world space by the transform; bounds is the world box around that
-// shape. Physics2D tests points and rays against these bounds.
+// shape. Physics2D tests points and rays against these bounds, and sends the trigger messages when they meet.
 namespace UnityEngine
 {
     public abstract class Collider2D : Behaviour
@@ -17,6 +17,9 @@ namespace UnityEngine
         }
 
         public Vector2 offset { get; set; }
+
+        /// <summary>A trigger takes part in no collision; Physics2D sends OnTriggerEnter2D when another collider meets it.</summary>
+        public bool isTrigger { get; set; }
 
         public Bounds bounds
         {

@@ -1,12 +1,52 @@
-// Stand-in for UnityEngine.Physics2D (Unity 2D physics): no simulation, only queries. Each enabled Collider2D on an
-// active object of the loaded scenes is tested through its world bounds (an axis-aligned box; an edge's box is
-// flat). The nearest hit is returned; a miss is a RaycastHit2D with no collider.
+// Stand-in for UnityEngine.Physics2D (Unity 2D physics): no simulation, only queries and trigger messages. Each
+// enabled Collider2D on an active object of the loaded scenes is tested through its world bounds (an axis-aligned
+// box; an edge's box is flat). The nearest hit is returned; a miss is a RaycastHit2D with no collider. At each fixed
+// step, a trigger and another collider whose boxes meet now and did not at the step before are each sent
+// OnTriggerEnter2D with the other.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public static class Physics2D
     {
+        private static HashSet<(Collider2D, Collider2D)> s_Touching = new HashSet<(Collider2D, Collider2D)>();
+
+        /// <summary>The trigger contacts of one fixed step (EngineLoop runs it after FixedUpdate, as Unity does).</summary>
+        internal static void SendTriggerEnters()
+        {
+            var colliders = new List<Collider2D>(Collider2D.Live());
+            var touching = new HashSet<(Collider2D, Collider2D)>();
+            var entered = new List<(Collider2D, Collider2D)>();
+            for (var i = 0; i < colliders.Count; i++)
+            {
+                for (var j = i + 1; j < colliders.Count; j++)
+                {
+                    var pair = (colliders[i], colliders[j]);
+                    if ((pair.Item1.isTrigger || pair.Item2.isTrigger) && Overlap2D(pair.Item1.bounds, pair.Item2.bounds))
+                    {
+                        touching.Add(pair);
+                        if (!s_Touching.Contains(pair) && !s_Touching.Contains((pair.Item2, pair.Item1)))
+                        {
+                            entered.Add(pair);
+                        }
+                    }
+                }
+            }
+
+            s_Touching = touching;
+            foreach (var (a, b) in entered)
+            {
+                PointerMessages.Send(a.gameObject, "OnTriggerEnter2D", b);
+                PointerMessages.Send(b.gameObject, "OnTriggerEnter2D", a);
+            }
+        }
+
+        internal static void Reset()
+        {
+            s_Touching.Clear();
+        }
+
         /// <summary>
         /// Casts a ray in the XY plane from origin along direction, with no length limit. A collider the origin lies in
         /// is hit at distance 0, as in Unity (queries start in colliders).
@@ -86,6 +126,11 @@ namespace UnityEngine
             }
 
             return new RaycastHit2D(nearest, nearestPoint);
+        }
+
+        private static bool Overlap2D(Bounds a, Bounds b)
+        {
+            return a.min.x <= b.max.x && a.max.x >= b.min.x && a.min.y <= b.max.y && a.max.y >= b.min.y;
         }
 
         private static bool Contains2D(Bounds bounds, float x, float y)

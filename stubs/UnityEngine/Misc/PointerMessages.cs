@@ -77,7 +77,7 @@ namespace UnityEngine
         }
 
         /// <summary>The message to every script on the object, as Unity's SendMessage does.</summary>
-        private static void Send(GameObject target, string message)
+        internal static void Send(GameObject target, string message, params object[] args)
         {
             if (target == null)
             {
@@ -88,7 +88,7 @@ namespace UnityEngine
             {
                 if (behaviour != null)
                 {
-                    Messages.Send(behaviour, message);
+                    Messages.Send(behaviour, message, args);
                 }
             }
         }

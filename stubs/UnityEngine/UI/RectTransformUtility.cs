@@ -38,9 +38,12 @@ namespace UnityEngine
             return false;
         }
 
+        /// <summary>A rect of no area in the world (e.g. scaled to 0) contains no point.</summary>
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
         {
-            return ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 localPoint)
+            Vector3[] corners = RectGeometry.WorldCorners(rect);
+            return Vector3.Cross(corners[1] - corners[0], corners[3] - corners[0]).sqrMagnitude > 0f
+                && ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 localPoint)
                 && rect.rect.Contains(localPoint);
         }
 
