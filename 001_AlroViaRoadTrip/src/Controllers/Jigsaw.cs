@@ -72,7 +72,9 @@ namespace AlroVia.RoadTrip.Controllers
                 tray.UpdatePositions();
             }
 
-            jigsawView.HintButton.interactable = false;
+            jigsawView.HintButton.onClick.RemoveAllListeners();
+            jigsawView.HintButton.onClick.AddListener(OnHintButtonClicked);
+            jigsawView.HintButton.interactable = GetCanUseHint(true);
             jigsawView.ShowScore(0);
 
             Setup(jigsawView, OnFadeInComplete, OnPause);
@@ -92,8 +94,29 @@ namespace AlroVia.RoadTrip.Controllers
             }
         }
 
+        /// <summary>
+        /// Shows the first piece not yet joined to another, on the piece and at its solved place on
+        /// the table; the hint clears on the next move.
+        /// </summary>
+        private void OnHintButtonClicked()
+        {
+            sfxPlayer.Play("click");
+            pieces.ForEach(piece => piece.ClearHint());
+            var hint = pieces.FirstOrDefault(piece => piece.Group == null);
+            if (hint == null)
+            {
+                return;
+            }
+
+            hintCount++;
+            jigsawView.ShowHint(hintTimer, () => ShowOutOfHints(pieces.Any(piece => piece.Group == null)));
+            hint.ShowHint(table, hint.LockedPosition);
+        }
+
         private void OnSelected(JigsawPiece piece, bool isOnTable)
         {
+            pieces.ForEach(other => other.ClearHint());
+
             if (piece.Group != null)
             {
                 piece.Group.OnSelected(dragLayer);

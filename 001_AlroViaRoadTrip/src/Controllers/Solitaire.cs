@@ -1,4 +1,5 @@
 using System.Linq;
+using I2.Loc;
 using AlroVia.RoadTrip.MiniGames.Solitaire;
 using UnityEngine;
 
@@ -7,7 +8,8 @@ namespace AlroVia.RoadTrip.Controllers
     /// <summary>
     /// Tri-peaks solitaire: the layout is dealt from the deck to the tableau, the foundation card
     /// onto the wastepile and the reserve. Free tableau cards that match the top of the wastepile
-    /// go onto it; the game is won when the tableau is clear.
+    /// go onto it; the game is won when the tableau is clear, and lost when no play is left or a
+    /// timed goal runs out of time.
     /// </summary>
     public class Solitaire : MiniGameBase
     {
@@ -18,6 +20,7 @@ namespace AlroVia.RoadTrip.Controllers
         [SerializeField] private Tableau tableau;
         [SerializeField] private Reserve reserve;
         [SerializeField] private Wastepile wastepile;
+        private float time;
 
         public void Start()
         {
@@ -40,9 +43,12 @@ namespace AlroVia.RoadTrip.Controllers
             wastepile.SetCallbacks(OnRestore, OnDiscarded);
 
             solitaireView.Setup(layout.Goal, layout.MinScore, layout.TimeLimit);
+            time = layout.TimeLimit;
             solitaireView.ShowRemain(tableau.Cards.Count);
             solitaireView.ShowScore(0);
-            solitaireView.HintButton.interactable = false;
+            solitaireView.HintButton.onClick.RemoveAllListeners();
+            solitaireView.HintButton.onClick.AddListener(OnHintButtonClicked);
+            solitaireView.HintButton.interactable = GetCanUseHint(true);
             solitaireView.UndoButton.interactable = false;
             solitaireView.UndoButton.onClick.RemoveAllListeners();
             solitaireView.UndoButton.onClick.AddListener(OnUndoButtonClicked);
@@ -62,6 +68,26 @@ namespace AlroVia.RoadTrip.Controllers
                 wastepile.OnPostAnimIn();
                 solitaireView.IsInteractable = true;
             });
+        }
+
+        /// <summary>
+        /// A timed goal counts down only while the cards can be played, so the deal and any pause
+        /// do not use up time.
+        /// </summary>
+        public void Update()
+        {
+            if (IsCompleted || !solitaireView.IsInteractable || !layout.Goal.HasFlag(SolitaireLayout.GoalFlag.WithinTime))
+            {
+                return;
+            }
+
+            time = Mathf.Max(0f, time - Time.deltaTime);
+            solitaireView.ShowTime(Mathf.Min(59, (int)(time / 60f)), (int)(time % 60f));
+            if (time <= 0f)
+            {
+                PlaySfx("timer_low");
+                OnLost("OUTOFTIME", "OUTOFTIME1");
+            }
         }
 
         private Card CreateCard(Transform parent, ICardBase cardBase, int order)
@@ -116,9 +142,55 @@ namespace AlroVia.RoadTrip.Controllers
             card.DoShake();
         }
 
+        /// <summary>
+        /// Runs once the discarded card has landed, when the reserve and the wastepile are settled.
+        /// With the reserve empty and no free card that goes onto the wastepile, no play is left.
+        /// </summary>
         private void OnDiscarded()
         {
             solitaireView.UndoButton.interactable = !IsCompleted && wastepile.CanUndo();
+
+            if (!IsCompleted && reserve.Count == 0 && !tableau.GetHints().Any())
+            {
+                OnLost("OUT_OF_MOVES", "NO_MORE_MOVES");
+            }
+        }
+
+        /// <summary>
+        /// Ends a lost game: the cards stop, the notification opens, and closing it returns to the
+        /// map with the level skipped.
+        /// </summary>
+        private void OnLost(string title, string body)
+        {
+            IsCompleted = true;
+            solitaireView.IsInteractable = false;
+            OnPause(false);
+            dialogNotification.Load();
+            dialogNotification.SetTitle(LocalizationManager.GetTranslation(title))
+                .SetBody(LocalizationManager.GetTranslation(body));
+            dialogNotification.OnAfterClose(notification => ReturnToMap(true, false));
+            dialogNotification.Open();
+        }
+
+        /// <summary>
+        /// Each click marks the next free card that goes onto the wastepile, starting again after
+        /// the last; the hint clears on the next move. A card that fits comes and goes with every
+        /// draw, so the button comes back after the hint timer whether one fits then or not.
+        /// </summary>
+        private void OnHintButtonClicked()
+        {
+            sfxPlayer.Play("click");
+            var hints = tableau.GetHints().ToList();
+            if (hints.Count == 0)
+            {
+                return;
+            }
+
+            var card = hints[(hints.IndexOf(tableau.GetSelectedHint()) + 1) % hints.Count];
+            tableau.ClearHints();
+            hintCount++;
+            solitaireView.ShowHint(hintTimer, () => ShowOutOfHints(true));
+            card.ShowHint(true);
         }
 
         private void OnUndoButtonClicked()

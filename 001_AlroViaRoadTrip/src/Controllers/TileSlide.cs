@@ -472,9 +472,9 @@ namespace AlroVia.RoadTrip.Controllers
             var yOffset = layout.MaxSize * tileSize.y * 0.5f - tileSize.y * 0.5f;
 
             var x = col * tileSize.x;
-            var y = layout.MaxSize - 1 - row * tileSize.y;
+            var y = (layout.MaxSize - 1 - row) * tileSize.y;
 
-            return new Vector3(x - xOffset, y + yOffset);
+            return new Vector3(x - xOffset, y - yOffset);
         }
 
         private void OnTileSelected(MiniGames.TileSlide.Tile tile)

@@ -10,7 +10,7 @@ using Xunit;
 namespace AlroVia.Tests.MiniGames
 {
     /// <summary>J30: the two pieces of the jigsaw layout loaded through GameManager, side by side when solved,
-    /// and dealt, joined and completed through the controller.</summary>
+    /// and dealt, hinted, joined and completed through the controller.</summary>
     public class JigsawTests : MiniGameTest
     {
         [Fact]
@@ -30,15 +30,22 @@ namespace AlroVia.Tests.MiniGames
             Set(layout, "background", Child<Image>(layout, "Back"), "groupRect", Child<RectTransform>(layout, "Group"), "trays", new List<JigsawTray> { tray });
             Set(GameManager.GetLayoutForJigsaw(), "layout", layout);
             var table = Add<RectTransform>("Table");
-            Add<RoadTrip.Controllers.Jigsaw>("Jigsaw", null, "jigsawView", MiniGameView<RoadTrip.Views.MiniGameBase>(), "piecePrefab", PiecePrefab(),
+            var view = MiniGameView<RoadTrip.Views.MiniGameBase>();
+            Add<RoadTrip.Controllers.Jigsaw>("Jigsaw", null, "jigsawView", view, "piecePrefab", PiecePrefab(),
                 "board", Add<RectTransform>("Board"), "table", table, "dragLayer", Add<RectTransform>("Drag"), "lockDuration", 0.2f, "matchScore", 100);
             Play();
             Settle();
             var pieces = Level.GetComponentsInChildren<JigsawPiece>().OrderBy(p => p.name).ToArray();
             Assert.Equal(new[] { "Content", "Content" }, pieces.Select(p => p.transform.parent.name)); // dealt to the tray
 
+            // A hint marks a piece not yet joined, and its ghost on the table at its solved place.
+            Click(view.HintButton);
+            Assert.True(Named<JigsawHint>(pieces[0], "Hint").gameObject.activeSelf);
+            Assert.Equal(pieces[0].LockedPosition, table.GetComponentInChildren<JigsawHint>().RectTransform.anchoredPosition);
+
             // a 80 right and 30 up of its solved spot, b overlapping it 3 left and 2 up of its own.
             Drop(pieces[0], new Vector3(30f, 30f));
+            Assert.Null(table.GetComponentInChildren<JigsawHint>()); // the next move clears it
             Drop(pieces[1], new Vector3(127f, 32f));
             Assert.InRange(Vector2.Distance(new Vector2(130f, 30f), pieces[1].RectTransform.anchoredPosition), 0f, 1e-3f);
             Assert.Equal((table, 2), (pieces[0].transform.parent, pieces[0].Group.Count));
@@ -47,7 +54,8 @@ namespace AlroVia.Tests.MiniGames
             Assert.Equal(new Vector2(50f, 0f), pieces[1].RectTransform.anchoredPosition);
             Assert.Equal("100", Text(Shown<RoadTrip.Views.DialogMiniGameComplete>(), "Now"));
             CloseDialog<RoadTrip.Views.DialogMiniGameComplete>();
-            Assert.Equal((100, 100), (Progress.GetPlayerLevelProgress("scene1", 0).Score, Progress.TotalScore));
+            var progress = Progress.GetPlayerLevelProgress("scene1", 0);
+            Assert.Equal((100, 100, 1), (progress.Score, Progress.TotalScore, progress.HintCount));
         }
 
         /// <summary>Press, a frame on the piece, a frame at to, release: the EventSystem's calls.</summary>

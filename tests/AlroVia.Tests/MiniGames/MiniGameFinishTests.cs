@@ -1,6 +1,5 @@
 using AlroVia.RoadTrip.Game;
 using AlroVia.RoadTrip.MiniGames.Solitaire;
-using AlroVia.RoadTrip.Views;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -23,22 +22,7 @@ namespace AlroVia.Tests.MiniGames
             Progress.TotalScore = 200;
 
             var layout = SolitaireTests.Layout(GameManager);
-            var view = MiniGameView<RoadTrip.Views.Solitaire>();
-            Set(view, "panelSolitaireTime", Counter<PanelSolitaireTime>(view, "Time"), "panelSolitaireMinScore",
-                Counter<PanelSolitaireMinScore>(view, "MinScore"), "panelRemain", Counter<PanelMiniGame>(view, "Remain"),
-                "undoButtonContainer", ButtonIn(view, "Undo"));
-            var tableau = Add<Tableau>("Tableau");
-            var reserve = Add<Reserve>("Reserve");
-            var wastepile = Add<Wastepile>("Wastepile");
-            reserve.transform.position = new Vector3(-2f, -3f);
-            wastepile.transform.position = new Vector3(2f, -3f);
-            Set(tableau, "wastepile", wastepile, "reserve", reserve, "moveDuration", 0.1f, "moveDelay", 0.05f, "flipDuration", 0.1f,
-                "stepDelay", 0.05f, "matchScore", 100, "comboBonusInc", 50);
-            Set(reserve, "wastepile", wastepile, "tableau", tableau, "moveDuration", 0.1f, "flipDuration", 0.1f,
-                "scaleDuration", 0.1f, "countDelay", 0.1f, "spacing", 0.2f, "remainScore", 25);
-            Set(wastepile, "reserve", reserve, "flipDuration", 0.1f, "moveDuration", 0.1f);
-            Add<RoadTrip.Controllers.Solitaire>("Solitaire", null, "solitaireView", view, "cardDeck", SolitaireTests.Deck(),
-                "cardPrefab", CardPrefab(), "tableau", tableau, "reserve", reserve, "wastepile", wastepile);
+            var tableau = SolitaireTests.Table(MiniGameView<RoadTrip.Views.Solitaire>(), Prefab<Card>("Card"));
             Play();
             Settle();
 
@@ -60,15 +44,6 @@ namespace AlroVia.Tests.MiniGames
             Assert.Equal(500, Progress.GetPlayerLevelProgress("scene1", 0).Score);
             Assert.Equal(700, Progress.TotalScore);
             Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName("postcard").isLoaded, 100));
-        }
-
-        private Card CardPrefab()
-        {
-            var card = Prefab<Card>("Card");
-            card.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(1f, 1.4f);
-            return Set(card, "shadowSpriteRenderer", SpriteIn(card, "Shadow"), "rankSpriteRenderer", SpriteIn(card, "Rank"),
-                "suitSpriteRenderer", SpriteIn(card, "Suit"), "backSpriteRenderer", SpriteIn(card, "Back"),
-                "hintSpriteRenderer", SpriteIn(card, "Hint"), "orderMultiplier", 10, "shakeDuration", 0.1f);
         }
     }
 }

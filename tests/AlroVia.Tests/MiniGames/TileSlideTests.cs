@@ -50,6 +50,8 @@ namespace AlroVia.Tests.MiniGames
                 EngineLoop.Run(10);
             }
             Assert.True(tiles.All(tile => tile.GetIsAtOrigin()));
+            // Centred like the columns: the rows from the top at 100, 0 and -100.
+            Assert.Equal(new[] { 100f, 0f, -100f }, tiles.Where(tile => tile.Col == 0).OrderBy(tile => tile.Row).Select(tile => tile.RectTransform.anchoredPosition.y));
             EngineLoop.Run(90);
             Assert.Equal("100", Text(view, "Score"));
             Assert.NotNull(Shown<RoadTrip.Views.DialogMiniGameComplete>());
