@@ -1,7 +1,9 @@
 // Stand-in for I2.Loc.LocalizationManager (I2 Localization): the language sources, the current
 // language, term lookup with {[NAME]} parameters, and refreshing the live Localize components.
 // Behaviour of this stand-in:
-// - Sources starts with one empty LanguageSourceData, so Sources[0] exists.
+// - Sources[0] is the built-in source: when the sources are first used (after start or a reset) it is
+//   imported from the Resources text asset "I2Languages" (a CSV, as I2 registers its I2Languages
+//   resource), or left empty when there is none. Imports over it (App's localization.csv) come after.
 // - Setting CurrentLanguage (by name) or CurrentLanguageCode (by code) selects a language some source
 //   has; an unknown one is ignored. While no source has any language yet, the value is kept as asked
 //   and matched against the languages once they are imported.
@@ -22,7 +24,7 @@ namespace I2.Loc
 {
     public static class LocalizationManager
     {
-        private static List<LanguageSourceData> sources = NewSources();
+        private static List<LanguageSourceData> sources;
         private static string languageName;
         private static string languageCode;
         private static readonly List<ILocalizationParamsManager> paramManagers = new List<ILocalizationParamsManager>();
@@ -35,7 +37,7 @@ namespace I2.Loc
 
         public static List<LanguageSourceData> Sources
         {
-            get { return sources; }
+            get { return sources ?? (sources = NewSources()); }
         }
 
         public static string CurrentLanguage
@@ -60,7 +62,7 @@ namespace I2.Loc
                     return;
                 }
 
-                foreach (var source in sources)
+                foreach (var source in Sources)
                 {
                     int index = source.IndexOfLanguageName(value);
                     if (index >= 0)
@@ -94,7 +96,7 @@ namespace I2.Loc
                     return;
                 }
 
-                foreach (var source in sources)
+                foreach (var source in Sources)
                 {
                     int index = source.IndexOfLanguageCode(value);
                     if (index >= 0)
@@ -170,7 +172,7 @@ namespace I2.Loc
                 GetCurrent(out name, out code);
             }
 
-            foreach (var source in sources)
+            foreach (var source in Sources)
             {
                 string translation = source.GetTranslation(Term, source.IndexOfLanguage(name, code));
                 if (translation != null)
@@ -270,7 +272,7 @@ namespace I2.Loc
 
         private static bool HasAnyLanguage()
         {
-            foreach (var source in sources)
+            foreach (var source in Sources)
             {
                 if (source.Languages.Count > 0)
                 {
@@ -287,7 +289,7 @@ namespace I2.Loc
         {
             if (languageName != null || languageCode != null)
             {
-                foreach (var source in sources)
+                foreach (var source in Sources)
                 {
                     int index = source.IndexOfLanguage(languageName, languageCode);
                     if (index >= 0)
@@ -303,7 +305,7 @@ namespace I2.Loc
                 return;
             }
 
-            foreach (var source in sources)
+            foreach (var source in Sources)
             {
                 if (source.Languages.Count > 0)
                 {
@@ -335,12 +337,19 @@ namespace I2.Loc
 
         private static List<LanguageSourceData> NewSources()
         {
-            return new List<LanguageSourceData> { new LanguageSourceData() };
+            var builtIn = new LanguageSourceData();
+            var asset = Resources.Load<TextAsset>("I2Languages");
+            if (asset != null)
+            {
+                builtIn.Import_CSV(string.Empty, asset.text);
+            }
+
+            return new List<LanguageSourceData> { builtIn };
         }
 
         private static void Clear()
         {
-            sources = NewSources();
+            sources = null;
             languageName = null;
             languageCode = null;
             paramManagers.Clear();

@@ -40,9 +40,9 @@ namespace AlroVia.Tests.Dialogs
             Assert.Contains("\"Ann\"", ProfilesFile);
             Assert.True(File.Exists(Path.Combine(DataPath, ann.Id, "player_settings.json")));
             Assert.True(File.Exists(Path.Combine(DataPath, ann.Id, "player_progress.json")));
-            Assert.Equal(new[] { "Player1", "Ann" }, Cells().Select(cell => cell.PlayerName.text));
+            Assert.Equal(new[] { "Player 1", "Ann" }, Cells().Select(cell => cell.PlayerName.text));
             Assert.True(Cell("Ann").IsSelected);
-            Assert.False(Cell("Player1").IsSelected);
+            Assert.False(Cell("Player 1").IsSelected);
             Assert.Equal("avatar_bear", Named<Image>(Cell("Ann"), "Avatar").sprite.name);
             Assert.Null(Shown<RoadTrip.Views.DialogNewPlayer>());
             Assert.True(picker.IsInteractable);
@@ -70,9 +70,9 @@ namespace AlroVia.Tests.Dialogs
         public void EditingAPlayerRenamesItAndSavesTheProfiles()
         {
             OpenSelectPlayer();
-            Click(Named<Button>(Cell("Player1"), "Edit"));
+            Click(Named<Button>(Cell("Player 1"), "Edit"));
             var form = Shown<RoadTrip.Views.DialogNewPlayer>();
-            Assert.Equal("Player1", form.PlayerName);
+            Assert.Equal("Player 1", form.PlayerName);
             form.PlayerName = "Max";
             Named<Toggle>(form, "avatar_bear").isOn = true;
             Click(form.ApplyButton);
@@ -92,7 +92,7 @@ namespace AlroVia.Tests.Dialogs
 
             var picker = OpenSelectPlayer();
             Named<Toggle>(Cell("Ann"), "Selected").isOn = true;
-            Assert.False(Cell("Player1").IsSelected);
+            Assert.False(Cell("Player 1").IsSelected);
             Click(picker.SelectPlayerButton);
 
             var settings = Resolve<PlayerSettings>();
@@ -117,10 +117,10 @@ namespace AlroVia.Tests.Dialogs
             Assert.Contains("'Bob'", confirmation.Body.text);
             Click(confirmation.YesButton);
 
-            Assert.Equal(new[] { "Player1", "Ann" }, Profiles.Profiles.Select(profile => profile.Name));
+            Assert.Equal(new[] { "Player 1", "Ann" }, Profiles.Profiles.Select(profile => profile.Name));
             Assert.DoesNotContain("Bob", ProfilesFile);
             Assert.True(Directory.Exists(Path.Combine(DataPath, bob.Id)));
-            Assert.Equal(new[] { "Player1", "Ann" }, Cells().Select(cell => cell.PlayerName.text));
+            Assert.Equal(new[] { "Player 1", "Ann" }, Cells().Select(cell => cell.PlayerName.text));
             Assert.True(Cell("Ann").IsSelected);
 
             Click(picker.SelectPlayerButton);

@@ -30,7 +30,7 @@ namespace AlroVia.Tests.Dialogs
             Settle();
 
             var rows = Shown<RoadTrip.Views.DialogHighScores>().Content.GetComponentsInChildren<PlayerHighScoresRow>();
-            Assert.Equal(new[] { "Max", "Bob", "Player1", "Ann", "Zed" }, rows.Select(row => row.NameLabel.text));
+            Assert.Equal(new[] { "Max", "Bob", "Player 1", "Ann", "Zed" }, rows.Select(row => row.NameLabel.text));
             Assert.Equal("01:02:05", rows[1].TimeLabel.text);
             Assert.Equal(new[] { false, false, true, false, false }, rows.Select(row => row.NameLabel.fontStyle == FontStyles.Underline));
             var saved = new PlayerProgress();

@@ -81,6 +81,8 @@ namespace AlroVia.Tests.Dialogs
         public void LanguageListsTheSupportedOnesAndApplySwitchesAndSaves()
         {
             Resolve<Config>().SupportedLanguages.Add("fr");
+            // A build that supports French has it in its language source.
+            LocalizationManager.Sources[0].Import_CSV(string.Empty, "Key,French [fr]", eSpreadsheetUpdateMode.AddNewTerms);
             var view = Open<RoadTrip.Controllers.DialogSettingsLanguages, RoadTrip.Views.DialogSettingsLanguages>(LanguagesView("en", "fr", "de"));
             var rows = view.GetComponentsInChildren<SettingsLanguage>();
             Assert.Equal(new[] { "en", "fr" }, rows.Select(row => row.LanguageCode));

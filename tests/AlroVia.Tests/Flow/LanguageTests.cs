@@ -14,6 +14,8 @@ namespace AlroVia.Tests.Flow
         {
             using var data = new DataFolder("config.json", "{\"defaultLanguageCode\":\"de\"}",
                 "Assets/StreamingAssets/localization.csv", "Key,Type,Desc,English[en],German[de]\nPLAYER_PLAYER,Text,,Traveller {0},Reisender {0}\n");
+            // A build that supports German has it in its language source.
+            LocalizationManager.Sources[0].Import_CSV(string.Empty, "Key,German [de]", eSpreadsheetUpdateMode.AddNewTerms);
 
             var scene = MainScene.Create();
             EngineLoop.Step();

@@ -114,5 +114,19 @@ namespace AlroVia.Tests.Flow
             Close<RoadTrip.Views.DialogSceneComplete>();
             Assert.True(EngineLoop.RunUntil(() => Loaded("map") && !Loaded("scene1") && !Loaded("postcard"), 600));
         }
+
+        [Fact]
+        public void TheFirstShieldFoundIsExplainedWithTheTripTotal()
+        {
+            GameManager.Setup(2);
+            Play(Levels("scene1").Levels[0]);
+
+            level.GetComponentsInChildren<SpecialItem>().Single().OnMouseDown();
+            Settle();
+
+            Assert.Equal("You found a shield! Find all 10 on the trip.", Shown<RoadTrip.Views.DialogFirstTimeItemFound>().Body.text);
+            Close<RoadTrip.Views.DialogFirstTimeItemFound>();
+            Assert.True(Saved.GetIsFirstTimeFound("specialitem"));
+        }
     }
 }

@@ -26,7 +26,7 @@ namespace AlroVia.Tests.Flow
             });
             Screen("mainMenu", root => Set(Child<RoadTrip.Controllers.MainMenu>(root, "MainMenu"),
                 "sceneInfos", sceneInfos, "mainMenuView", Build<RoadTrip.Views.MainMenu>(root)));
-            InstallDialogs("RESTARTSCENELEVELS_SCENENAME,{0}", "UNLIMITEDMODE_SCENELEVELS_COMPLETED,{0}");
+            InstallDialogs();
         }
 
         [Fact]
