@@ -7,7 +7,7 @@ using Xunit;
 
 namespace AlroVia.Tests.Flow
 {
-    /// <summary>J11: a hidden-object level, from the greetings to the postcard.</summary>
+    /// <summary>J11: a hidden-object level, from the greetings to the postcard; J22: an achievement earned in it.</summary>
     public class LevelTests : FlowTest
     {
         // The scene's item words, read by the word list from StreamingAssets.
@@ -72,6 +72,19 @@ namespace AlroVia.Tests.Flow
             Assert.True(EngineLoop.RunUntil(() => hud.IsInteractable, 600));
         }
 
+        /// <summary>Finds an item of the first set listed and not yet found, as a click on it does; returns the set's id.</summary>
+        private string FindListed()
+        {
+            var set = Get<System.Collections.Generic.List<ItemLabel>>(hud.ItemListWord, "itemLabels")
+                .Select(label => label.Set).First(s => s != null && !s.IsClicked);
+            var item = set.Items.First(i => !i.IsClicked);
+            item.OnMouseDown();
+            EngineLoop.Step();
+            item.GetComponent<ItemBase>().OnFoundComplete();
+            Settle();
+            return set.Id;
+        }
+
         [Fact]
         public void TheLeastUsedSetsAreListedAndTheirFindsScoredAndRecorded()
         {
@@ -87,17 +100,10 @@ namespace AlroVia.Tests.Flow
             // The special item shown is the first unfound one in the player's order.
             Assert.True(level.GetItemById("sc_scene1_specialitem1").gameObject.activeSelf);
             Assert.False(level.GetItemById("sc_scene1_specialitem2").gameObject.activeSelf);
-            var labels = Get<System.Collections.Generic.List<ItemLabel>>(hud.ItemListWord, "itemLabels");
             var listed = new System.Collections.Generic.HashSet<string>();
             while (Shown<RoadTrip.Views.DialogSceneComplete>() == null && listed.Count < 10)
             {
-                var set = labels.Select(label => label.Set).First(s => s != null && !s.IsClicked);
-                listed.Add(set.Id);
-                var item = set.Items.First(i => !i.IsClicked);
-                item.OnMouseDown();
-                EngineLoop.Step();
-                item.GetComponent<ItemBase>().OnFoundComplete();
-                Settle();
+                listed.Add(FindListed());
             }
 
             Assert.Equal(new[] { "cup", "hat", "lamp" }, listed.OrderBy(id => id));
@@ -113,6 +119,33 @@ namespace AlroVia.Tests.Flow
 
             Close<RoadTrip.Views.DialogSceneComplete>();
             Assert.True(EngineLoop.RunUntil(() => Loaded("map") && !Loaded("scene1") && !Loaded("postcard"), 600));
+        }
+
+        [Fact]
+        public void AFindThatTakesTheItemTotalToItsThresholdUnlocksItsAchievementWithABadgeAndItIsSaved()
+        {
+            // 499 items found in the other scene: the first find here is the 500th.
+            for (var i = 0; i < 499; i++)
+            {
+                Progress.GetPlayerItemCount("scene2", "items").OnFound("item" + i);
+            }
+            // The badge prefab holds itself open for a while.
+            Set(Get<RoadTrip.UI.UICanvasGroup>(Resolve<RoadTrip.Controllers.BadgeAchievementUnlocked>(), "prefab"), "holdDuration", 5f);
+            Play(Levels("scene1").Levels[0]);
+            Assert.Null(Shown<RoadTrip.Views.BadgeAchievementUnlocked>());
+
+            FindListed();
+            var badge = Shown<RoadTrip.Views.BadgeAchievementUnlocked>();
+            Assert.Equal("found_500_items", Get<UnityEngine.UI.Image>(badge, "icon").sprite.name);
+            while (Shown<RoadTrip.Views.DialogSceneComplete>() == null)
+            {
+                FindListed();
+            }
+
+            var saved = Saved;
+            Assert.True(saved.GetIsAchievementUnlocked("found_500_items", out var popupShown));
+            Assert.False(popupShown);
+            Assert.False(saved.GetIsAchievementUnlocked("found_1000_items", out _));
         }
     }
 }
