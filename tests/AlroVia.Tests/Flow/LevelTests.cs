@@ -22,9 +22,10 @@ namespace AlroVia.Tests.Flow
             Screen("scene1", root =>
             {
                 hud = Build<HudScene>(root);
-                // The play area takes the screen; the area the HUD covers lies below it.
-                Get<RectTransform>(hud, "clipRect").sizeDelta = new Vector2(1000, 1000);
-                Get<RectTransform>(hud, "exclusionRect").anchoredPosition = new Vector2(0, -1000);
+                // The play area takes the screen; the HUD's panels and buttons lie below it.
+                hud.transform.localPosition = new Vector3(0, -1000);
+                var clipRect = Get<RectTransform>(hud, "clipRect");
+                (clipRect.sizeDelta, clipRect.anchoredPosition) = (new Vector2(1000, 1000), new Vector2(0, 1000));
                 Set(Child<RoadTrip.Controllers.Scene>(root, "Scene"), "sceneView", hud,
                     "sequenceTimings", Set(ScriptableObject.CreateInstance<SequenceTimings>(), "timings", new float[0]),
                     "clipTolerance", 0.75f, "itemScore", 100, "hintBonusScore", 500, "accuracyBonusScore", 600,
@@ -72,14 +73,13 @@ namespace AlroVia.Tests.Flow
             Assert.True(EngineLoop.RunUntil(() => hud.IsInteractable, 600));
         }
 
-        /// <summary>Finds an item of the first set listed and not yet found, as a click on it does; returns the set's id.</summary>
+        /// <summary>Finds an item of the first set listed and not yet found with a click on it; returns the set's id.</summary>
         private string FindListed()
         {
             var set = Get<System.Collections.Generic.List<ItemLabel>>(hud.ItemListWord, "itemLabels")
                 .Select(label => label.Set).First(s => s != null && !s.IsClicked);
             var item = set.Items.First(i => !i.IsClicked);
-            item.OnMouseDown();
-            EngineLoop.Step();
+            ClickOn(item);
             item.GetComponent<ItemBase>().OnFoundComplete();
             Settle();
             return set.Id;
@@ -100,6 +100,8 @@ namespace AlroVia.Tests.Flow
             // The special item shown is the first unfound one in the player's order.
             Assert.True(level.GetItemById("sc_scene1_specialitem1").gameObject.activeSelf);
             Assert.False(level.GetItemById("sc_scene1_specialitem2").gameObject.activeSelf);
+            // A click beside the items is a miss.
+            ClickOn(Camera.main);
             var listed = new System.Collections.Generic.HashSet<string>();
             while (Shown<RoadTrip.Views.DialogSceneComplete>() == null && listed.Count < 10)
             {
@@ -109,9 +111,9 @@ namespace AlroVia.Tests.Flow
             Assert.Equal(new[] { "cup", "hat", "lamp" }, listed.OrderBy(id => id));
             var saved = Saved;
             var record = saved.GetPlayerLevelProgress("scene1", 0);
-            // 4 finds of 100, speed bonuses 10 + 20 + 30, hint bonus 500, accuracy bonus 600.
-            Assert.Equal(1560, record.Score);
-            Assert.Equal(1560, saved.TotalScore);
+            // 4 finds of 100, speed bonuses 10 + 20 + 30, hint bonus 500, accuracy bonus 600 x 4 / 5 for the miss.
+            Assert.Equal(1440, record.Score);
+            Assert.Equal(1440, saved.TotalScore);
             Assert.Equal("word", record.GameMode);
             Assert.Equal(1, saved.GetLevelIndex("scene1", false));
             Assert.Equal(2, saved.GetPlayerItemCount("scene1", "items")["key"]);
@@ -127,7 +129,7 @@ namespace AlroVia.Tests.Flow
             GameManager.Setup(2);
             Play(Levels("scene1").Levels[0]);
 
-            level.GetComponentsInChildren<SpecialItem>().Single().OnMouseDown();
+            ClickOn(level.GetComponentsInChildren<SpecialItem>().Single());
             Settle();
 
             Assert.Equal("You found a shield! Find all 10 on the trip.", Shown<RoadTrip.Views.DialogFirstTimeItemFound>().Body.text);

@@ -68,7 +68,7 @@ namespace AlroVia.Tests.Flow
         public void EachButtonOpensItsDialogAndStartSwapsTheMenuForTheMap()
         {
             Open();
-            Assert.Equal("Player1", menu.PlayerName.text);
+            Assert.Equal("Player 1", menu.PlayerName.text);
 
             Opens<DialogSettings>(menu.SettingsButton);
             Opens<DialogHelp>(menu.HelpButton);
@@ -81,14 +81,14 @@ namespace AlroVia.Tests.Flow
         }
 
         [Fact]
-        public void ALockedModeCannotBePressedAndAnUnlockedOneOpensItsMap()
+        public void ALockedModesButtonDoesNothingAndAnUnlockedOneOpensItsMap()
         {
             Progress.IsUnlimitedModeUnlocked = true;
             Open();
 
-            Assert.False(menu.BonusMiniGamesButton.interactable);
-            Assert.False(menu.FinalButton.interactable);
-            Assert.True(menu.UnlimitedModeButton.interactable);
+            Click(menu.BonusMiniGamesButton);
+            Click(menu.FinalButton);
+            Assert.False(Loaded("bonusMap") || Loaded("finale"));
             Click(menu.UnlimitedModeButton);
             Assert.True(EngineLoop.RunUntil(() => Loaded("map") && !Loaded("mainMenu"), 300));
             Assert.Equal(GameManager.MapMode.UnlimitedMode, GameManager.Mode);

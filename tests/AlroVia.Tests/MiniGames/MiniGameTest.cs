@@ -82,18 +82,6 @@ namespace AlroVia.Tests.MiniGames
         /// <summary>A sprite prefab's renderer under parent.</summary>
         protected static SpriteRenderer SpriteIn(Component parent, string name) => Child<SpriteRenderer>(parent, name);
 
-        protected static Vector3 ScreenPoint(Component target) => Camera.main.WorldToScreenPoint(target.transform.position);
-
-        /// <summary>A click of the left button on the object under target, as the mouse would give it.</summary>
-        protected static void ClickOn(Component target)
-        {
-            InputSimulation.MousePosition = ScreenPoint(target);
-            InputSimulation.PressMouseButton(0);
-            EngineLoop.Step();
-            InputSimulation.ReleaseMouseButton(0);
-            EngineLoop.Step();
-        }
-
         /// <summary>Presses on from, drags over to and releases there.</summary>
         protected static void Drag(Component from, Component to)
         {
