@@ -54,7 +54,7 @@ namespace AlroVia.Tests.MiniGames
             ClickOn(Level.transform.GetComponentInChildren<Reserve>().Topmost);
             Assert.Null(tableau.GetSelectedHint());
             Settle();
-            Assert.NotNull(Shown<RoadTrip.Views.DialogNotification>());
+            Assert.Equal("Out of Moves", Text(Shown<RoadTrip.Views.DialogNotification>(), "Title"));
 
             CloseDialog<RoadTrip.Views.DialogNotification>();
             var progress = Progress.GetPlayerLevelProgress("scene1", 0);
@@ -75,7 +75,7 @@ namespace AlroVia.Tests.MiniGames
 
             EngineLoop.Run(120);
             Assert.Equal("<mspace=20>00:00</mspace>", Text(view, "TimeCount"));
-            Assert.NotNull(Shown<RoadTrip.Views.DialogNotification>());
+            Assert.Equal("Out of Time", Text(Shown<RoadTrip.Views.DialogNotification>(), "Title"));
             CloseDialog<RoadTrip.Views.DialogNotification>();
             Assert.True(Progress.GetPlayerLevelProgress("scene1", 0).IsSkipped);
         }
