@@ -26,9 +26,9 @@ namespace AlroVia.RoadTrip
         public void Start()
         {
             var r = GetWorldRect(clip);
-            // The rect is flat, so the bounds get zero depth; Intersects still works because only
-            // x and y overlap matter here.
-            worldBounds = new Bounds(r.center, r.size);
+            // The rect is flat, so the bounds get zero depth; they are set at the sprite's depth so
+            // that Intersects only weighs the x and y overlap.
+            worldBounds = new Bounds(new Vector3(r.center.x, r.center.y, item.bounds.center.z), r.size);
             log.Log($"clip {clip} rect {r} bounds {worldBounds}");
             log.Log($"item {item} bounds {item.bounds}");
         }

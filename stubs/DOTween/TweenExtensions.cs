@@ -1,5 +1,5 @@
 // Stand-in for DG.Tweening.TweenExtensions (DOTween): controlling a running tween (Kill, Play, Pause)
-// and asking about it (IsActive, IsPlaying, IsComplete, WaitForCompletion). A tween nested in a
+// and asking about it (IsActive, IsPlaying, IsComplete, Duration, WaitForCompletion). A tween nested in a
 // sequence is controlled by its sequence: Kill/Play/Pause on it are ignored.
 using UnityEngine;
 
@@ -52,6 +52,12 @@ namespace DG.Tweening
                 return !t.isComplete && t.sequenceParent.IsPlaying();
             }
             return t.isPlaying;
+        }
+
+        // The length of one loop, or with `includeLoops` of all of them (infinite loops: +infinity).
+        public static float Duration(this Tween t, bool includeLoops = true)
+        {
+            return t == null ? 0f : includeLoops ? t.FullDuration : t.duration;
         }
 
         public static bool IsComplete(this Tween t)

@@ -81,6 +81,8 @@ namespace AlroVia.RoadTrip.Audio
 			audioSource = shuffledSources[trackIndex];
 			audioSource.Play();
 			log.Log($"playing {audioSource.clip.name} length {audioSource.clip.length}");
+			// An earlier playlist loop is stopped, so only this one advances the tracks.
+			StopAllCoroutines();
 			StartCoroutine(LoopTracks(shuffledSources));
 		}
 
@@ -135,11 +137,14 @@ namespace AlroVia.RoadTrip.Audio
 				log.LogFormat(LogType.Warning, "{0} already playing!", musicId);
 			}
 
+			// A fade left by an earlier crossfade is killed, so it can neither silence nor stop this
+			// track.
+			audioSource.DOKill();
+			audioSource.volume = duration > 0 ? 0 : maxVolume;
 			audioSource.Play();
 
 			if (duration > 0)
 			{
-				audioSource.volume = 0;
 				audioSource.DOFade(maxVolume, duration).SetEase(Ease.Linear);
 			}
 

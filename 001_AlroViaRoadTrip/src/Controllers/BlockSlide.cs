@@ -278,6 +278,9 @@ namespace AlroVia.RoadTrip.Controllers
             // Waits a frame so that the popup is drawn before the solve work begins.
             yield return YieldHelpers.EndOfFrame;
 
+            // The cached path is for another board; a solve that runs out of time leaves no hint.
+            solution = null;
+
             var stopwatch = new Stopwatch();
             stopwatch.Start();
             var board = new Board();
@@ -303,7 +306,7 @@ namespace AlroVia.RoadTrip.Controllers
             thread.Start();
 
             // Polls for up to 60 seconds of game time, measured with deltaTime. After that the
-            // solver thread is stopped, and solution stays as whatever it holds at that moment.
+            // solver thread is stopped, and solution stays null unless the solver finished.
             var t = 60f;
             while (t > 0f)
             {
@@ -413,8 +416,10 @@ namespace AlroVia.RoadTrip.Controllers
 
             blockSlideView.ShowMoves(numMoves);
 
-            // Drops the cached solution so the next hint solves again from the reset board.
+            // Drops the cached solution and any hint shown for it, so the next hint solves again
+            // from the reset board.
             solution = null;
+            ClearSolutionStep();
         }
 
         private void KeyOnExitOpenEvent(bool isOpen)

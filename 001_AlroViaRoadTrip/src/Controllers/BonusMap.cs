@@ -252,10 +252,10 @@ namespace AlroVia.RoadTrip.Controllers
                 }
 
                 var delay = UnityEngine.Random.Range(0f, 0.5f);
-                miniGameCard.ScaleIn().SetDelay(delay);
-                // Each card adds its own delay, so the sequence length is the sum of the delays,
-                // e.g. 0.2 + 0.4 = 0.6 s for two cards.
-                cardSequence.AppendInterval(delay);
+                var scaleIn = miniGameCard.ScaleIn().SetDelay(delay);
+                // The cards scale in side by side, so the sequence lasts until the last one has
+                // finished, e.g. 0.7 s for delays 0.2 and 0.4 with a 0.3 s scale-in.
+                cardSequence.InsertCallback(delay + scaleIn.Duration(), () => { });
 
                 miniGameCard.Button.onClick.RemoveAllListeners();
                 // Captures this card's level info so each button loads its own level.

@@ -93,9 +93,13 @@ namespace AlroVia.RoadTrip.Controllers {
 		private void OnSupportButtonClicked() { }
 
 		private void OnHelpButtonClicked() {
+			// dialogHelp is optionally injected; where it is not bound the button does nothing.
+			if (dialogHelp == null) {
+				return;
+			}
+
 			dialogView.IsInteractable = false;
 
-			// dialogHelp is optionally injected, so this throws in contexts that do not bind it.
 			dialogHelp.Load();
 			dialogHelp.ShowAll();
 			dialogHelp.OnAfterClose(help => { dialogView.IsInteractable = true; });

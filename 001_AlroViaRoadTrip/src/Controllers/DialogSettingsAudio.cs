@@ -32,9 +32,11 @@ namespace AlroVia.RoadTrip.Controllers
             dialogView.SfxSlider.onValueChanged.RemoveAllListeners();
             dialogView.SfxSlider.onValueChanged.AddListener(OnSfxVolumeChanged);
 
-            // These listeners are added without clearing first, so reopening the same view adds
-            // another copy of each handler.
+            // Only this dialog's own handlers are removed first, so reopening the same view keeps
+            // one copy of each, and other listeners on the toggles stay.
+            dialogView.MusicToggle.onValueChanged.RemoveListener(OnMusicMuteButtonValueChanged);
             dialogView.MusicToggle.onValueChanged.AddListener(OnMusicMuteButtonValueChanged);
+            dialogView.SfxToggle.onValueChanged.RemoveListener(OnSfxMuteButtonValueChanged);
             dialogView.SfxToggle.onValueChanged.AddListener(OnSfxMuteButtonValueChanged);
 
             // Set after the listeners are attached, so a change here applies the saved mute state

@@ -252,7 +252,8 @@ namespace AlroVia.RoadTrip.Controllers
                 tile.OnPause(!isInteractable);
             }
 
-            EnableHint(!isInteractable);
+            // A hint still showing is hidden while paused and shown again on resume.
+            EnableHint(isInteractable);
         }
         
 
@@ -663,7 +664,8 @@ namespace AlroVia.RoadTrip.Controllers
         }
 
         /// <summary>
-        /// A pair containing the currently selected tile is preferred. Otherwise the matches are
+        /// A pair containing the currently selected tile is preferred, the first listed when the
+        /// tile matches several free tiles. Otherwise the matches are
         /// cycled in weighting order, restarting from the top once the list is exhausted. This
         /// requires matchingPairs to be non-empty.
         /// </summary>
@@ -674,7 +676,7 @@ namespace AlroVia.RoadTrip.Controllers
             {
                 if (selectedTile1 != null)
                 {
-                    pair = matchingPairs.SingleOrDefault(tilePair => tilePair.Contains(selectedTile1));
+                    pair = matchingPairs.FirstOrDefault(tilePair => tilePair.Contains(selectedTile1));
                     if (pair == null)
                     {
                         // If the selected tile has no match, it is deselected so the loop can fall

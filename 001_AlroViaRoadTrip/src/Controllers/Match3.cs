@@ -801,7 +801,8 @@ namespace AlroVia.RoadTrip.Controllers
 
         /// <summary>
         /// Same checks as the two-argument overload. It also reports the combo type for GetMatches,
-        /// and sets ShockType and IsBlastWave the same way.
+        /// and sets ShockType the same way; IsBlastWave is left as it was, since only a swap makes
+        /// the blast wave.
         /// </summary>
         private bool GetIsSpecial(BoardTile tileA, BoardTile tileB, out MatchType matchType)
         {
@@ -813,8 +814,12 @@ namespace AlroVia.RoadTrip.Controllers
                 return true;
             }
 
+            var isBlastWaveA = tileA.IsBlastWave;
+            var isBlastWaveB = tileB.IsBlastWave;
             if (GetIsBlastWave(tileA, tileB))
             {
+                tileA.IsBlastWave = isBlastWaveA;
+                tileB.IsBlastWave = isBlastWaveB;
                 matchType = MatchType.MatchBomb;
                 return true;
             }

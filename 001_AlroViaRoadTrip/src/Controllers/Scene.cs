@@ -397,12 +397,14 @@ namespace AlroVia.RoadTrip.Controllers
             {
                 sceneView.StartAnimIn(sequence);
             }
-
-            transitionManager.OnTransitionComplete = () =>
+            else
             {
-                transitionManager.OnTransitionComplete = null;
-                sceneView.StartAnimIn(sequence);
-            };
+                transitionManager.OnTransitionComplete = () =>
+                {
+                    transitionManager.OnTransitionComplete = null;
+                    sceneView.StartAnimIn(sequence);
+                };
+            }
 
             achievementsManager.AddRules(this);
         }
@@ -766,7 +768,7 @@ namespace AlroVia.RoadTrip.Controllers
             sceneView.ShowBackground(true);
 
             var currentLanguageCode = playerSettings.LanguageCode;
-            var isPinchZoomEnabled = pinchZoom.IsEnabled; 
+            var isPinchZoomEnabled = pinchZoom != null && pinchZoom.IsEnabled;
             dialogMenu.Load();
             dialogMenu.SetOnReturnToMap(ReturnToMap).SetOnReturnToMainMenu(ReturnToMainMenu);
             dialogMenu.OnBeforeClose(menu =>
@@ -782,7 +784,7 @@ namespace AlroVia.RoadTrip.Controllers
             dialogMenu.OnAfterClose(menu =>
             {
                 EnableScene(true);
-                if (playerSettings.IsPinchZoomEnabled != isPinchZoomEnabled)
+                if (pinchZoom != null && playerSettings.IsPinchZoomEnabled != isPinchZoomEnabled)
                 {
                     pinchZoom.IsEnabled = playerSettings.IsPinchZoomEnabled;
                     if (!pinchZoom.IsEnabled)
@@ -802,7 +804,7 @@ namespace AlroVia.RoadTrip.Controllers
             // A skipped level is recorded with zero time and the skipped flag set.
             if (isSkipped)
             {
-                var isCollectorsEdition = gameManager.CurrentSceneLevelInfo.IsCollectorsEdition;
+                var isCollectorsEdition = gameManager.CurrentSceneLevelInfo?.IsCollectorsEdition ?? false;
                 var isUnlimited = gameManager.IsUnlimitedMode;
                 var currentLevelIndex = gameManager.CurrentLevelIndex;
                 playerProgress.OnGameModeComplete(scene.name, gameMode.name, currentLevelIndex, playerProfiles.GetPlayerProfileDataPath(), 0f, score, hintCount, isUnlimited, isCollectorsEdition, true);
@@ -816,7 +818,7 @@ namespace AlroVia.RoadTrip.Controllers
         {
             if (isSkipped)
             {
-                var isCollectorsEdition = gameManager.CurrentSceneLevelInfo.IsCollectorsEdition;
+                var isCollectorsEdition = gameManager.CurrentSceneLevelInfo?.IsCollectorsEdition ?? false;
                 var isUnlimited = gameManager.IsUnlimitedMode;
                 var currentLevelIndex = gameManager.CurrentLevelIndex;
                 playerProgress.OnGameModeComplete(scene.name, gameMode.name, currentLevelIndex, playerProfiles.GetPlayerProfileDataPath(), 0f, score, hintCount, isUnlimited, isCollectorsEdition, true);

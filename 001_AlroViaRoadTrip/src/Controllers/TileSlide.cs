@@ -314,7 +314,8 @@ namespace AlroVia.RoadTrip.Controllers
                 popup.Close();
             }
 
-            SetIsInteractable(true);
+            // A replayed solution ends in OnComplete, so input stays off while it runs.
+            SetIsInteractable(solution == null);
         }
 
         /// <summary>

@@ -199,7 +199,8 @@ namespace AlroVia.RoadTrip.Controllers
 			ClearHint();
 			GetHint();
 
-			if (hintPair == null)
+			// No unlocked tile may belong where the first one stands; then there is nothing to swap.
+			if (hintPair == null || hintPair.Item2 == null)
 			{
 				return;
 			}

@@ -23,8 +23,8 @@ namespace AlroVia.RoadTrip.Core
         private static readonly ILogger log = Debug.unityLogger;
 
         /// <summary>
-        /// Only one pending callback each is kept; starting a new load or unload before the
-        /// previous one finishes replaces the earlier callback, so it never runs.
+        /// Only one pending callback each is kept, and it runs once; starting a new load or unload
+        /// before the previous one finishes replaces the earlier callback, so it never runs.
         /// </summary>
         System.Action onSceneLoaded;
         System.Action onSceneUnloaded;
@@ -179,7 +179,8 @@ namespace AlroVia.RoadTrip.Core
             }
             else
             {
-                onSceneUnloaded?.Invoke();
+                onSceneUnloaded = null;
+                onSceneUnloadedAction?.Invoke();
             }
         }
 
@@ -248,7 +249,10 @@ namespace AlroVia.RoadTrip.Core
         private void OnSceneUnloaded(Scene sceneUnloaded)
         {
             log.LogFormat(LogType.Log, "sceneUnloaded {0} {1}", sceneUnloaded.name, sceneUnloaded.path);
-            onSceneUnloaded?.Invoke();
+            // Cleared before it runs, so a callback that starts another unload keeps its own.
+            var onSceneUnloadedAction = onSceneUnloaded;
+            onSceneUnloaded = null;
+            onSceneUnloadedAction?.Invoke();
         }
 
         private void OnSceneLoaded(Scene sceneLoaded, LoadSceneMode mode)
@@ -258,7 +262,9 @@ namespace AlroVia.RoadTrip.Core
             // the callback runs.
             SceneManager.SetActiveScene(sceneLoaded);
 
-            onSceneLoaded?.Invoke();
+            var onSceneLoadedAction = onSceneLoaded;
+            onSceneLoaded = null;
+            onSceneLoadedAction?.Invoke();
         }
 
         private void OnActiveSceneChanged(Scene previousActiveScene, Scene activeScene)

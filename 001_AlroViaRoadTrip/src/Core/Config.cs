@@ -122,7 +122,7 @@ namespace AlroVia.RoadTrip.Core
                         // again as it passes up through parent objects.
                         if (args.CurrentObject == args.ErrorContext.OriginalObject)
                         {
-                            log.LogFormat(LogType.Warning, args.ErrorContext.Error.Message);
+                            log.LogFormat(LogType.Warning, "{0}", args.ErrorContext.Error.Message);
                         }
                     };
                     data.Populate(reader, this);

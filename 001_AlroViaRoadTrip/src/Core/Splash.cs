@@ -77,7 +77,9 @@ namespace AlroVia.RoadTrip.Core
                 var rootPath = config.GetPath();
                 foreach (var splashInfo in splashInfos)
                 {
-                    var imagePath = splashInfo.ImagePath;
+                    // An entry without an image path names no file, so it is skipped like a missing
+                    // one.
+                    var imagePath = splashInfo.ImagePath ?? string.Empty;
                     // Backslashes become forward slashes so Windows-style config paths still
                     // combine with the root on every platform.
                     var fileName = Path.GetFullPath(Path.Combine(rootPath, imagePath.Replace("\\", "/")));
@@ -280,7 +282,7 @@ namespace AlroVia.RoadTrip.Core
 
             log.LogFormat(LogType.Log, "starting sequence...");
             var sequence = DOTween.Sequence();
-            sequence.Append(devGroup.DOFade(0f, fadeIn));
+            sequence.Append(devGroup.DOFade(0f, fadeOut));
             sequence.AppendInterval(delay);
             yield return sequence.WaitForCompletion();
             log.LogFormat(LogType.Log, "unload splash...");

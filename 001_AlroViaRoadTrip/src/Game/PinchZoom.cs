@@ -19,6 +19,8 @@ namespace AlroVia.RoadTrip.Game
 
         private float speed;
 
+        private bool wasPinching;
+
         public Camera PinchZoomCamera => pzCamera ?? (pzCamera = GetComponent<Camera>());
 
         private float StartingSize { get; set; }
@@ -72,6 +74,7 @@ namespace AlroVia.RoadTrip.Game
                 PinchZoomCamera.orthographicSize = 
                     Mathf.Clamp(PinchZoomCamera.orthographicSize, minOrthographicSize, maxOrthographicSize);
 
+                wasPinching = true;
                 IsDragging = true;
             }
             else if (Input.touchCount == 1 && Math.Abs(PinchZoomCamera.orthographicSize - StartingSize) > 0.01f)
@@ -82,8 +85,10 @@ namespace AlroVia.RoadTrip.Game
                     touch.phase == TouchPhase.Moved ||
                     touch.phase == TouchPhase.Stationary)
                 {
-                    if (touch.phase == TouchPhase.Began)
+                    // A finger left on the screen after a pinch starts a new pan where it is.
+                    if (touch.phase == TouchPhase.Began || wasPinching)
                     {
+                        wasPinching = false;
                         initialTouchPosition = touch.position;
                         initialCameraPosition = PinchZoomCamera.transform.position;
                     }

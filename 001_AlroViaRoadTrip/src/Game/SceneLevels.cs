@@ -210,9 +210,10 @@ namespace AlroVia.RoadTrip.Game
         public SceneLevelInfo GetCurrentSceneLevelInfo(int levelIndex, bool isUnlimitedMode, bool isCollectorsEdition)
         {
             var startingIndex = GetLevelStartingIndex(isUnlimitedMode, isCollectorsEdition);
-            // levelIndex is relative to the mode's first level; the offset turns it into a
-            // position in the enabled list.
-            return GetSceneLevelInfo(startingIndex + levelIndex, isCollectorsEdition);
+            // levelIndex is relative to the mode's first level, and unlimited levels cycle among
+            // themselves; the offset turns it into a position in the enabled list.
+            var modeLevelIndex = isUnlimitedMode ? levelIndex % GetCount(true, isCollectorsEdition) : levelIndex;
+            return GetSceneLevelInfo(startingIndex + modeLevelIndex, isCollectorsEdition);
         }
 
         private SceneLevelInfo GetSceneLevelInfo(int levelIndex, bool isCollectorsEdition)

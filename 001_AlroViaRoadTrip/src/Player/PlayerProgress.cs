@@ -825,10 +825,10 @@ namespace AlroVia.RoadTrip.Player
             }
 
             /// <summary>
-            /// Pads the list up to the index with the same instance, so every gap entry below the
-            /// level refers to the given progress object; with Count 2 and level 5, indices 2, 3
-            /// and 4 get it and then the Add below puts it at 5. Only works if the list exists,
-            /// which GetPlayerLevelProgress ensures by creating it when null.
+            /// Pads the list up to the index with empty entries, so the gap levels below the level
+            /// stay unplayed; with Count 2 and level 5, indices 2, 3 and 4 get null and then the
+            /// Add below puts the progress at 5. Only works if the list exists, which
+            /// GetPlayerLevelProgress ensures by creating it when null.
             /// </summary>
             public void SetPlayerLevelProgress(int level, PlayerLevelProgress levelProgress)
             {
@@ -836,7 +836,7 @@ namespace AlroVia.RoadTrip.Player
                 {
                     for (int i = LevelProgress.Count; i < level; i++)
                     {
-                        LevelProgress.Add(levelProgress);
+                        LevelProgress.Add(null);
                     }
                 }
 
@@ -854,7 +854,7 @@ namespace AlroVia.RoadTrip.Player
 
             public bool GetAnyLevelsSkipped()
             {
-                return LevelProgress != null && LevelProgress.Any(progress => progress.IsSkipped);
+                return LevelProgress != null && LevelProgress.Any(progress => progress != null && progress.IsSkipped);
             }
 
             public PlayerItemCount GePlayerItemCountForSpecialItems()
@@ -892,11 +892,16 @@ namespace AlroVia.RoadTrip.Player
             }
 
             /// <summary>
-            /// Keyed by the count's own ItemType, replacing any earlier entry; throws if ItemCounts
-            /// was never created by a getter.
+            /// Keyed by the count's own ItemType, replacing any earlier entry; creates the
+            /// dictionary when no getter has yet.
             /// </summary>
             public void SetPlayerItemCount(PlayerItemCount playerItemCount)
             {
+                if (ItemCounts == null)
+                {
+                    ItemCounts = new Dictionary<string, PlayerItemCount>();
+                }
+
                 ItemCounts[playerItemCount.ItemType] = playerItemCount;
             }
         }

@@ -158,8 +158,7 @@ namespace AlroVia.RoadTrip.Player
             get => languageCode;
             set
             {
-                // Throws if languageCode is still null when a value is assigned.
-                if (languageCode.Equals(value))
+                if (string.Equals(languageCode, value))
                 {
                     return;
                 }

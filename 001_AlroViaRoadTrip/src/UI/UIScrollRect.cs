@@ -75,7 +75,8 @@ namespace AlroVia.RoadTrip.UI
                 {
                     // if the parent group does not allow interaction
                     // we need to explicitly set groupsAllowInteraction to false
-                    if (!canvasGroupCache[i].interactable)
+                    // (a disabled group has no effect)
+                    if (canvasGroupCache[i].enabled && !canvasGroupCache[i].interactable)
                     {
                         groupAllowInteraction = false;
                         shouldBreak = true;

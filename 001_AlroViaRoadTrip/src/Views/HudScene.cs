@@ -129,9 +129,9 @@ namespace AlroVia.RoadTrip.Views
 
         public void ShowBackground(bool isEnabled)
         {
-            // Activated before the fade so a fade-in is visible; the completion callback
+            // Activated before the fade so either fade is visible; the completion callback
             // deactivates it again only when fading out.
-            background.gameObject.SetActive(isEnabled);
+            background.gameObject.SetActive(true);
             background.DOFade(isEnabled ? 1f : 0f, 0.5f).OnComplete(() =>
             {
                 background.gameObject.SetActive(isEnabled);

@@ -326,7 +326,7 @@ namespace AlroVia.RoadTrip.Views
             // Listeners update this label's content before it is placed back at the far side and
             // slid into view.
             OnNextItemEvent();
-            var currentY = direction == Direction.Up ? labelRectTransform.rect.height : -labelRectTransform.rect.height;
+            var currentY = direction == Direction.Up ? -labelRectTransform.rect.height : labelRectTransform.rect.height;
             labelRectTransform.anchoredPosition = new Vector2(labelRectTransform.anchoredPosition.x, currentY);
             labelRectTransform.DOAnchorPosY(0, fadeOut);
             label.DOFade(1f, fadeIn);

@@ -38,8 +38,8 @@ namespace AlroVia.RoadTrip.Views
         public override void UpdateItemList(Item item, Queue<Set> sets, Func<Set> dequeueSets, Action<Set> activeAction, Action<Item> updateAction)
         {
             // Exactly one slot must hold the item's set; none throws, and more than one makes
-            // SingleOrDefault throw.
-            var matchItem = itemSilhouettes.SingleOrDefault(tab => tab.Set.Equals(item.Set));
+            // SingleOrDefault throw. Slots left without a set match nothing.
+            var matchItem = itemSilhouettes.SingleOrDefault(tab => item.Set.Equals(tab.Set));
 
             if (matchItem == null) throw new ArgumentNullException();
 

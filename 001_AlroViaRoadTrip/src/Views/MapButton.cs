@@ -18,11 +18,13 @@ namespace AlroVia.RoadTrip.Views
     public void OnPointerClick(PointerEventData eventData)
     {
       // Interactability is checked at click time only; a click inside the delay still fires
-      // afterwards.
+      // afterwards, and further clicks are ignored until it has.
       if (this.isClicked || !this.IsInteractable())
         return;
+      this.isClicked = true;
       SuperInvoke.Run((System.Action) (() =>
       {
+        this.isClicked = false;
         // The highlight is cleared just before onClick, so the button does not stay lit after the
         // delayed action.
         IUIButtonHighlight uiButtonHighlight = this.uiButtonHighlight;

@@ -48,6 +48,10 @@ namespace AlroVia.RoadTrip.Views
 
 			if (animate)
 			{
+				// An earlier pop still running is killed, so only this one sets the fill.
+				if (sequence?.active == true)
+					sequence.Kill();
+
 				specialItemFilled.gameObject.SetActive(true);
 				specialItemFilled.rectTransform.localScale = Vector3.zero;
 

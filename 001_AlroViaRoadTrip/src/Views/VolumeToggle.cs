@@ -60,7 +60,10 @@ namespace AlroVia.RoadTrip.Views
             }
 
             // Moving the slider turns the toggle off, which fades the icon back in.
-            toggle.isOn = false;
+            if (toggle != null)
+            {
+                toggle.isOn = false;
+            }
         }
 
         private void OnValueChanged(bool value)

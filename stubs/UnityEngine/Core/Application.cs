@@ -87,6 +87,12 @@ namespace UnityEngine
             get { return false; }
         }
 
+        /// <summary>The player loop is what runs here, so the game is always playing.</summary>
+        public static bool isPlaying
+        {
+            get { return true; }
+        }
+
         public static bool isMobilePlatform
         {
             get { return false; }

@@ -185,7 +185,11 @@ namespace AlroVia.RoadTrip.MiniGames.Jigsaw
             foreach (JigsawPiece piece in group.pieces)
             {
                 piece.RectTransform.anchoredPosition = piece.LockedPosition + offset;
+                piece.UpdateBounds();
             }
+
+            // The bounds were taken before the pieces moved.
+            UpdateBounds();
         }
     }
 }

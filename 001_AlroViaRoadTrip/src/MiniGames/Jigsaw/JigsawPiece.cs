@@ -275,7 +275,7 @@ namespace AlroVia.RoadTrip.MiniGames.Jigsaw
             overlay.SetNativeSize();
             // Captured after SetNativeSize so later moves keep the shadow at the same offset from
             // the piece.
-            shadowOffset = shadow.transform.position;
+            shadowOffset = shadow.transform.position - RectTransform.position;
             RectTransform.sizeDelta = mask.rectTransform.sizeDelta;
             RectTransform.anchoredPosition = pos;
             // Clicks on transparent pixels under half alpha pass through, so only the visible
@@ -288,6 +288,8 @@ namespace AlroVia.RoadTrip.MiniGames.Jigsaw
 
         public void ShowHint(Transform parent, Vector2 position)
         {
+            // A clone from an earlier hint is removed first, so only one is left to clear.
+            ClearHint();
             hint.gameObject.SetActive(true);
             hint.ShowHint(true);
             // The hint is shown on the piece and also cloned under the given parent; ClearHint

@@ -68,13 +68,13 @@ namespace AlroVia.RoadTrip.MiniGames.Match3
                 }
 
                 // A pair whose first tile is a power-up sorts above everything; when both are
-                // power-ups, y wins and the result is not symmetric.
-                if (y.First.IsPowerUp)
+                // power-ups, they compare by the rules below.
+                if (y.First.IsPowerUp && !x.First.IsPowerUp)
                 {
                     return -1;
                 }
 
-                if (x.First.IsPowerUp)
+                if (x.First.IsPowerUp && !y.First.IsPowerUp)
                 {
                     return 1;
                 }

@@ -6,9 +6,9 @@ namespace AlroVia.RoadTrip.MiniGames.Solitaire
 	{
 		public virtual void Clear()
 		{
-			// In the editor children are destroyed immediately, since deferred Destroy only runs
-			// during play.
-			RemoveChildren(Application.isEditor);
+			// In the editor outside play mode children are destroyed immediately, since deferred
+			// Destroy only runs during play.
+			RemoveChildren(Application.isEditor && !Application.isPlaying);
 		}
 
 		private void RemoveChildren(bool isImmediate)

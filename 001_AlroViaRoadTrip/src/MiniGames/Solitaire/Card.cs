@@ -120,9 +120,18 @@ namespace AlroVia.RoadTrip.MiniGames.Solitaire
 		public void Pause(bool isPaused)
 		{
 			IsPaused = isPaused;
-			// Pauses every tween whose target is this card; tweens made on the transform or
-			// renderers have other targets.
-			DOTween.Pause(this);
+			// Pauses or resumes the card's own move, flip, shake and hint tweens.
+			foreach (var tween in new[] { moveSequence, flipSequence, shakeTween, hintTween })
+			{
+				if (isPaused)
+				{
+					tween?.Pause();
+				}
+				else
+				{
+					tween?.Play();
+				}
+			}
 		}
 
 		public void Setup(Sprite suitSprite, Sprite rankSprite, CardSuits cardSuit, CardRank cardRank, CardTypes cardTypes, int cardOrder)

@@ -153,6 +153,8 @@ namespace AlroVia.RoadTrip.MiniGames.TileSlide
             if (moveCoroutine != null)
             {
                 StopCoroutine(moveCoroutine);
+                // The stopped move's tween is killed too, so it cannot pull the tile back.
+                RectTransform.DOKill();
             }
 
             moveCoroutine = StartCoroutine(MoveCoroutine(endPosition, time, onMoveComplete, easing));

@@ -153,8 +153,8 @@ namespace AlroVia.RoadTrip.MiniGames.TileSwap
         }
 
         /// <summary>
-        /// Restarting stops the previous move coroutine, so only the latest destination and
-        /// callback apply.
+        /// Restarting stops the previous move coroutine and its tween, so only the latest
+        /// destination and callback apply.
         /// </summary>
         public void Move(Vector3 endPosition, float time, Action onMoveComplete, Ease easing)
         {
@@ -163,6 +163,8 @@ namespace AlroVia.RoadTrip.MiniGames.TileSwap
             if (moveCoroutine != null)
             {
                 StopCoroutine(moveCoroutine);
+                // The stopped move's tween is killed too, so it cannot pull the tile back.
+                RectTransform.DOKill();
             }
 
             moveCoroutine = StartCoroutine(MoveCoroutine(endPosition, time, onMoveComplete, easing));

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Events.UnityEvent and UnityEvent<T0> (Unity): AddListener and Invoke, which
-// calls every listener in the order added.
+// Stand-in for UnityEngine.Events.UnityEvent and UnityEvent<T0> (Unity): AddListener, RemoveListener (on
+// UnityEvent<T0>) and Invoke, which calls every listener in the order added.
 namespace UnityEngine.Events
 {
     public class UnityEvent : UnityEventBase
@@ -23,6 +23,11 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             AddDelegate(call);
+        }
+
+        public void RemoveListener(UnityAction<T0> call)
+        {
+            RemoveDelegate(call);
         }
 
         public void Invoke(T0 arg0)

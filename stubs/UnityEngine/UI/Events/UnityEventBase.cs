@@ -14,6 +14,12 @@ namespace UnityEngine.Events
             listeners.Clear();
         }
 
+        // Removes every listener equal to the call (the same method on the same target).
+        internal void RemoveDelegate(Delegate call)
+        {
+            listeners.RemoveAll(listener => listener.Equals(call));
+        }
+
         internal void AddDelegate(Delegate call)
         {
             if (call != null)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 
@@ -166,12 +167,12 @@ namespace AlroVia.RoadTrip.MiniGames.TileSlide.Solver
                 return false;
             }
 
-            return other.Id.Equals(Id);
+            return other.Id.Equals(Id) && other.cells.SequenceEqual(cells);
         }
 
         /// <summary>
         /// Order-sensitive rolling hash over the cells; different layouts can still collide, and
-        /// Equals treats a collision as the same board.
+        /// Equals then compares the cells.
         /// </summary>
         public override int GetHashCode()
         {

@@ -18,9 +18,9 @@ namespace AlroVia.RoadTrip.MiniGames.TileSlide.Solver
 				100,
 				new BoardMove.BoardMoveComparer());
 
-			// Board ids are marked as seen when first queued, not when expanded, so a board
-			// reached again by a longer path is never queued twice.
-			HashSet<int> closed = new HashSet<int>();
+			// Boards are marked as seen when first queued, not when expanded, so a board reached
+			// again by a longer path is never queued twice.
+			HashSet<Board> closed = new HashSet<Board>();
 
 			open.Add(new BoardMove
 			{
@@ -50,9 +50,9 @@ namespace AlroVia.RoadTrip.MiniGames.TileSlide.Solver
 				List<Board> list = orderedMoves.ToList();
 				foreach (Board board in list)
 				{
-					if (closed.Contains(board.Id) == false)
+					if (closed.Contains(board) == false)
 					{
-						closed.Add(board.Id);
+						closed.Add(board);
 						open.Add(new BoardMove
 						{
 							Board = board,

@@ -14,7 +14,7 @@ namespace ObreMex.SuperInvoke.Examples
         }
 
         public void RotateZ(float angle) {
-            Quaternion currentRotation = transform.localRotation;
+            Vector3 currentRotation = transform.localRotation.eulerAngles;
             transform.localRotation = Quaternion.Euler(currentRotation.x, currentRotation.y, currentRotation.z + angle);
         }
 
