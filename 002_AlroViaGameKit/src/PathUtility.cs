@@ -6,9 +6,8 @@ namespace AlroVia.GameKit
     {
         public static string GetResourcesRelativePath(string fullPath)
         {
-            // Strips the folder prefix and extension; the unescaped dot also matches any character
-            // before "asset".
-            return Regex.Replace(fullPath, @"Assets\/Resources\/|.asset", "");
+            // Strips the folder prefix and the ".asset" extension at the end.
+            return Regex.Replace(fullPath, @"Assets\/Resources\/|\.asset$", "");
         }
     }
 }
