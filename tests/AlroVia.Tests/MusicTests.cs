@@ -27,5 +27,18 @@ namespace AlroVia.Tests
             Assert.Subset(new HashSet<string>(MainScene.MusicTracks), new HashSet<string>(played));
             Assert.Equal(played[0], played[3]);
         }
+
+        [Fact]
+        public void StartingTheTracksAgainKeepsOneTrackPlaying()
+        {
+            EngineLoop.DeltaTime = 0.5f;
+            var scene = MainScene.Create();
+            EngineLoop.Step();
+            scene.MusicPlayer.PlayTracks();
+
+            // Past the end of the first track the next one plays, and only that one.
+            EngineLoop.Run((int)(MainScene.TrackLength / EngineLoop.DeltaTime) + 2);
+            Assert.Single(scene.MusicPlayer.GetComponentsInChildren<AudioSource>(), source => source.isPlaying);
+        }
     }
 }

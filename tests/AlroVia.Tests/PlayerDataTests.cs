@@ -72,6 +72,9 @@ namespace AlroVia.Tests
             progress.SetDialogOpenedCount("dialog_help", 3);
             progress.SetIsAchievementUnlocked("first_steps", true);
             progress.SetLevelIndex("washington", 2, false);
+            // A count stored for a scene that nothing has read yet.
+            var found = new PlayerItemCount("items") { ["lamp"] = 1 };
+            progress.SetPlayerItemCount("oregon", found);
             progress.Save(DataPath);
 
             var loaded = new PlayerProgress();
@@ -82,6 +85,7 @@ namespace AlroVia.Tests
             Assert.True(loaded.GetIsAchievementUnlocked("first_steps", out var isRewarded));
             Assert.True(isRewarded);
             Assert.Equal(2, loaded.GetLevelIndex("washington", false));
+            Assert.Equal(1, loaded.GetPlayerItemCount("oregon", "items")["lamp"]);
         }
     }
 }
