@@ -45,10 +45,11 @@ namespace AlroVia.Tests.Flow
         [Fact]
         public void ThePublisherScreensAndTheStudioScreenPlayBeforeMainLoadsAndTheSplashLeaves()
         {
-            // A 1000 x 500 picture beside the program, named in its config.json.
+            // A 1000 x 500 picture beside the program, named in its config.json; a second entry names no picture.
             var png = new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 3, 0xE8, 0, 0, 1, 0xF4 };
             using var data = new DataFolder("splash/publisher.png", png, "config.json",
-                "{\"splashScreens\":[{\"imagePath\":\"splash\\\\publisher.png\",\"backgroundColor\":\"#FF0000\",\"duration\":1}]}");
+                "{\"splashScreens\":[{\"imagePath\":\"splash\\\\publisher.png\",\"backgroundColor\":\"#FF0000\",\"duration\":1},"
+                + "{\"backgroundColor\":\"#000000\",\"duration\":1}]}");
             Resolve<Config>().Load();
 
             var prefab = Prefab<CanvasGroup>("PublisherGroup");

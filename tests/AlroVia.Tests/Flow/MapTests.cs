@@ -48,18 +48,14 @@ namespace AlroVia.Tests.Flow
         [Theory]
         [InlineData(GameManager.MapMode.Normal, 1, 1, "2", "2")]
         [InlineData(GameManager.MapMode.UnlimitedMode, 0, 2, "1", "1")]
+        // Past the one unlimited level, the unlimited levels start over.
+        [InlineData(GameManager.MapMode.UnlimitedMode, 1, 2, "2", "1")]
         public void ASceneCardOpensTheScenesCurrentLevelAndPlayGoesToIt(GameManager.MapMode mode, int played, int level, string count, string total)
         {
             GameManager.Mode = mode;
             GameManager.IsFromLaunch = true;
             Progress.SetLevelIndex("scene2", played, mode == GameManager.MapMode.UnlimitedMode);
-            Load("mapBack");
-            Load("map");
-            var mapView = Object.FindObjectOfType<RoadTrip.Views.Map>();
-            EngineLoop.Step();
-            Assert.True(EngineLoop.RunUntil(() => mapView.IsInteractable, 300));
-
-            Object.FindObjectsOfType<RoadTrip.Views.SceneCard>().Single(card => card.name == "scene2").Button.OnPointerClick(null);
+            MapCard("scene2").Button.OnPointerClick(null);
             Settle();
             var enter = Shown<RoadTrip.Views.DialogSceneEnter>();
             var progress = Get<LocalizationParamsManager>(enter, "levelCount");
@@ -70,6 +66,25 @@ namespace AlroVia.Tests.Flow
             Assert.Same(Levels("scene2").Levels[level], GameManager.CurrentSceneLevelInfo);
             Assert.Equal(level, GameManager.CurrentLevelIndex);
             Assert.True(EngineLoop.RunUntil(() => Loaded("scene2") && !Loaded("map") && !Loaded("greetings"), 600));
+        }
+
+        [Fact]
+        public void ASecondQuickClickOnASceneCardIsIgnoredAndTheCardTakesClicksAgainOnceItHasActed()
+        {
+            GameManager.IsFromLaunch = true;
+            var button = MapCard("scene2").Button;
+            // The card acts a moment after the click, as the prefab holds it.
+            Set(button, "clickDelay", 0.2f);
+
+            button.OnPointerClick(null);
+            button.OnPointerClick(null);
+            Settle();
+            Assert.Single(Scene.UICanvas.GetComponentsInChildren<RoadTrip.Views.DialogSceneEnter>());
+            Close<RoadTrip.Views.DialogSceneEnter>();
+
+            button.OnPointerClick(null);
+            Settle();
+            Assert.NotNull(Shown<RoadTrip.Views.DialogSceneEnter>());
         }
 
         [Fact]
@@ -137,6 +152,17 @@ namespace AlroVia.Tests.Flow
             Assert.False(GameManager.IsUnlockFinale);
             Assert.False(GameManager.GetIsFinaleUnlocked(2, true));
             Assert.True(GameManager.GetIsFinaleUnlocked(2, false));
+        }
+
+        /// <summary>The map loaded until it takes clicks, and the card of that scene on it.</summary>
+        private static RoadTrip.Views.SceneCard MapCard(string scene)
+        {
+            Load("mapBack");
+            Load("map");
+            var mapView = Object.FindObjectOfType<RoadTrip.Views.Map>();
+            EngineLoop.Step();
+            Assert.True(EngineLoop.RunUntil(() => mapView.IsInteractable, 300));
+            return Object.FindObjectsOfType<RoadTrip.Views.SceneCard>().Single(card => card.name == scene);
         }
 
         /// <summary>The unlock notice closes, the main menu replaces the map and takes the unlock.</summary>

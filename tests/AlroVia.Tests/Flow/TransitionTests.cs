@@ -33,6 +33,26 @@ namespace AlroVia.Tests.Flow
             Assert.Equal("scene1", Saved.CurrentSceneName);
         }
 
+        [Fact]
+        public void TheAppRunsEachLoadAndUnloadCallbackOnce()
+        {
+            var loaded = 0;
+            var unloaded = 0;
+            // The title the main scene opens comes in first.
+            Assert.True(EngineLoop.RunUntil(() => Loaded("title"), 100));
+            Scene.App.LoadSceneAsync("map", () => loaded++);
+            Assert.True(EngineLoop.RunUntil(() => Loaded("map"), 100));
+            Scene.App.UnloadSceneAsync("map", () => unloaded++);
+            Assert.True(EngineLoop.RunUntil(() => !Loaded("map"), 100));
+
+            // Another scene then comes and goes by other means.
+            Load("mapBack");
+            SceneManager.UnloadSceneAsync("mapBack");
+            Assert.True(EngineLoop.RunUntil(() => !Loaded("mapBack"), 100));
+            Assert.Equal(1, loaded);
+            Assert.Equal(1, unloaded);
+        }
+
         [Theory]
         [InlineData(State.ReturnToMap, "map")]
         [InlineData(State.ReturnToMainMenu, "mainMenu")]
