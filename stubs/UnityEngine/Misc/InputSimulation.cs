@@ -1,6 +1,7 @@
 // Stand-in-only (no Unity counterpart): the input device of the Unity stand-in. Tests and the host move the
 // pointer and press and release mouse buttons here; Input and the OnMouse* messages read it. A press or
-// release takes effect in the next frame (the next EngineLoop.Step).
+// release takes effect in the next frame (the next EngineLoop.Step). Tests also put fingers on the screen here
+// (Touches), which Input.touchCount and Input.GetTouch give as set until changed; they send no OnMouse* messages.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,6 +17,7 @@ namespace UnityEngine
 
         internal static Vector3 s_MousePosition;
         private static readonly Dictionary<int, ButtonState> s_Buttons = new Dictionary<int, ButtonState>();
+        private static Touch[] s_Touches = new Touch[0];
 
         static InputSimulation()
         {
@@ -40,6 +42,16 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// The fingers on the screen until set again, each with the position, deltaPosition and phase the caller
+        /// gives it (null: none).
+        /// </summary>
+        public static Touch[] Touches
+        {
+            get { return s_Touches; }
+            set { s_Touches = value ?? new Touch[0]; }
+        }
+
         /// <summary>The button (0 left, 1 right, 2 middle) goes down in the next frame and stays down until released.</summary>
         public static void PressMouseButton(int button)
         {
@@ -56,12 +68,13 @@ namespace UnityEngine
             s_Buttons[button] = state;
         }
 
-        /// <summary>No pointer, buttons or mouse; also done by EngineLoop.Reset().</summary>
+        /// <summary>No pointer, buttons, fingers or mouse; also done by EngineLoop.Reset().</summary>
         public static void Reset()
         {
             s_MousePosition = Vector3.zero;
             MousePresent = false;
             s_Buttons.Clear();
+            s_Touches = new Touch[0];
             PointerMessages.Reset();
         }
 

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Touch (Unity input): one finger on the screen; there never is one (Input.touchCount is 0).
+// Stand-in for UnityEngine.Touch (Unity input): one finger on the screen, as Input.GetTouch gives it; there is none
+// unless InputSimulation.Touches (stand-in only) holds it.
 namespace UnityEngine
 {
     public struct Touch

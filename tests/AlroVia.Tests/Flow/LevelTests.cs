@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
 using AlroVia.RoadTrip.Game;
 using AlroVia.RoadTrip.HelpInfo;
+using AlroVia.RoadTrip.Player;
 using AlroVia.RoadTrip.Views;
 using UnityEngine;
 using Xunit;
@@ -43,7 +45,8 @@ namespace AlroVia.Tests.Flow
                     Item<SpecialItem>($"sc_scene1_specialitem{i}", x += 0.1f);
                 }
             });
-            InstallDialogs();
+            // No help dialog is bound for the level: its first-play help is marked seen below.
+            InstallDialogs(typeof(RoadTrip.Controllers.DialogHelp));
             var help = ScriptableObject.CreateInstance<HelpMenu>();
             help.name = "help_word";
             Set(Resources.Load<GameMode>("GameModes/word"), "helpMenu", help);
@@ -84,6 +87,17 @@ namespace AlroVia.Tests.Flow
             Settle();
             return set.Id;
         }
+
+        /// <summary>The given fingers on the screen for one frame.</summary>
+        private static void Fingers(params Touch[] touches)
+        {
+            InputSimulation.Touches = touches;
+            EngineLoop.Step();
+        }
+
+        /// <summary>A finger at x across the middle of the screen, moved by dx since the last frame.</summary>
+        private static Touch Finger(float x, float dx, TouchPhase phase) =>
+            new Touch { position = new Vector2(x, 540), deltaPosition = new Vector2(dx, 0), phase = phase };
 
         [Fact]
         public void TheLeastUsedSetsAreListedAndTheirFindsScoredAndRecorded()
@@ -162,6 +176,63 @@ namespace AlroVia.Tests.Flow
             Assert.True(saved.GetIsAchievementUnlocked("found_500_items", out var popupShown));
             Assert.False(popupShown);
             Assert.False(saved.GetIsAchievementUnlocked("found_1000_items", out _));
+        }
+
+        [Fact]
+        public void TheMenuOpensAndResumesOnACameraWithoutPinchZoomAndItsHelpButtonDoesNothingWithoutAHelpDialog()
+        {
+            // A main camera without pinch zoom.
+            Object.Destroy(Camera.main.GetComponent<PinchZoom>());
+            Play(Levels("scene1").Levels[0]);
+
+            Click(hud.MenuButton);
+            var menu = Shown<RoadTrip.Views.DialogMenu>();
+            // With no help dialog, Help leaves the menu open, and Resume closes it.
+            Click(menu.HelpButton);
+            Assert.Same(menu, Shown<RoadTrip.Views.DialogMenu>());
+            Click(menu.ResumeButton);
+
+            Assert.Null(Shown<RoadTrip.Views.DialogMenu>());
+            Assert.True(hud.IsInteractable);
+        }
+
+        [Fact]
+        public void AFingerLeftOnTheScreenAfterAPinchPansTheZoomedCameraFromWhereItIs()
+        {
+            Resolve<PlayerSettings>().IsPinchZoomEnabled = true;
+            Play(Levels("scene1").Levels[0]);
+            var camera = Camera.main;
+
+            // Two fingers spread apart: the camera zooms in.
+            Fingers(Finger(860, 0, TouchPhase.Began), Finger(1060, 0, TouchPhase.Began));
+            Fingers(Finger(760, -100, TouchPhase.Moved), Finger(1160, 100, TouchPhase.Moved));
+            Assert.True(camera.orthographicSize < 5f);
+            // The left finger lifts and the right one goes on to the right.
+            var underFinger = camera.ScreenToWorldPoint(new Vector3(1160, 540));
+            Fingers(Finger(1160, 0, TouchPhase.Stationary));
+            Fingers(Finger(1260, 100, TouchPhase.Moved));
+
+            // The scene follows the finger: what was under it still is.
+            Assert.Equal(0f, Vector3.Distance(underFinger, camera.ScreenToWorldPoint(new Vector3(1260, 540))), 3);
+        }
+
+        [Fact]
+        public void AFindInASilhouetteLevelWithMoreSlotsThanSetsIsScored()
+        {
+            // One set for the HUD's two silhouette slots.
+            var info = Levels("scene1").Levels[0];
+            info.GameMode = Set(ScriptableObject.CreateInstance<GameMode>(), "gameModeType", GameModeType.Scene,
+                "sceneMode", SceneMode.Silhouette, "helpMenu", info.GameMode.HelpMenu);
+            info.ModeInfo.TotalSets = 1;
+            Play(info);
+
+            var item = Get<List<ItemSilhouette>>(hud.ItemListSilhouette, "itemSilhouettes")[0].Set.Items[0];
+            ClickOn(item);
+            item.GetComponent<ItemBase>().OnFoundComplete();
+            Settle();
+
+            // The find of 100, the hint bonus 500 and the accuracy bonus 600.
+            Assert.Equal(1200, Saved.GetPlayerLevelProgress("scene1", 0).Score);
         }
     }
 }
