@@ -664,8 +664,7 @@ namespace AlroVia.RoadTrip.Controllers
         }
 
         /// <summary>
-        /// A pair containing the currently selected tile is preferred, the first listed when the
-        /// tile matches several free tiles. Otherwise the matches are
+        /// A pair containing the currently selected tile is preferred. Otherwise the matches are
         /// cycled in weighting order, restarting from the top once the list is exhausted. This
         /// requires matchingPairs to be non-empty.
         /// </summary>
@@ -676,7 +675,7 @@ namespace AlroVia.RoadTrip.Controllers
             {
                 if (selectedTile1 != null)
                 {
-                    pair = matchingPairs.FirstOrDefault(tilePair => tilePair.Contains(selectedTile1));
+                    pair = matchingPairs.SingleOrDefault(tilePair => tilePair.Contains(selectedTile1));
                     if (pair == null)
                     {
                         // If the selected tile has no match, it is deselected so the loop can fall
