@@ -16,26 +16,7 @@ namespace AlroVia.Tests.MiniGames
         [Fact]
         public void TheControllerDealsThePiecesAndJoiningThemCompletesTheGame()
         {
-            GameManager.LoadGreetings("scene1", "State", new SceneLevelInfo { GameMode = ScriptableObject.CreateInstance<GameMode>() }, null, null, null, null);
-            GameManager.ResourcePath = "MiniGames/Jigsaw/jigsaw_00";
-            Camera.main.orthographicSize = 300f;
-            // The layout prefab: the picture's rect at the centre, one tray to the right.
-            var layout = Prefab<JigsawLayout>("Layout");
-            var scroll = Child<ScrollRect>(layout, "Tray");
-            scroll.transform.position = new Vector3(400f, 0f);
-            scroll.viewport = Child<RectTransform>(scroll, "View");
-            scroll.viewport.sizeDelta = new Vector2(150f, 400f);
-            scroll.content = Child<RectTransform>(scroll.viewport, "Content");
-            var tray = Set(scroll.gameObject.AddComponent<JigsawTray>(), "scrollRect", scroll, "scale", 0.5f);
-            Set(layout, "background", Child<Image>(layout, "Back"), "groupRect", Child<RectTransform>(layout, "Group"), "trays", new List<JigsawTray> { tray });
-            Set(GameManager.GetLayoutForJigsaw(), "layout", layout);
-            var table = Add<RectTransform>("Table");
-            var view = MiniGameView<RoadTrip.Views.MiniGameBase>();
-            Add<RoadTrip.Controllers.Jigsaw>("Jigsaw", null, "jigsawView", view, "piecePrefab", PiecePrefab(),
-                "board", Add<RectTransform>("Board"), "table", table, "dragLayer", Add<RectTransform>("Drag"), "lockDuration", 0.2f, "matchScore", 100);
-            Play();
-            Settle();
-            var pieces = Level.GetComponentsInChildren<JigsawPiece>().OrderBy(p => p.name).ToArray();
+            var pieces = Deal(Vector3.zero, out var view, out var table);
             Assert.Equal(new[] { "Content", "Content" }, pieces.Select(p => p.transform.parent.name)); // dealt to the tray
 
             // A hint marks a piece not yet joined, and its ghost on the table at its solved place.
@@ -56,6 +37,42 @@ namespace AlroVia.Tests.MiniGames
             CloseDialog<RoadTrip.Views.DialogMiniGameComplete>();
             var progress = Progress.GetPlayerLevelProgress("scene1", 0);
             Assert.Equal((100, 100, 1), (progress.Score, Progress.TotalScore, progress.HintCount));
+        }
+
+        [Fact]
+        public void ADraggedPieceKeepsItsShadowAtTheOffsetItWasDealtWith()
+        {
+            // The table away from the world's origin, as on a canvas; the shadow lies under the piece.
+            var pieces = Deal(new Vector3(200f, 100f), out _, out _);
+            var shadow = pieces[0].transform.Find("Shadow");
+            Drop(pieces[0], new Vector3(30f, 30f));
+            Assert.Equal(pieces[0].transform.position, shadow.position);
+        }
+
+        /// <summary>The layout through GameManager on the controller, the table at tablePosition, played until dealt to the tray.</summary>
+        private JigsawPiece[] Deal(Vector3 tablePosition, out RoadTrip.Views.MiniGameBase view, out RectTransform table)
+        {
+            GameManager.LoadGreetings("scene1", "State", new SceneLevelInfo { GameMode = ScriptableObject.CreateInstance<GameMode>() }, null, null, null, null);
+            GameManager.ResourcePath = "MiniGames/Jigsaw/jigsaw_00";
+            Camera.main.orthographicSize = 300f;
+            // The layout prefab: the picture's rect at the centre, one tray to the right.
+            var layout = Prefab<JigsawLayout>("Layout");
+            var scroll = Child<ScrollRect>(layout, "Tray");
+            scroll.transform.position = new Vector3(400f, 0f);
+            scroll.viewport = Child<RectTransform>(scroll, "View");
+            scroll.viewport.sizeDelta = new Vector2(150f, 400f);
+            scroll.content = Child<RectTransform>(scroll.viewport, "Content");
+            var tray = Set(scroll.gameObject.AddComponent<JigsawTray>(), "scrollRect", scroll, "scale", 0.5f);
+            Set(layout, "background", Child<Image>(layout, "Back"), "groupRect", Child<RectTransform>(layout, "Group"), "trays", new List<JigsawTray> { tray });
+            Set(GameManager.GetLayoutForJigsaw(), "layout", layout);
+            table = Add<RectTransform>("Table");
+            table.position = tablePosition;
+            view = MiniGameView<RoadTrip.Views.MiniGameBase>();
+            Add<RoadTrip.Controllers.Jigsaw>("Jigsaw", null, "jigsawView", view, "piecePrefab", PiecePrefab(),
+                "board", Add<RectTransform>("Board"), "table", table, "dragLayer", Add<RectTransform>("Drag"), "lockDuration", 0.2f, "matchScore", 100);
+            Play();
+            Settle();
+            return Level.GetComponentsInChildren<JigsawPiece>().OrderBy(p => p.name).ToArray();
         }
 
         /// <summary>Press, a frame on the piece, a frame at to, release: the EventSystem's calls.</summary>

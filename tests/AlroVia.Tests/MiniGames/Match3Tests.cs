@@ -56,8 +56,17 @@ namespace AlroVia.Tests.MiniGames
             Assert.Empty(board.GetComponentsInChildren<BoardTile>());
         }
 
-        /// <summary>The layout with its goal and tile types, as the asset references them, and the scene.</summary>
-        private Match3Layout Start(GoalBase goal, int score = 0, int moves = 5)
+        [Fact]
+        public void ABombBesideAMatchingPowerUpStaysAPlainBombWhenTheMovesAreScanned()
+        {
+            // The two reds of the middle row: a bomb and a horizontal line.
+            Start(ScriptableObject.CreateInstance<ClearTilesInNMovesGoal>(), 0, 5, (1, 1, MatchType.MatchBomb), (1, 2, MatchType.MatchH));
+            // Only swapping the two makes a blast wave; listing the moves at the start does not.
+            Assert.False(board.GetTileAt(1, 1).IsBlastWave);
+        }
+
+        /// <summary>The layout with its goal, tile types and power-ups (row, column, type), as the asset references them, and the scene.</summary>
+        private Match3Layout Start(GoalBase goal, int score = 0, int moves = 5, params (int Row, int Col, MatchType Type)[] powerUps)
         {
             // The refills draw tile types at random: the same draws each run.
             Random.InitState(1);
@@ -72,6 +81,10 @@ namespace AlroVia.Tests.MiniGames
             }
             Set(types, "tileTypeInfos", infos);
             Set(layout, "goal", goal, "tileTypes", types, "targets", Set(new GoalTargets(), "score", score, "moves", moves));
+            foreach (var (row, col, type) in powerUps)
+            {
+                Set(layout.GetBoardLayoutInfo(row, col), "matchType", type);
+            }
 
             view = MiniGameView<RoadTrip.Views.Match3>();
             var target = Counter<PanelMatch3>(view, "Target");

@@ -80,11 +80,31 @@ namespace AlroVia.Tests.MiniGames
             Assert.True(Progress.GetPlayerLevelProgress("scene1", 0).IsSkipped);
         }
 
+        [Fact]
+        public void ACardStillFlyingToTheWastepileWhenTheTimeRunsOutStopsWhereItIs()
+        {
+            GameManager.LoadGreetings("scene1", "State", new SceneLevelInfo { GameMode = ScriptableObject.CreateInstance<GameMode>() }, null, null, null, null);
+            Set(Layout(GameManager), "goal", SolitaireLayout.GoalFlag.WithinTime, "timeLimit", 1f);
+            var tableau = Table(MiniGameView<RoadTrip.Views.Solitaire>(), Prefab<Card>("Card"), 2f);
+            Play();
+            Settle();
+
+            // The Five goes onto the Four, a two-second flight; the last second runs out on the way.
+            var five = tableau.Cards.Single(card => card.Rank == CardRank.Five);
+            ClickOn(five);
+            Assert.True(EngineLoop.RunUntil(() => Shown<RoadTrip.Views.DialogNotification>() != null, 120));
+            // The lost game stops the cards: the Five stays where it was when the time ran out.
+            var position = five.transform.position;
+            EngineLoop.Run(150);
+            Assert.Equal(position, five.transform.position);
+        }
+
         /// <summary>
         /// The solitaire scene as its prefabs hold it: the view's panels, and the three piles and the
-        /// controller beside the view, dealing onto card, the card prefab.
+        /// controller beside the view, dealing onto card, the card prefab; a discard flies to the
+        /// wastepile in moveDuration.
         /// </summary>
-        internal static Tableau Table(RoadTrip.Views.Solitaire view, Card card)
+        internal static Tableau Table(RoadTrip.Views.Solitaire view, Card card, float moveDuration = 0.1f)
         {
             Set(view, "panelSolitaireTime", Counter<PanelSolitaireTime>(view, "Time"), "panelSolitaireMinScore",
                 Counter<PanelSolitaireMinScore>(view, "MinScore"), "panelRemain", Counter<PanelMiniGame>(view, "Remain"),
@@ -99,7 +119,7 @@ namespace AlroVia.Tests.MiniGames
                 "stepDelay", 0.05f, "matchScore", 100, "comboBonusInc", 50);
             Set(reserve, "wastepile", wastepile, "tableau", tableau, "moveDuration", 0.1f, "flipDuration", 0.1f,
                 "scaleDuration", 0.1f, "countDelay", 0.1f, "spacing", 0.2f, "remainScore", 25);
-            Set(wastepile, "reserve", reserve, "flipDuration", 0.1f, "moveDuration", 0.1f);
+            Set(wastepile, "reserve", reserve, "flipDuration", 0.1f, "moveDuration", moveDuration);
             card.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(1f, 1.4f);
             // The hint mark is hidden until a hint shows it.
             var hint = SpriteIn(card, "Hint");

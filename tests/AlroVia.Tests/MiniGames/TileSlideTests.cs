@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using AlroVia.RoadTrip.Game;
 using AlroVia.RoadTrip.HelpInfo;
 using AlroVia.RoadTrip.MiniGames.TileSlide;
+using AlroVia.RoadTrip.UI;
 using AlroVia.RoadTrip.Views;
 using TMPro;
 using UnityEngine;
@@ -18,19 +20,7 @@ namespace AlroVia.Tests.MiniGames
         [Fact]
         public void TheShuffledBoardIsSolvedMoveByMoveWithTheSolversSolution()
         {
-            var mode = Set(ScriptableObject.CreateInstance<GameMode>(), "helpMenu", ScriptableObject.CreateInstance<HelpMenu>());
-            GameManager.LoadGreetings(mode, "State", null, Art(100, 100), null, null);
-            GameManager.Map = "bonusMap";
-            GameManager.ResourcePath = "MiniGames/TileSlide/tileslide_00";
-            Camera.main.orthographicSize = 300f;
-            var view = MiniGameView<RoadTrip.Views.TileSlide>();
-            Set(view, "panelMoves", Counter<PanelMiniGame>(view, "InPosition"), "restartButtonContainer", ButtonIn(view, "Restart"));
-            var grid = Add<RectTransform>("Grid");
-            Add<RoadTrip.Controllers.TileSlide>("TileSlide", null, "tileSlideView", view, "grid", grid, "tilePrefab", TilePrefab(),
-                "tileSize", new Vector2(100f, 100f), "moveDuration", 0.1f, "completionScore", 100, "skipDialogs", true);
-            Play();
-            var tiles = grid.GetComponentsInChildren<Tile>();
-            Assert.True(EngineLoop.RunUntil(() => tiles.All(tile => tile.IsInteractable), 600));
+            var tiles = Shuffled(out var view);
 
             // The board as the shuffle left it.
             var cells = new List<byte>(new byte[9]);
@@ -55,6 +45,43 @@ namespace AlroVia.Tests.MiniGames
             EngineLoop.Run(90);
             Assert.Equal("100", Text(view, "Score"));
             Assert.NotNull(Shown<RoadTrip.Views.DialogMiniGameComplete>());
+        }
+
+        [Fact]
+        public void TheHintReplaysTheSolutionWithInputHeldOffUntilThePuzzleIsComplete()
+        {
+            var tiles = Shuffled(out var view);
+            Assert.True(view.HintButton.interactable && view.IsInteractable);
+            view.HintButton.onClick.Invoke();
+            // The solver works on a thread of its own while the popup shows: those frames come at the game's pace, 60 a second.
+            Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(16); return view.GetComponentInChildren<PopupMiniGame>() == null; }, 600));
+
+            // Neither a tile nor the view takes input again before the replay has solved the board.
+            Assert.True(EngineLoop.RunUntil(() => view.IsInteractable || tiles.Any(tile => tile.IsInteractable) || tiles.All(tile => tile.GetIsAtOrigin()), 600));
+            Assert.False(view.IsInteractable || tiles.Any(tile => tile.IsInteractable));
+            EngineLoop.Run(90);
+            Assert.NotNull(Shown<RoadTrip.Views.DialogMiniGameComplete>());
+        }
+
+        /// <summary>The 3x3 layout on the controller, played until the shuffle hands the tiles over.</summary>
+        private Tile[] Shuffled(out RoadTrip.Views.TileSlide view)
+        {
+            var mode = Set(ScriptableObject.CreateInstance<GameMode>(), "helpMenu", ScriptableObject.CreateInstance<HelpMenu>());
+            GameManager.LoadGreetings(mode, "State", null, Art(100, 100), null, null);
+            GameManager.Map = "bonusMap";
+            GameManager.ResourcePath = "MiniGames/TileSlide/tileslide_00";
+            Camera.main.orthographicSize = 300f;
+            view = MiniGameView<RoadTrip.Views.TileSlide>();
+            Set(view, "panelMoves", Counter<PanelMiniGame>(view, "InPosition"), "restartButtonContainer", ButtonIn(view, "Restart"));
+            var grid = Add<RectTransform>("Grid");
+            var popup = Prefab<PopupMiniGame>("Popup");
+            Add<RoadTrip.Controllers.TileSlide>("TileSlide", null, "tileSlideView", view, "grid", grid, "tilePrefab", TilePrefab(),
+                "tileSize", new Vector2(100f, 100f), "moveDuration", 0.1f, "completionScore", 100, "skipDialogs", true,
+                "popupMiniGame", Set(popup, "label", Child<UIMultiTextGroup>(popup, "Label")));
+            Play();
+            var tiles = grid.GetComponentsInChildren<Tile>();
+            Assert.True(EngineLoop.RunUntil(() => tiles.All(tile => tile.IsInteractable), 600));
+            return tiles;
         }
 
         private static Sprite Art(int width, int height) =>
