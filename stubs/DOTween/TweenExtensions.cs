@@ -1,6 +1,6 @@
 // Stand-in for DG.Tweening.TweenExtensions (DOTween): controlling a running tween (Kill, Play, Pause)
-// and asking about it (IsActive, IsPlaying, IsComplete, Duration, WaitForCompletion). A tween nested in a
-// sequence is controlled by its sequence: Kill/Play/Pause on it are ignored.
+// and asking about it (IsActive, IsPlaying, IsComplete, Duration, WaitForCompletion). A tween nested
+// in a sequence is controlled by its sequence: Kill/Play/Pause on it are ignored.
 using UnityEngine;
 
 namespace DG.Tweening
