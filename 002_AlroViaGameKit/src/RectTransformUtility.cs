@@ -8,9 +8,9 @@ namespace AlroVia.GameKit
         {
             // Viewport coordinates run 0..1, so x 0.5 on a 1000-wide canvas with pivot 0.5 gives
             // 500 - 500 = 0.
-            var temp = camera.WorldToViewportPoint(position);
+            var viewportPoint = camera.WorldToViewportPoint(position);
             var sizeDelta = canvasRectTransform.sizeDelta;
-            return new Vector2(temp.x * sizeDelta.x - sizeDelta.x * canvasRectTransform.pivot.x, temp.y * canvasRectTransform.sizeDelta.y - sizeDelta.y * canvasRectTransform.pivot.y);
+            return new Vector2(viewportPoint.x * sizeDelta.x - sizeDelta.x * canvasRectTransform.pivot.x, viewportPoint.y * sizeDelta.y - sizeDelta.y * canvasRectTransform.pivot.y);
         }
 
         public static Vector2 SwitchToRectTransform(RectTransform from, RectTransform to)

@@ -186,20 +186,20 @@ namespace AlroVia.GameKit.Misc
 
             // 16:10, matching the 2560 x 1600 reference used elsewhere.
             const float idealAspectRatio = 1.6f;
-            var currentCurrentAspectRatio = (float) currentResolution.width / currentResolution.height;
+            var currentAspectRatio = (float) currentResolution.width / currentResolution.height;
 
             GetMaxWindowSize(monitorResolutions, out width, out height);
             log.Log(string.Format("finding resolutions below {0} x {1}", width, height));
 
             // Tallest then widest first, so the first 1.6 match is the largest 16:10 window that
             // fits.
-            var acceptible = resolutions
+            var acceptable = resolutions
                 .Where(resolution => resolution.Width <= width && resolution.Height <= height)
                 .OrderByDescending(resolution => resolution.Height)
                 .ThenByDescending(resolution => resolution.Width)
                 .ToList();
-            log.Log(LogType.Log, string.Format("currentAspectRatio {0} idealAspectRation {1}", currentCurrentAspectRatio, idealAspectRatio));
-            foreach (var resolution in acceptible)
+            log.Log(LogType.Log, string.Format("currentAspectRatio {0} idealAspectRation {1}", currentAspectRatio, idealAspectRatio));
+            foreach (var resolution in acceptable)
             {
                 log.Log(string.Format("{0} x {1} @ {2}", resolution.Width, resolution.Height, resolution.AspectRatio));
                 // Approximate compare because ratios like 1440/900 are float quotients.
@@ -214,7 +214,7 @@ namespace AlroVia.GameKit.Misc
             }
 
             // No 16:10 candidate fits: takes the largest of any ratio; an empty list throws here.
-            var nextSize = acceptible.First();
+            var nextSize = acceptable.First();
             return new Resolution
             {
                 width = nextSize.Width,
@@ -235,11 +235,11 @@ namespace AlroVia.GameKit.Misc
         private static void GetMaxScreenResolution(List<DesktopResolution> monitorResolutions, out int width,
             out int height)
         {
-            Resolution monitorResolution = GetFullScreenResolution();
+            Resolution fullScreenResolution = GetFullScreenResolution();
             // Last relies on the monitor list order, taking the final mode within the stored
             // full-screen size; throws if none qualifies.
             var maxResolution = monitorResolutions
-                .Where(res => res.Width <= monitorResolution.width && res.Height <= monitorResolution.height)
+                .Where(res => res.Width <= fullScreenResolution.width && res.Height <= fullScreenResolution.height)
                 .Last();
             width = maxResolution.Width;
             height = maxResolution.Height;

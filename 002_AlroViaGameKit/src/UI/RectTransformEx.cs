@@ -44,12 +44,12 @@ namespace AlroVia.GameKit.UI
         /// </summary>
         public static Rect GetWorldRect(this RectTransform rectTransform)
         {
-            var array = new Vector3[4];
-            rectTransform.GetWorldCorners(array);
-            var width = array[2].x - array[0].x;
-            var height = array[2].y - array[0].y;
+            var corners = new Vector3[4];
+            rectTransform.GetWorldCorners(corners);
+            var width = corners[2].x - corners[0].x;
+            var height = corners[2].y - corners[0].y;
 
-            return new Rect(array[0], new Vector2(width, height));
+            return new Rect(corners[0], new Vector2(width, height));
         }
     }
 }
