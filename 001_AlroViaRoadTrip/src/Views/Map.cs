@@ -145,26 +145,20 @@ namespace AlroVia.RoadTrip.Views
     public Sequence SetupAnimIn()
     {
       Sequence s = DOTween.Sequence();
-      s.Insert(0.0f, (Tween) this.panelSpecialItems.DoMoveIn());
-      s.Insert(0.0f, (Tween) this.panelScore.DoMoveIn());
-      s.Insert(0.0f, (Tween) this.panelBonusItems.DoMoveIn());
+      s.Insert(0.0f, this.panelSpecialItems.DoMoveIn());
+      s.Insert(0.0f, this.panelScore.DoMoveIn());
+      s.Insert(0.0f, this.panelBonusItems.DoMoveIn());
       // Alpha is zeroed before the fade is built, so the progress block starts hidden even before
       // the sequence is played.
       this.progressCanvasGroup.alpha = 0.0f;
-      s.Insert(0.0f, (Tween) this.progressCanvasGroup.DOFade(1f, this.progressFadeInDuration));
-      s.Pause<Sequence>();
+      s.Insert(0.0f, this.progressCanvasGroup.DOFade(1f, this.progressFadeInDuration));
+      s.Pause();
       return s;
     }
 
     public void FadeOut(Action onComplete)
     {
-      this.canvasGroup.DOFade(0.0f, this.duration).OnComplete((TweenCallback) (() =>
-      {
-        Action action = onComplete;
-        if (action == null)
-          return;
-        action();
-      }));
+      this.canvasGroup.DOFade(0.0f, this.duration).OnComplete(() => onComplete?.Invoke());
     }
 
     public void Setup(bool isUnlimitedMode, bool isCollectorsEdition)
@@ -181,7 +175,7 @@ namespace AlroVia.RoadTrip.Views
     public void SetupGroups(int availableCount)
     {
       this.totalGroups = this.mapLayout.GetTotalGroups(availableCount);
-      Map.log.Log(LogType.Log, (object) string.Format("totalGroups {0} available {1}", (object) this.totalGroups, (object) availableCount));
+      log.Log(LogType.Log, string.Format("totalGroups {0} available {1}", this.totalGroups, availableCount));
     }
 
     public bool GetHasGroup(int mapGroup)
@@ -199,9 +193,7 @@ namespace AlroVia.RoadTrip.Views
       group.anchoredPosition3D = Vector3.zero;
       for (int i = 0; i < group.childCount; ++i)
       {
-        Action<Transform> action = restoreAction;
-        if (action != null)
-          action(group.GetChild(i));
+        restoreAction?.Invoke(group.GetChild(i));
       }
       this.ShowGroupCount(mapGroup);
     }
@@ -210,7 +202,7 @@ namespace AlroVia.RoadTrip.Views
     {
       // Groups are zero-based inside the code but shown one-based, e.g. group 0 of 3 reads "1 /
       // 3".
-      this.groupsCount.text = string.Format("{0} / {1}", (object) (mapGroup + 1), (object) this.totalGroups);
+      this.groupsCount.text = string.Format("{0} / {1}", mapGroup + 1, this.totalGroups);
     }
 
     /// <summary>
@@ -219,24 +211,21 @@ namespace AlroVia.RoadTrip.Views
     /// </summary>
     public void CreateGroup(int mapGroup, Func<int, Transform, RectTransform> instantiateFunc)
     {
-      GameObject go = new GameObject(string.Format("group{0}", (object) mapGroup), new Type[1]
-      {
-        typeof (RectTransform)
-      });
-      go.transform.SetParent((Transform) this.scenes);
+      GameObject go = new GameObject(string.Format("group{0}", mapGroup), typeof(RectTransform));
+      go.transform.SetParent(this.scenes);
       RectTransform rt = go.GetComponent<RectTransform>();
       rt.SetReset();
       rt.SetStretchStretch();
       this.groups.Add(mapGroup, rt);
       List<RectTransform> controls = new List<RectTransform>();
-      foreach (MapLayoutInfo mapLayoutInfo in this.mapLayout.MapLayoutInfos.Where<MapLayoutInfo>((Func<MapLayoutInfo, bool>) (info => info.Group == mapGroup)))
+      foreach (MapLayoutInfo mapLayoutInfo in this.mapLayout.MapLayoutInfos.Where(info => info.Group == mapGroup))
       {
         // The factory gets the index into the full layout list, not the position inside the group.
-        int num = this.mapLayout.MapLayoutInfos.IndexOf(mapLayoutInfo);
-        RectTransform rectTransform = instantiateFunc != null ? instantiateFunc(num, go.transform) : (RectTransform) null;
+        int layoutIndex = this.mapLayout.MapLayoutInfos.IndexOf(mapLayoutInfo);
+        RectTransform rectTransform = instantiateFunc?.Invoke(layoutIndex, go.transform);
         // Null results from the factory are skipped, so the layout only arranges controls that
         // were really created.
-        if ((UnityEngine.Object) rectTransform != (UnityEngine.Object) null)
+        if (rectTransform != null)
           controls.Add(rectTransform);
       }
       this.mapLayout.LayoutGroup(controls);
@@ -257,23 +246,23 @@ namespace AlroVia.RoadTrip.Views
       // Offset that moves the group fully off screen: half the canvas width plus the part of the
       // group left of its pivot. E.g. a canvas 1920 wide and a group 1920 wide with pivot 0.5
       // gives 960 + 960 = 1920.
-      float num1 = rect.width * 0.5f + group.rect.width * group.pivot.x;
+      float offscreenX = rect.width * 0.5f + group.rect.width * group.pivot.x;
       Vector3 anchoredPosition3D = group.anchoredPosition3D;
-      Vector3 position = new Vector3(num1, anchoredPosition3D.y, anchoredPosition3D.z);
+      Vector3 position = new Vector3(offscreenX, anchoredPosition3D.y, anchoredPosition3D.z);
       // Slides right, off screen, to reveal the previous group; onCompleted must not be null or
       // the completion callback throws.
-      group.DOAnchorPos3D(position, this.groupDuration).OnComplete((TweenCallback) (() => onCompleted()));
+      group.DOAnchorPos3D(position, this.groupDuration).OnComplete(() => onCompleted());
     }
 
     public void ShowNextGroup(int mapGroup, Action onCompleted)
     {
       RectTransform group = this.groups[mapGroup];
       Rect rect = this.uiCanvas.Rect;
-      float num1 = rect.width * 0.5f + group.rect.width * group.pivot.x;
+      float offscreenX = rect.width * 0.5f + group.rect.width * group.pivot.x;
       Vector3 anchoredPosition3D = group.anchoredPosition3D;
       // Same offset as ShowPrevGroup but negative, so the group leaves to the left.
-      Vector3 position = new Vector3(-num1, anchoredPosition3D.y, anchoredPosition3D.z);
-      group.DOAnchorPos3D(position, this.groupDuration).OnComplete((TweenCallback) (() => onCompleted()));
+      Vector3 position = new Vector3(-offscreenX, anchoredPosition3D.y, anchoredPosition3D.z);
+      group.DOAnchorPos3D(position, this.groupDuration).OnComplete(() => onCompleted());
     }
 
     public void ShowTotalLevelsProgress(int count, int total, bool animate = false)
@@ -285,17 +274,17 @@ namespace AlroVia.RoadTrip.Views
       int displayCount = this.currentTotalLevels;
       this.currentTotalLevels = count;
       // A total of zero gives NaN or infinity here, so callers should pass a positive total.
-      float fillAmount = (float) count / (float) total;
+      float fillAmount = (float) count / total;
       if (animate)
       {
         // Tweens a local copy of the count and rewrites the label on each update, e.g. going from
         // 3 to 7 shows 3, 4, 5, 6, 7 over updateDuration.
-        DOTween.To((DOGetter<int>) (() => displayCount), (DOSetter<int>) (x => displayCount = x), count, this.updateDuration).OnUpdate((TweenCallback) (() => this.totalLevels.text = string.Format("{0} / {1}", (object) displayCount, (object) total)));
+        DOTween.To(() => displayCount, x => displayCount = x, count, this.updateDuration).OnUpdate(() => this.totalLevels.text = string.Format("{0} / {1}", displayCount, total));
         this.progress.DOFillAmount(fillAmount, this.fillDuration);
       }
       else
       {
-        this.totalLevels.text = string.Format("{0} / {1}", (object) count, (object) total);
+        this.totalLevels.text = string.Format("{0} / {1}", count, total);
         this.progress.fillAmount = fillAmount;
       }
     }

@@ -50,7 +50,7 @@ namespace AlroVia.RoadTrip.Views
     {
       // Assigned before the early return, so the full-screen rescale hook is set even when no
       // intro animation runs.
-      this.app.OnFullScreenSwitch = (Action) (() => this.usStates.AdjustScale());
+      this.app.OnFullScreenSwitch = () => this.usStates.AdjustScale();
       if (!this.GetCanAnimIn())
         return;
       this.canvasGroup.alpha = 0.0f;
@@ -64,34 +64,28 @@ namespace AlroVia.RoadTrip.Views
     public bool GetCanAnimIn()
     {
       // True when coming from the title scene or the main scene; any other scene skips the intro.
-      if (!(this.app.PreviousActiveScene != "title"))
+      if (this.app.PreviousActiveScene == "title")
         return true;
       return this.app.PreviousActiveScene == "main";
     }
 
     public void OnFadeIn(Action onComplete)
     {
-      this.canvasGroup.DOFade(1f, this.fadeInDuration).OnComplete((TweenCallback) (() =>
-      {
-        Action action = onComplete;
-        if (action == null)
-          return;
-        action();
-      }));
+      this.canvasGroup.DOFade(1f, this.fadeInDuration).OnComplete(() => onComplete?.Invoke());
     }
 
     public void AnimIn(List<string> availableStates, Action onAnimComplete)
     {
       Sequence sequence = DOTween.Sequence();
-      sequence.SetEase<Sequence>(this.ease);
+      sequence.SetEase(this.ease);
       // States are staggered by scaleInDelay, e.g. delay 0.1 with five states starts them at
       // startDelay + 0, 0.1, 0.2, 0.3 and 0.4.
       float scaleTime = this.startDelay;
       foreach (USState state in this.usStates.States)
       {
-        sequence.Insert(scaleTime, (Tween) state.RectTransform.DOScale(Vector3.one, this.scaleInDuration));
-        sequence.Insert(scaleTime, (Tween) ((Graphic) state.Shadow).rectTransform.DOScale(Vector3.one, this.scaleInDuration));
-        sequence.Insert(scaleTime, (Tween) ((TMP_Text) state.Label).rectTransform.DOScale(Vector3.one, this.scaleInDuration));
+        sequence.Insert(scaleTime, state.RectTransform.DOScale(Vector3.one, this.scaleInDuration));
+        sequence.Insert(scaleTime, state.Shadow.rectTransform.DOScale(Vector3.one, this.scaleInDuration));
+        sequence.Insert(scaleTime, state.Label.rectTransform.DOScale(Vector3.one, this.scaleInDuration));
         scaleTime += this.scaleInDelay;
       }
       sequence.AppendInterval(this.waitDuration);
@@ -103,19 +97,13 @@ namespace AlroVia.RoadTrip.Views
         // Matching is by GameObject name, so the state names must equal the strings in
         // availableStates.
         bool isActive = availableStates.Contains(state.name);
-        sequence.Insert(showActiveTime, (Tween) state.ShowActive(isActive, 0.5f, this.scaleActive));
+        sequence.Insert(showActiveTime, state.ShowActive(isActive, 0.5f, this.scaleActive));
         showActiveTime += this.scaleInDelay;
       }
       // The callback fires before the overlay fade, so the caller resumes while the overlay is
       // still fading in.
-      sequence.AppendCallback((TweenCallback) (() =>
-      {
-        Action action = onAnimComplete;
-        if (action == null)
-          return;
-        action();
-      }));
-      sequence.Append((Tween) this.overlay.DOFade(this.overlayAlpha, this.overlayDuration));
+      sequence.AppendCallback(() => onAnimComplete?.Invoke());
+      sequence.Append(this.overlay.DOFade(this.overlayAlpha, this.overlayDuration));
     }
 
     /// <summary>

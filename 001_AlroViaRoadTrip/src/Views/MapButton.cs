@@ -22,16 +22,14 @@ namespace AlroVia.RoadTrip.Views
       if (this.isClicked || !this.IsInteractable())
         return;
       this.isClicked = true;
-      SuperInvoke.Run((System.Action) (() =>
+      SuperInvoke.Run(() =>
       {
         this.isClicked = false;
         // The highlight is cleared just before onClick, so the button does not stay lit after the
         // delayed action.
-        IUIButtonHighlight uiButtonHighlight = this.uiButtonHighlight;
-        if (uiButtonHighlight != null)
-          uiButtonHighlight.SetHighlight(false);
+        this.uiButtonHighlight?.SetHighlight(false);
         this.onClick.Invoke();
-      }), this.clickDelay);
+      }, this.clickDelay);
     }
 
     public void OnPointerEnter(PointerEventData eventData)

@@ -58,24 +58,18 @@ namespace AlroVia.RoadTrip.Views
     public Sequence SetupAnimIn(Action onAnimComplete)
     {
        Sequence s = DOTween.Sequence();
-       s.Insert(0.0f, (Tween) this.panelTop.DoMoveIn());
-       s.Insert(0.0f, (Tween) this.panel.DoMoveIn());
-       s.Insert(0.0f, (Tween) this.menuButtonContainer.DoScaleIn());
-       s.Insert(0.0f, (Tween) this.hintButtonContainer.DoScaleIn());
-       s.OnComplete((TweenCallback) (() =>
-       {
-         Action action = onAnimComplete;
-         if (action == null)
-           return;
-         action();
-       }));
-       s.Pause<Sequence>();
+       s.Insert(0.0f, this.panelTop.DoMoveIn());
+       s.Insert(0.0f, this.panel.DoMoveIn());
+       s.Insert(0.0f, this.menuButtonContainer.DoScaleIn());
+       s.Insert(0.0f, this.hintButtonContainer.DoScaleIn());
+       s.OnComplete(() => onAnimComplete?.Invoke());
+       s.Pause();
        return s;
     }
 
     public void StartAnimIn(Sequence sequence)
     {
-       sequence.Play<Sequence>();
+       sequence.Play();
     }
 
     public void OnPause(bool isPaused)
@@ -89,7 +83,7 @@ namespace AlroVia.RoadTrip.Views
       // The hint stays disabled for t seconds; afterwards it is enabled only if
       // checkIsHintAvailable returns true.
       this.HintButton.interactable = false;
-      this.hintStopWatch.StartCountdown(t, (Action) (() => this.HintButton.interactable = checkIsHintAvailable()));
+      this.hintStopWatch.StartCountdown(t, () => this.HintButton.interactable = checkIsHintAvailable());
     }
 
     public void ShowScore(int newScore)

@@ -52,7 +52,7 @@ namespace AlroVia.RoadTrip.Views
       // The card is zeroed first so the tween always grows it from nothing, even if it was already
       // visible.
       this.Hide();
-      return (Tween) this.RectTransform.DOScale(Vector3.one, this.scaleDuration).SetEase<TweenerCore<Vector3, Vector3, VectorOptions>>(Ease.OutBack);
+      return this.RectTransform.DOScale(Vector3.one, this.scaleDuration).SetEase(Ease.OutBack);
     }
 
     public void Hide()
@@ -81,7 +81,7 @@ namespace AlroVia.RoadTrip.Views
       // The mark pops in from zero with an overshoot; it also pops when animating to false, though
       // it is already inactive then.
       this.completed.rectTransform.localScale = Vector3.zero;
-      this.completed.rectTransform.DOScale(1f, this.updateDuration).SetEase<TweenerCore<Vector3, Vector3, VectorOptions>>(Ease.OutBack);
+      this.completed.rectTransform.DOScale(1f, this.updateDuration).SetEase(Ease.OutBack);
     }
   }
 }

@@ -32,7 +32,7 @@ namespace AlroVia.RoadTrip.Views
     public void ShowBonusItems(int bonusItemsCount, int maxBonusItems, bool animate = false)
     {
       var localizationParamsManager = bonusItemsLabel.GetComponent<LocalizationParamsManager>();
-      if ((Object) localizationParamsManager != (Object) null)
+      if (localizationParamsManager != null)
       {
         localizationParamsManager.SetParameterValue("X", bonusItemsCount.ToString());
         localizationParamsManager.SetParameterValue("Y", maxBonusItems.ToString());
@@ -41,23 +41,23 @@ namespace AlroVia.RoadTrip.Views
         bonusItemsLabel.text = LocalizationManager.GetTranslation("X_OF_Y", true, 0, true, true, bonusItemsLabel.gameObject, null);
       }
       else
-        bonusItemsLabel.text = string.Format("{0:0} / {1:0}", (object) bonusItemsCount, (object) maxBonusItems);
+        bonusItemsLabel.text = string.Format("{0:0} / {1:0}", bonusItemsCount, maxBonusItems);
       if (animate)
       {
         this.bonusItemFilled.gameObject.SetActive(true);
         this.bonusItemFilled.rectTransform.localScale = Vector3.zero;
         this.sequence = DOTween.Sequence();
-        this.sequence.Append((Tween) this.bonusItemFilled.rectTransform.DOScale(1f, this.updateDuration));
+        this.sequence.Append(this.bonusItemFilled.rectTransform.DOScale(1f, this.updateDuration));
         // Short of the maximum, the icon pops and then fades, as a flash; at the maximum it pops
         // and stays.
         if (bonusItemsCount < maxBonusItems)
-          this.sequence.Append((Tween) this.bonusItemFilled.DOFade(0.0f, this.updateDuration));
-        this.sequence.OnComplete((TweenCallback) (() =>
+          this.sequence.Append(this.bonusItemFilled.DOFade(0.0f, this.updateDuration));
+        this.sequence.OnComplete(() =>
         {
           this.bonusItemFilled.gameObject.SetActive(bonusItemsCount == maxBonusItems);
           // Colour is reset after the fade so the next pop starts fully opaque.
           this.bonusItemFilled.color = Color.white;
-        }));
+        });
       }
       else
         this.bonusItemFilled.gameObject.SetActive(bonusItemsCount == maxBonusItems);
