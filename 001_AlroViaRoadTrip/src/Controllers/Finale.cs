@@ -190,7 +190,7 @@ namespace AlroVia.RoadTrip.Controllers
         private void OnHintButtonClicked()
         {
             // Removes one wrong answer, then the hint stays locked for hintTimer seconds.
-            finaleView.RemoveInCorrectAnswer();
+            finaleView.RemoveIncorrectAnswer();
             finaleView.ShowHint(hintTimer, finaleView.GetCanUseHint);
         }
 

@@ -75,8 +75,8 @@ namespace AlroVia.RoadTrip.Controllers
 			mainMenuView.UnlimitedModeButton.onClick.AddListener(OnUnlimitedModeButtonClicked);
 
 			// Finale
-			mainMenuView.FinalButton.onClick.RemoveAllListeners();
-			mainMenuView.FinalButton.onClick.AddListener(OnFinaleButtonClicked);
+			mainMenuView.FinaleButton.onClick.RemoveAllListeners();
+			mainMenuView.FinaleButton.onClick.AddListener(OnFinaleButtonClicked);
 
 			// Help
 			mainMenuView.HelpButton.onClick.RemoveAllListeners();

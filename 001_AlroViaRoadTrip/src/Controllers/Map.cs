@@ -810,11 +810,11 @@ namespace AlroVia.RoadTrip.Controllers
                 if (passes > 0)
                 {
                     var allSpecialItemsFound = playerProgress.GetIsSpecialItemFound(sceneName) && specialItemCount >= gameManager.MaxSpecialItemsInScene && gameManager.GetIsUnlimitedModeUnlocked();
-                    var allbonusItemsFound = playerProgress.GetIsBonusItemFound(sceneName) && bonusItemCount >= gameManager.MaxBonusItemsInScene && gameManager.GetIsBonusGamesModeUnlocked();
+                    var allBonusItemsFound = playerProgress.GetIsBonusItemFound(sceneName) && bonusItemCount >= gameManager.MaxBonusItemsInScene && gameManager.GetIsBonusGamesModeUnlocked();
 
-                    log.Log($"{sceneName} passes {playerProgress.GetPasses(sceneName)} isAllSpecialItemFound {allSpecialItemsFound} isAllBonusItemFound {allbonusItemsFound}");
+                    log.Log($"{sceneName} passes {playerProgress.GetPasses(sceneName)} isAllSpecialItemFound {allSpecialItemsFound} isAllBonusItemFound {allBonusItemsFound}");
 
-                    if (allSpecialItemsFound && allbonusItemsFound)
+                    if (allSpecialItemsFound && allBonusItemsFound)
                     {
                         var sceneLevels = sceneLevelsCache.GetSceneLevels(sceneName);
 
@@ -873,7 +873,7 @@ namespace AlroVia.RoadTrip.Controllers
 
                         ShowUnlimitedModeUnlocked();
                     }
-                    else if (allbonusItemsFound)
+                    else if (allBonusItemsFound)
                     {
                         if (playerProgress.IsUnlimitedModeUnlocked)
                         {
@@ -1305,7 +1305,7 @@ namespace AlroVia.RoadTrip.Controllers
             {
                 var sceneName = sceneInfo.Name;
 
-                var playerItemCount = playerProgress.GePlayerItemCountForSpecialItems(sceneName);
+                var playerItemCount = playerProgress.GetPlayerItemCountForSpecialItems(sceneName);
 
                 if (playerItemCount.Count < gameManager.MaxSpecialItemsInScene)
                 {
@@ -1335,7 +1335,7 @@ namespace AlroVia.RoadTrip.Controllers
         {
             var random = new System.Random();
 
-            var playerItemCount = playerProgress.GePlayerItemCountForSpecialItems(sceneName);
+            var playerItemCount = playerProgress.GetPlayerItemCountForSpecialItems(sceneName);
 
             if (playerItemCount.Count < gameManager.MaxSpecialItemsInScene)
             {
@@ -1454,11 +1454,11 @@ namespace AlroVia.RoadTrip.Controllers
                 // even if nothing was added, so the caller stops there.
                 var levelIds = new List<string> {"max", "bear", "ninja" }.Select(i => "sc_" + sceneName + "_hiddenitem_" + i).ToList();
                 var previouslyFound = playerItemCount.GetPreviouslyFound(levelIds).ToList();
-                var unFound = levelIds.Except(previouslyFound).ToList();
+                var unfound = levelIds.Except(previouslyFound).ToList();
 
-                if (unFound.Any())
+                if (unfound.Any())
                 {
-                    var newItem = unFound.ElementAt(random.Next(0, unFound.Count));
+                    var newItem = unfound.ElementAt(random.Next(0, unfound.Count));
 
                     if (newItem != null)
                     {
@@ -1499,11 +1499,11 @@ namespace AlroVia.RoadTrip.Controllers
                 // gives bonusitem1 through bonusitem5.
                 var levelIds = Enumerable.Range(1, gameManager.MaxBonusItemsInScene).Select(i => $"sc_{sceneName}_bonusitem{i}").ToList();            
                 var previouslyFound = playerItemCount.GetPreviouslyFound(levelIds).ToList();
-                var unFound = levelIds.Except(previouslyFound).ToList();
+                var unfound = levelIds.Except(previouslyFound).ToList();
 
-                if (unFound.Any())
+                if (unfound.Any())
                 {
-                    var newItem = unFound.ElementAt(random.Next(0, unFound.Count));
+                    var newItem = unfound.ElementAt(random.Next(0, unfound.Count));
 
                     playerItemCount.OnFound(newItem);
 

@@ -1015,7 +1015,7 @@ namespace AlroVia.RoadTrip.Controllers
         private void ClearTilesOfSameType(BoardTile tile)
         {
             var tilePosition = new Vector2(tile.Col, tile.Row);
-            var typeTiles = board.GetTIlesOfType(tile.ShockType).ToList();
+            var typeTiles = board.GetTilesOfType(tile.ShockType).ToList();
             var maxDelayTime = 0f;
             foreach (var typeTile in typeTiles)
             {
@@ -1859,7 +1859,7 @@ namespace AlroVia.RoadTrip.Controllers
 
         private TileTypeInfo GetTileType(string tileTypeName)
         {
-            return grid.Match3Layout.LayoutTileTypes.GeTileTypeInfo(tileTypeName);
+            return grid.Match3Layout.LayoutTileTypes.GetTileTypeInfo(tileTypeName);
         }
 
         /// <summary>

@@ -273,10 +273,10 @@ namespace AlroVia.RoadTrip.Controllers
             }
 
             itemList.Setup(gameMode, languageCode, scene.name, altText, scrambleAmount, sequenceTimings.GetTimingForDifficulty(playerSettings.CurrentDifficulty));
-            itemList.OnSequenceTimeOutEvent += ItemListOnOnSequenceTimeOutEvent;
+            itemList.OnSequenceTimeOutEvent += ItemListOnSequenceTimeOutEvent;
 
             playerItemCount.Load(playerProgress.GetPlayerItemCount(scene.name, "items"));
-            playerSpecialItemCount.Load(playerProgress.GePlayerItemCountForSpecialItems(scene.name));
+            playerSpecialItemCount.Load(playerProgress.GetPlayerItemCountForSpecialItems(scene.name));
             playerHiddenItemCount.Load(playerProgress.GetPlayerItemCountForHiddenItems(scene.name));
             playerBonusItemCount.Load(playerProgress.GetPlayerItemCountForBonusItems(scene.name));
 
@@ -519,7 +519,7 @@ namespace AlroVia.RoadTrip.Controllers
             sceneView.HintButton.interactable = GetCanUseHint();
         }
 
-        private void ItemListOnOnSequenceTimeOutEvent(Item item)
+        private void ItemListOnSequenceTimeOutEvent(Item item)
         {
             // A timed-out item leaves the list like a found one, but it gives no score and is
             // disabled.
@@ -1219,19 +1219,19 @@ namespace AlroVia.RoadTrip.Controllers
             {
                 // Removing the handler before adding it keeps a repeated selection from
                 // subscribing twice.
-                specialItem.ShowSpecialIemEvent -= ShowFirstTimeSpecialItemFoundDialog;
-                specialItem.ShowSpecialIemEvent += ShowFirstTimeSpecialItemFoundDialog;
+                specialItem.ShowSpecialItemEvent -= ShowFirstTimeSpecialItemFoundDialog;
+                specialItem.ShowSpecialItemEvent += ShowFirstTimeSpecialItemFoundDialog;
             }
             else
             {
-                specialItem.ShowSpecialIemEvent -= OnShowSpecialIemEvent;
-                specialItem.ShowSpecialIemEvent += OnShowSpecialIemEvent;
+                specialItem.ShowSpecialItemEvent -= OnShowSpecialItemEvent;
+                specialItem.ShowSpecialItemEvent += OnShowSpecialItemEvent;
             }
 
             activeSpecialItems.Add(specialItem);
         }
 
-        private void OnShowSpecialIemEvent(SpecialItem specialItem)
+        private void OnShowSpecialItemEvent(SpecialItem specialItem)
         {
             specialItem.ShowFound(trailPrefab, sceneView.RectTransform);
 
@@ -1273,13 +1273,13 @@ namespace AlroVia.RoadTrip.Controllers
                 // switch to the normal found handler.
                 foreach (var item in activeSpecialItems)
                 {
-                    item.ShowSpecialIemEvent -= OnShowSpecialIemEvent;
-                    item.ShowSpecialIemEvent += OnShowSpecialIemEvent;
+                    item.ShowSpecialItemEvent -= OnShowSpecialItemEvent;
+                    item.ShowSpecialItemEvent += OnShowSpecialItemEvent;
                 }
 
                 // The item that opened the dialog still gets its found display after the dialog
                 // closes.
-                OnShowSpecialIemEvent(specialItem);
+                OnShowSpecialItemEvent(specialItem);
 
                 dialogFirstTimeItemFound.IsOpen = false;
                 CheckFirstTimeFoundDialogs();

@@ -23,7 +23,7 @@ namespace AlroVia.RoadTrip.Controllers
 
 		private readonly List<Tile> tiles = new List<Tile>();
 		private Coroutine showHintCoroutine;
-		private bool isSwaping;
+		private bool isSwapping;
 		private Tuple<Tile, Tile> hintPair;
 
 		[SerializeField]
@@ -184,7 +184,7 @@ namespace AlroVia.RoadTrip.Controllers
 		{
 			// Debug hint performs a real swap, so it is blocked while a swap animation runs or
 			// input is paused.
-			if (isSwaping || !IsInteractable)
+			if (isSwapping || !IsInteractable)
 			{
 				return;
 			}
@@ -387,7 +387,7 @@ namespace AlroVia.RoadTrip.Controllers
 
 		private void OnTileSelected(Tile tile)
 		{
-			if (isSwaping || !IsInteractable)
+			if (isSwapping || !IsInteractable)
 			{
 				return;
 			}
@@ -409,7 +409,7 @@ namespace AlroVia.RoadTrip.Controllers
 		private void SwapTiles(Tile tileA, Tile tileB)
 		{
 			// Blocks further selections until the move callback clears the flag.
-			isSwaping = true;
+			isSwapping = true;
 			ClearHint();
 
 			var posA = tileA.RectTransform.anchoredPosition3D;
@@ -439,7 +439,7 @@ namespace AlroVia.RoadTrip.Controllers
 					tileA.RectTransform.SetSiblingIndex(bIndex);
 					tileB.RectTransform.SetSiblingIndex(aIndex);
 
-					isSwaping = false;
+					isSwapping = false;
 					SelectedTile = null;
 
 					if (tileA.IsLocked || tileB.IsLocked)

@@ -35,7 +35,7 @@ namespace AlroVia.RoadTrip.Game
         private float punchDuration = default;
 
 
-        public event Action<SpecialItem> ShowSpecialIemEvent;
+        public event Action<SpecialItem> ShowSpecialItemEvent;
 
         /// <summary>
         /// Disables the Animator first so it does not override the tweened scale and position.
@@ -62,7 +62,7 @@ namespace AlroVia.RoadTrip.Game
 
         protected virtual void OnShowSpecialItemEvent()
         {
-            ShowSpecialIemEvent?.Invoke(this);
+            ShowSpecialItemEvent?.Invoke(this);
         }
     }
 }

@@ -262,7 +262,7 @@ namespace AlroVia.RoadTrip.Player
             public int HintCount { get; set; }
         }
 
-        public PlayerItemCount GePlayerItemCountForSpecialItems(string sceneName)
+        public PlayerItemCount GetPlayerItemCountForSpecialItems(string sceneName)
         {
             return GetPlayerItemCount(sceneName, SpecialItems);
         }
@@ -547,7 +547,7 @@ namespace AlroVia.RoadTrip.Player
 
         public int GetSpecialItemCount()
         {
-            return Scenes.Values.Sum(data => data.GePlayerItemCountForSpecialItems().Count);
+            return Scenes.Values.Sum(data => data.GetPlayerItemCountForSpecialItems().Count);
         }
 
         public int GetSpecialItemCount(string sceneName)
@@ -557,7 +557,7 @@ namespace AlroVia.RoadTrip.Player
                 Scenes.Add(sceneName, new PlayerSceneData());
             }
 
-            return Scenes[sceneName].GePlayerItemCountForSpecialItems().Count;
+            return Scenes[sceneName].GetPlayerItemCountForSpecialItems().Count;
         }
 
         /// <summary>
@@ -857,7 +857,7 @@ namespace AlroVia.RoadTrip.Player
                 return LevelProgress != null && LevelProgress.Any(progress => progress != null && progress.IsSkipped);
             }
 
-            public PlayerItemCount GePlayerItemCountForSpecialItems()
+            public PlayerItemCount GetPlayerItemCountForSpecialItems()
             {
                 return GetPlayerItemCount(SpecialItems);
             }

@@ -119,13 +119,13 @@ namespace AlroVia.RoadTrip.Views
         /// Disables one random wrong answer that is still clickable; callers should check
         /// GetCanUseHint first, as an empty list would throw.
         /// </summary>
-        public void RemoveInCorrectAnswer()
+        public void RemoveIncorrectAnswer()
         {
-            List<FinaleAnswer> avaliables = answers.Where(answer => (!answer.IsCorrect) && answer.Button.interactable)
+            List<FinaleAnswer> availableAnswers = answers.Where(answer => (!answer.IsCorrect) && answer.Button.interactable)
                                                    .Shuffle(random)
                                                    .ToList();
-            int index = UnityEngine.Random.Range(0, avaliables.Count);
-            avaliables[index].Button.interactable = false;
+            int index = UnityEngine.Random.Range(0, availableAnswers.Count);
+            availableAnswers[index].Button.interactable = false;
         }
         
         public void OnPause(bool isPaused)

@@ -36,7 +36,7 @@ namespace AlroVia.RoadTrip.Views
         public UIButton StartButton => startButtonContainer.Button;
         public UIButton BonusMiniGamesButton => bonusMiniGames.ButtonContainer.Button;
         public UIButton UnlimitedModeButton => unlimitedMode.ButtonContainer.Button;
-        public UIButton FinalButton => finale.ButtonContainer.Button;
+        public UIButton FinaleButton => finale.ButtonContainer.Button;
         public UIButton HelpButton => helpButtonContainer.Button;
         public UIButton HighScoresButton => highScoresButtonContainer.Button;
         public UIButton SettingsButton => settingsButtonContainer.Button;

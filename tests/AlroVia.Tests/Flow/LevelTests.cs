@@ -107,7 +107,7 @@ namespace AlroVia.Tests.Flow
             var order = Progress.GetSpecialItemOrder("scene1", 5, new System.Random());
             order.Clear();
             order.AddRange(new[] { 3, 1, 2, 4, 5 });
-            Progress.GePlayerItemCountForSpecialItems("scene1").OnFound("sc_scene1_specialitem3");
+            Progress.GetPlayerItemCountForSpecialItems("scene1").OnFound("sc_scene1_specialitem3");
 
             Play(Levels("scene1").Levels[0]);
 

@@ -87,7 +87,7 @@ namespace AlroVia.Tests.Flow
             Open();
 
             Click(menu.BonusMiniGamesButton);
-            Click(menu.FinalButton);
+            Click(menu.FinaleButton);
             Assert.False(Loaded("bonusMap") || Loaded("finale"));
             Click(menu.UnlimitedModeButton);
             Assert.True(EngineLoop.RunUntil(() => Loaded("map") && !Loaded("mainMenu"), 300));

@@ -93,7 +93,7 @@ namespace AlroVia.Tests.Flow
             GameManager.IsFromLaunch = false;
             Progress.CurrentSceneName = "scene1";
             Progress.SetLevelIndex("scene1", 2, false);
-            Progress.GePlayerItemCountForSpecialItems("scene1").OnFound("sc_scene1_specialitem3");
+            Progress.GetPlayerItemCountForSpecialItems("scene1").OnFound("sc_scene1_specialitem3");
 
             Load("map");
             Assert.True(EngineLoop.RunUntil(() => Shown<RoadTrip.Views.DialogRestartSceneLevels>() != null, 300));
@@ -116,7 +116,7 @@ namespace AlroVia.Tests.Flow
             {
                 for (var i = 1; i <= 5; i++)
                 {
-                    Progress.GePlayerItemCountForSpecialItems(scene).OnFound($"sc_{scene}_specialitem{i}");
+                    Progress.GetPlayerItemCountForSpecialItems(scene).OnFound($"sc_{scene}_specialitem{i}");
                 }
             }
             GameManager.Setup(2);

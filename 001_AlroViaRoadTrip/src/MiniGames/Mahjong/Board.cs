@@ -19,7 +19,7 @@ namespace AlroVia.RoadTrip.MiniGames.Mahjong
             // Saves the Gizmos state so other drawers are unaffected by the colour and matrix set
             // below.
             Color  originalColour  = Gizmos.color;
-            Matrix4x4 orginalMatrix = Gizmos.matrix;
+            Matrix4x4 originalMatrix = Gizmos.matrix;
             // Drawing in local space makes the overlay follow the board's position, rotation and
             // scale.
             Gizmos.matrix = transform.localToWorldMatrix;
@@ -34,7 +34,7 @@ namespace AlroVia.RoadTrip.MiniGames.Mahjong
             DrawCentre(grid.MaxRows, grid.MaxCols);
 
             Gizmos.color = originalColour;
-            Gizmos.matrix = orginalMatrix;
+            Gizmos.matrix = originalMatrix;
         }
 
         private void DrawCentre(int rows, int cols)

@@ -162,16 +162,16 @@ namespace AlroVia.RoadTrip.MiniGames.Mahjong
         // returns the first of the available tile matches with the highest weighting
         private Tile GetBestMatchingTile(List<Tile> tileMatches)
         {
-            int highestWeighValue = int.MinValue;
+            int highestWeight = int.MinValue;
             Tile highestWeightTile = null;
             for (int i = 0; i < tileMatches.Count; i++)
             {
                 Tile tile = tileMatches[i];
                 int weight = GetTileWeighting(tile);
                 // Strict comparison, so on equal layers the earliest match in the list wins.
-                if (weight > highestWeighValue)
+                if (weight > highestWeight)
                 {
-                    highestWeighValue = weight;
+                    highestWeight = weight;
                     highestWeightTile = tile;
                 }
             }

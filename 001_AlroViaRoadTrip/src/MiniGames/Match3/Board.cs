@@ -496,7 +496,7 @@ namespace AlroVia.RoadTrip.MiniGames.Match3
 			return true;
 		}
 
-		public IEnumerable<BoardTile> GetTIlesOfType(string tileType)
+		public IEnumerable<BoardTile> GetTilesOfType(string tileType)
 		{
 			for (int r = 0; r < grid.MaxRows; r++)
 			{

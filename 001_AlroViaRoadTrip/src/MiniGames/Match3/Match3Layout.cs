@@ -55,7 +55,7 @@ namespace AlroVia.RoadTrip.MiniGames.Match3
 
         public List<TileTypeInfo> GetSelectedTileTypeInfos()
         {
-            return tileTypes.GeTypeInfos(selectedTileTypes).ToList();
+            return tileTypes.GetTypeInfos(selectedTileTypes).ToList();
         }
 
         public BoardLayoutInfo GetBoardLayoutInfo(int row, int col)

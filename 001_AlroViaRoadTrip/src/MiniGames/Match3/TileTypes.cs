@@ -51,7 +51,7 @@ namespace AlroVia.RoadTrip.MiniGames.Match3
 
         // =====================================================================
 
-        public IEnumerable<TileTypeInfo> GeTypeInfos(List<string> tileTypeNames)
+        public IEnumerable<TileTypeInfo> GetTypeInfos(List<string> tileTypeNames)
         {
             // An empty name list means "use every type"; a non-empty list keeps its order and may
             // yield null for names not found.
@@ -59,7 +59,7 @@ namespace AlroVia.RoadTrip.MiniGames.Match3
             {
                 foreach (string tileTypeName in tileTypeNames)
                 {
-                    yield return GeTileTypeInfo(tileTypeName);
+                    yield return GetTileTypeInfo(tileTypeName);
                 }
             }
             else
@@ -71,7 +71,7 @@ namespace AlroVia.RoadTrip.MiniGames.Match3
             }
         }
 
-        public TileTypeInfo GeTileTypeInfo(string tileTypeName)
+        public TileTypeInfo GetTileTypeInfo(string tileTypeName)
         {
             // Case-insensitive name match; throws if two entries differ only by case.
             return tileTypeInfos.SingleOrDefault(info => info.Name.Equals(tileTypeName, System.StringComparison.OrdinalIgnoreCase));

@@ -21,7 +21,7 @@ namespace AlroVia.RoadTrip.MiniGames.Match3.Goals
         {
             // Matches by the tile's GameObject name against the type name, case-sensitive; throws
             // if two targets share a type.
-            var info = tileTargets.SingleOrDefault(taregt => selectedTileTypes[taregt.TileTypeIndex].Name == tile.name);
+            var info = tileTargets.SingleOrDefault(target => selectedTileTypes[target.TileTypeIndex].Name == tile.name);
 
             if (info != null)
             {

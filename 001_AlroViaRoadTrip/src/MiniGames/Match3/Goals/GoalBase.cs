@@ -64,11 +64,11 @@ namespace AlroVia.RoadTrip.MiniGames.Match3.Goals
 
         // =====================================================================
 
-        public void Setup(GoalTargets targets, List<TileTargetInfo> tileTargetsInfos)
+        public void Setup(GoalTargets targets, List<TileTargetInfo> tileTargetInfos)
         {
             // Holds references, not copies, so ClearedCount changes land on the caller's list.
             goalTargets = targets;
-            tileTargets = tileTargetsInfos;
+            tileTargets = tileTargetInfos;
         }
 
         public virtual void UpdateFilled(int numFilled)
