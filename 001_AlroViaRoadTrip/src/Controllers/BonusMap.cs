@@ -350,13 +350,13 @@ namespace AlroVia.RoadTrip.Controllers
         void ShowSettings() {
             bonusMapView.IsInteractable = false;
             dialogSettings.Load();
-            dialogSettings.OnBeforeOpen(help => {
+            dialogSettings.OnBeforeOpen(dialog => {
                 bonusMapView.HideButtons();
             });
-            dialogSettings.OnBeforeClose(help => {
+            dialogSettings.OnBeforeClose(dialog => {
                 bonusMapView.ShowButtons();
             });
-            dialogSettings.OnAfterClose(help => {
+            dialogSettings.OnAfterClose(dialog => {
                 bonusMapView.IsInteractable = true;
             });
             dialogSettings.Open();
@@ -378,10 +378,10 @@ namespace AlroVia.RoadTrip.Controllers
             bonusMapView.IsInteractable = false;
             dialogAchievements.Load();
             dialogAchievements.Setup(achievementsManager.Achievements);
-            dialogAchievements.OnBeforeOpen(help => {
+            dialogAchievements.OnBeforeOpen(dialog => {
                 bonusMapView.HideButtons();
             });
-            dialogAchievements.OnBeforeClose(help => {
+            dialogAchievements.OnBeforeClose(dialog => {
                 bonusMapView.ShowButtons();
             });
             dialogAchievements.OnAfterClose(dialog => {

@@ -142,7 +142,7 @@ namespace AlroVia.RoadTrip.Controllers {
 				});
 
 			// Input is re-enabled only after settings has closed completely.
-			dialogSettings.OnAfterClose(help => { dialogView.IsInteractable = true; });
+			dialogSettings.OnAfterClose(dialog => { dialogView.IsInteractable = true; });
 			dialogSettings.Open();
 		}
 

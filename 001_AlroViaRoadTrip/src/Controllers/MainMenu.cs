@@ -227,17 +227,17 @@ namespace AlroVia.RoadTrip.Controllers
 
 			dialogHighScores.Load();
 
-			dialogHighScores.OnBeforeOpen((help) =>
+			dialogHighScores.OnBeforeOpen((dialog) =>
 			{
 				mainMenuView.HideButtons();
 			});
 
-			dialogHighScores.OnBeforeClose((help) =>
+			dialogHighScores.OnBeforeClose((dialog) =>
 			{
 				mainMenuView.ShowButtons();
 			});
 
-			dialogHighScores.OnAfterClose((help) =>
+			dialogHighScores.OnAfterClose((dialog) =>
 			{
 				mainMenuView.IsInteractable = true;
 			});
@@ -422,7 +422,7 @@ namespace AlroVia.RoadTrip.Controllers
 		private void OpenAudioSettings()
 		{
 			dialogSettingsAudio.Load();
-			dialogSettingsAudio.OnBeforeClose((help) =>
+			dialogSettingsAudio.OnBeforeClose((dialog) =>
 			{
 				mainMenuView.ShowButtons();
 			});
@@ -438,11 +438,11 @@ namespace AlroVia.RoadTrip.Controllers
 			mainMenuView.IsInteractable = false;
 
 			dialogSettings.Load();
-			dialogSettings.OnBeforeOpen((help) =>
+			dialogSettings.OnBeforeOpen((dialog) =>
 			{
 				mainMenuView.HideButtons();
 			});
-			dialogSettings.OnBeforeClose((help) =>
+			dialogSettings.OnBeforeClose((dialog) =>
 			{
 				mainMenuView.ShowButtons();
 			});
@@ -461,11 +461,11 @@ namespace AlroVia.RoadTrip.Controllers
 				.Load()
 				.SetTitle(I2.Loc.LocalizationManager.GetTranslation("EXIT_GAME"))
 				.SetBody(I2.Loc.LocalizationManager.GetTranslation("EXIT_GAME1"))
-				.OnBeforeOpen((help) =>
+				.OnBeforeOpen((dialog) =>
 				{
 					mainMenuView.HideButtons();
 				})
-				.OnBeforeClose((help) =>
+				.OnBeforeClose((dialog) =>
 				{
 					mainMenuView.ShowButtons();
 				})

@@ -208,8 +208,8 @@ namespace AlroVia.RoadTrip.Controllers
 
             dialogAchievements.Setup(achievementsManager.Achievements);
 
-            dialogAchievements.OnBeforeOpen(help => mapView.HideButtons());
-            dialogAchievements.OnBeforeClose(help => mapView.ShowButtons());
+            dialogAchievements.OnBeforeOpen(dialog => mapView.HideButtons());
+            dialogAchievements.OnBeforeClose(dialog => mapView.ShowButtons());
             dialogAchievements.OnAfterClose(dialog => mapView.IsInteractable = true);
 
             dialogAchievements.Open();
@@ -596,7 +596,7 @@ namespace AlroVia.RoadTrip.Controllers
                     dialogSceneEnter.SetLocation(localizedSceneName, localizedStateName, sceneLevels.Thumbnail);
 
                     dialogSceneEnter.OnBeforeOpen(dialog => mapView.HideButtons());
-                    dialogSceneEnter.OnBeforeClose(help => { if (isCancel) mapView.ShowButtons(); });
+                    dialogSceneEnter.OnBeforeClose(dialog => { if (isCancel) mapView.ShowButtons(); });
                     dialogSceneEnter.OnAfterClose(dialog => mapView.IsInteractable = true);
 
                     dialogSceneEnter.SetupPlayButton(() =>
@@ -888,7 +888,7 @@ namespace AlroVia.RoadTrip.Controllers
                     }
                     else
                     {
-                        var notification = false;
+                        var showNotification = false;
 
                         var isWord = gameManager.CurrentSceneLevelInfo.GameMode.GetIsWord();
                     
@@ -909,18 +909,18 @@ namespace AlroVia.RoadTrip.Controllers
                             {
                                 messageText = findSpecialItemsMessageText;
                             }
-                            notification = isWord;
+                            showNotification = isWord;
                         }
                         else
                         {
                             if (bonusItemCount < gameManager.MaxBonusItemsInScene)
                             {
                                 messageText = findBonusItemsMessageText;
-                                notification = isWord;
+                                showNotification = isWord;
                             }
                         }
 
-                        if (notification)
+                        if (showNotification)
                         {
                             mapView.IsInteractable = false;
 
@@ -1310,11 +1310,11 @@ namespace AlroVia.RoadTrip.Controllers
                 if (playerItemCount.Count < gameManager.MaxSpecialItemsInScene)
                 {
                     var specialItemOrder = playerProgress.GetSpecialItemOrder(sceneName, gameManager.MaxSpecialItemsInScene, random);
-                    var levelIds = specialItemOrder.Select(i => $"sc_{sceneName}_specialitem{i}").ToList();
-                    var previouslyFound = playerItemCount.GetPreviouslyFound(levelIds).ToList();
+                    var itemIds = specialItemOrder.Select(i => $"sc_{sceneName}_specialitem{i}").ToList();
+                    var previouslyFound = playerItemCount.GetPreviouslyFound(itemIds).ToList();
                     // This takes the first unfound id in the stored special item order, so the
                     // cheat follows the same order the game uses.
-                    var newItem = levelIds.Except(previouslyFound).ToList().FirstOrDefault();
+                    var newItem = itemIds.Except(previouslyFound).ToList().FirstOrDefault();
 
                     if (newItem != null)
                     {
@@ -1340,9 +1340,9 @@ namespace AlroVia.RoadTrip.Controllers
             if (playerItemCount.Count < gameManager.MaxSpecialItemsInScene)
             {
                 var specialItemOrder = playerProgress.GetSpecialItemOrder(sceneName, gameManager.MaxSpecialItemsInScene, random);
-                var levelIds = specialItemOrder.Select(i => $"sc_{sceneName}_specialitem{i}").ToList();
-                var previouslyFound = playerItemCount.GetPreviouslyFound(levelIds).ToList();
-                var newItem = levelIds.Except(previouslyFound).ToList().FirstOrDefault();
+                var itemIds = specialItemOrder.Select(i => $"sc_{sceneName}_specialitem{i}").ToList();
+                var previouslyFound = playerItemCount.GetPreviouslyFound(itemIds).ToList();
+                var newItem = itemIds.Except(previouslyFound).ToList().FirstOrDefault();
 
                 if (newItem != null)
                 {
@@ -1452,9 +1452,9 @@ namespace AlroVia.RoadTrip.Controllers
                 // Hidden item ids are built from this fixed list of three names. A random unfound
                 // one is picked. The method returns true whenever the scene is under its maximum,
                 // even if nothing was added, so the caller stops there.
-                var levelIds = new List<string> {"max", "bear", "ninja" }.Select(i => "sc_" + sceneName + "_hiddenitem_" + i).ToList();
-                var previouslyFound = playerItemCount.GetPreviouslyFound(levelIds).ToList();
-                var unfound = levelIds.Except(previouslyFound).ToList();
+                var itemIds = new List<string> {"max", "bear", "ninja" }.Select(i => "sc_" + sceneName + "_hiddenitem_" + i).ToList();
+                var previouslyFound = playerItemCount.GetPreviouslyFound(itemIds).ToList();
+                var unfound = itemIds.Except(previouslyFound).ToList();
 
                 if (unfound.Any())
                 {
@@ -1497,9 +1497,9 @@ namespace AlroVia.RoadTrip.Controllers
             {
                 // Bonus ids are numbered 1 to MaxBonusItemsInScene. For example, a maximum of 5
                 // gives bonusitem1 through bonusitem5.
-                var levelIds = Enumerable.Range(1, gameManager.MaxBonusItemsInScene).Select(i => $"sc_{sceneName}_bonusitem{i}").ToList();            
-                var previouslyFound = playerItemCount.GetPreviouslyFound(levelIds).ToList();
-                var unfound = levelIds.Except(previouslyFound).ToList();
+                var itemIds = Enumerable.Range(1, gameManager.MaxBonusItemsInScene).Select(i => $"sc_{sceneName}_bonusitem{i}").ToList();            
+                var previouslyFound = playerItemCount.GetPreviouslyFound(itemIds).ToList();
+                var unfound = itemIds.Except(previouslyFound).ToList();
 
                 if (unfound.Any())
                 {
@@ -1607,9 +1607,9 @@ namespace AlroVia.RoadTrip.Controllers
 
             dialogSettings.Load();
 
-            dialogSettings.OnBeforeOpen(help => mapView.HideButtons());
-            dialogSettings.OnBeforeClose(help => mapView.ShowButtons());
-            dialogSettings.OnAfterClose(help => mapView.IsInteractable = true);
+            dialogSettings.OnBeforeOpen(dialog => mapView.HideButtons());
+            dialogSettings.OnBeforeClose(dialog => mapView.ShowButtons());
+            dialogSettings.OnAfterClose(dialog => mapView.IsInteractable = true);
             
             dialogSettings.Open();
         }

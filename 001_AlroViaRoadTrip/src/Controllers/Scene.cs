@@ -223,11 +223,11 @@ namespace AlroVia.RoadTrip.Controllers
             // This scales the screen height as if the width were 2560. For example, 1920x1080
             // gives 2560 / 1920 * 1080 * 0.5 = 720, and then 7.2. The camera size is only ever
             // reduced here, never enlarged.
-            var ratio4 = (2560.0f / Screen.width) * Screen.height * 0.5f;
-            var ratio = ratio4 / 100.0f;
-            if (ratio < pinchZoom.PinchZoomCamera.orthographicSize)
+            var halfHeightPixels = (2560.0f / Screen.width) * Screen.height * 0.5f;
+            var orthographicSize = halfHeightPixels / 100.0f;
+            if (orthographicSize < pinchZoom.PinchZoomCamera.orthographicSize)
             {
-                pinchZoom.PinchZoomCamera.orthographicSize = ratio;
+                pinchZoom.PinchZoomCamera.orthographicSize = orthographicSize;
             }
         }
 
@@ -255,10 +255,10 @@ namespace AlroVia.RoadTrip.Controllers
 
             if (gameMode.IsNightMode)
             {
-                var canvas2 = sceneView.transform.parent.GetComponent<Canvas>();
-                if (canvas2 != null)
+                var canvas = sceneView.transform.parent.GetComponent<Canvas>();
+                if (canvas != null)
                 {
-                    flashlight = Instantiate(flashlightPrefab, canvas2.transform);
+                    flashlight = Instantiate(flashlightPrefab, canvas.transform);
                     // Placing the flashlight first among its siblings puts it behind the rest of
                     // the canvas.
                     flashlight.GetComponent<RectTransform>().SetAsFirstSibling();
@@ -534,7 +534,7 @@ namespace AlroVia.RoadTrip.Controllers
 
                     activeItems.AddRange(set.Items);
                 },
-                (item1) =>
+                (updatedItem) =>
                 {
                     // Both found and timed-out sets count against the remaining total.
                     var numFound = selectedSets.Count(set => set.IsClicked || set.IsTimedOut);
@@ -640,9 +640,9 @@ namespace AlroVia.RoadTrip.Controllers
             }
 
             // The timer runs only on Easy, and only until the hint tip dialog has been closed
-            // once. Despite the name, true means the dialog was never opened.
-            var hintsShown = playerProgress.GetDialogOpenedCount("dialog_hint") == 0;
-            if (hintsShown)
+            // once.
+            var isHintTipUnseen = playerProgress.GetDialogOpenedCount("dialog_hint") == 0;
+            if (isHintTipUnseen)
             {
                 inactiveTimerCoroutine = StartCoroutine(InactiveTimer());
             }
@@ -1287,7 +1287,7 @@ namespace AlroVia.RoadTrip.Controllers
             dialogFirstTimeItemFound.Open(0f);
         }
 
-        private void ShowFirstTimeSpecialItemFoundDialog(ItemBase itemBase, string hiddenItemName = null)
+        private void ShowFirstTimeSpecialItemFoundDialog(ItemBase itemBase, string specialItemName = null)
         {
             ShowFirstTimeSpecialItemFoundDialog(itemBase.GetComponent<SpecialItem>());
         }
@@ -1479,10 +1479,10 @@ namespace AlroVia.RoadTrip.Controllers
             if (intersectionPercentage >= tolerance)
             {
                 var percent = BoundsUtility.GetIntersectionPercentage(item.Bounds, exclusionBounds);
-                var tolerance2 = 1f - tolerance;
-                isInside = percent < tolerance2 ? "IN" : "OUT";
+                var exclusionTolerance = 1f - tolerance;
+                isInside = percent < exclusionTolerance ? "IN" : "OUT";
                 log.Log($"item {item.name} {percent:P} in exclusion bounds {isInside}");
-                return percent < tolerance2;
+                return percent < exclusionTolerance;
             }
 
             return false;
@@ -1576,7 +1576,7 @@ namespace AlroVia.RoadTrip.Controllers
 
                     activeItems.AddRange(set.Items);
                 },
-                (item1) =>
+                (updatedItem) =>
                 {
                     var numFound = selectedSets.Count(set => set.IsClicked || set.IsTimedOut);
                     sceneView.ShowItemCount(selectedSets.Count, selectedSets.Count - numFound);
@@ -1727,18 +1727,18 @@ namespace AlroVia.RoadTrip.Controllers
             }
 
             var usedHints = hintCount > 0 || isSuperHintUsed;
-            var isUsedHintsBonus = playerSettings.CurrentDifficulty != PlayerSettings.Difficulty.Hard;
-            var isPlayerNotNone = playerSettings.CurrentTimeMode == PlayerSettings.TimeMode.Timed;
+            var isHintBonusAvailable = playerSettings.CurrentDifficulty != PlayerSettings.Difficulty.Hard;
+            var isTimeBonusAvailable = playerSettings.CurrentTimeMode == PlayerSettings.TimeMode.Timed;
             // Worked example: with 8 item clicks over 10 selected sets and hintBonusScore 500,
             // this gives ceil(0.8 * 500) = 400. numItemClicks also counts special, bonus and
             // hidden finds, so the ratio can pass 1, and Clamp01 caps the bonus at hintBonusScore.
             var hintBonus = Mathf.CeilToInt(Mathf.Clamp01(numItemClicks / (float)selectedSets.Count) * hintBonusScore);
             // The hint bonus needs both no hint use and a difficulty other than Hard.
-            var hintScore = usedHints || !isUsedHintsBonus ? 0 : hintBonus;
+            var hintScore = usedHints || !isHintBonusAvailable ? 0 : hintBonus;
             // The (int) cast drops the fraction of the remaining seconds. For example, 42.7 s left
             // with timeBonusScore 10 gives 420. The bonus is only given in Timed mode, where time
             // counts down.
-            var timeScore = isPlayerNotNone ? (int) time * timeBonusScore : 0;
+            var timeScore = isTimeBonusAvailable ? (int) time * timeBonusScore : 0;
             // Accuracy is hits over all clicks. For example, 10 hits and 2 misses give 10 / 12,
             // about 0.833. With no hits at all it is 0 rather than a division of zero by zero.
             accuracy = numItemClicks > 0 ? Mathf.Clamp01(numItemClicks / (float) (numMissClicks + numItemClicks)) : 0f;
@@ -1754,7 +1754,7 @@ namespace AlroVia.RoadTrip.Controllers
 
             achievementsManager.CheckAchievementRules();
 
-            var showBonusItemDialog = sceneModeInfo.SpecialItem || sceneModeInfo.BonusItem;
+            var isItemsAvailable = sceneModeInfo.SpecialItem || sceneModeInfo.BonusItem;
             var hasMaxSpecialItems = playerSpecialItemCount.Count >= gameManager.MaxSpecialItemsInScene;
             var hasMaxBonusItems = playerBonusItemCount.Count >= gameManager.MaxBonusItemsInScene;
 
@@ -1785,7 +1785,7 @@ namespace AlroVia.RoadTrip.Controllers
             dialogSceneComplete.Load();
             dialogSceneComplete.Setup(hintScore, timeScore, accuracyScore,
                 levelTime, sceneTime, levelScore, score, playerProgress.TotalScore, playerSpecialItemCount.Count, playerBonusItemCount.Count,
-                usedHints, isUsedHintsBonus, isPlayerNotNone, showBonusItemDialog, isSpecialItemFound, isBonusItemFound, hasMaxSpecialItems, hasMaxBonusItems);
+                usedHints, isHintBonusAvailable, isTimeBonusAvailable, isItemsAvailable, isSpecialItemFound, isBonusItemFound, hasMaxSpecialItems, hasMaxBonusItems);
             dialogSceneComplete.OnAfterClose(dialog => { ReturnToMap(false); });
             dialogSceneComplete.Open(0f);
 
@@ -1991,8 +1991,8 @@ namespace AlroVia.RoadTrip.Controllers
                 return;
             }
 
-            var allActiveSpecialItems = activeSpecialItems.Any() || activeBonusItems.Any();
-            if (!allActiveSpecialItems)
+            var hasSpecialItems = activeSpecialItems.Any() || activeBonusItems.Any();
+            if (!hasSpecialItems)
             {
                 return;
             }
@@ -2329,9 +2329,9 @@ namespace AlroVia.RoadTrip.Controllers
                 return false;
             }
 
-            var playerIsTimedOut = playerSettings.CurrentTimeMode == PlayerSettings.TimeMode.Timed;
+            var isTimedMode = playerSettings.CurrentTimeMode == PlayerSettings.TimeMode.Timed;
             // Elapsed time, measured the same way as sceneTime in the summary.
-            var current = playerIsTimedOut ? sceneModeInfo.TimeLimit - time : time;
+            var current = isTimedMode ? sceneModeInfo.TimeLimit - time : time;
             return current < 120;
         }
 
