@@ -85,16 +85,15 @@ namespace AlroVia.RoadTrip.Controllers
 
         private void OnAfterOpenEvent(UICanvasGroup uiCanvasGroup)
         {
-            // The cast through object is needed because the compiler cannot convert this to T; if
-            // T is not this type, handlers get null.
-            onAfterOpenAction?.Invoke((object)this as T);
+            // If T is not this type, handlers get null.
+            onAfterOpenAction?.Invoke(this as T);
         }
 
         private void OnAfterCloseEvent(UICanvasGroup uiCanvasGroup)
         {
             // Cleared before the callback so a handler that reopens the badge sees it closed.
             IsOpen = false;
-            onAfterCloseAction?.Invoke((object)this as T);
+            onAfterCloseAction?.Invoke(this as T);
         }
 
     }

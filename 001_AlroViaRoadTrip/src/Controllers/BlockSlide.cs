@@ -379,7 +379,7 @@ namespace AlroVia.RoadTrip.Controllers
 
                 if(hintBlock != null)
                 {
-                    hintBlock.Setup(block, direction, distance, (block1, r, c) => GetPosition(block1, r, c));
+                    hintBlock.Setup(block, direction, distance, (sourceBlock, r, c) => GetPosition(sourceBlock, r, c));
                 }
             }
         }

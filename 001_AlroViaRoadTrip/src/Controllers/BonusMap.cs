@@ -95,12 +95,12 @@ namespace AlroVia.RoadTrip.Controllers
         }
 
         IEnumerator ShowMap() {
-            var delay = bonusMapView.SetupAnimIn();
-            delay.Play();
+            var animInSequence = bonusMapView.SetupAnimIn();
+            animInSequence.Play();
             // The sequence is only filled during UpdateMapLayout, so it has to be built before
             // this coroutine starts.
             cardSequence.Play();
-            yield return delay.WaitForCompletion();
+            yield return animInSequence.WaitForCompletion();
 
             // The sequence may already be killed or finished; waiting on an inactive tween is
             // skipped.

@@ -75,16 +75,16 @@ namespace AlroVia.RoadTrip.Controllers {
 			var saveFile = playerProfiles.GetPlayerProfileDataPath(playerProfile);
 			// A separate PlayerProgress is loaded per profile so the injected current progress is
 			// left untouched.
-			var playerProgress = new PlayerProgress();
-			playerProgress.Load(saveFile);
+			var profileProgress = new PlayerProgress();
+			profileProgress.Load(saveFile);
 
-			playerHighScoreInfo.Score = playerProgress.TotalScore;
-			playerHighScoreInfo.SpecialItemCount = playerProgress.GetSpecialItemCount();
-			playerHighScoreInfo.BonusItemCount = playerProgress.GetBonusItemCount();
-			playerHighScoreInfo.Time = playerProgress.TotalTime;
-			playerHighScoreInfo.MaxCount = playerProgress.GetMaxCount();
-			playerHighScoreInfo.BearCount = playerProgress.GetBearCount();
-			playerHighScoreInfo.NinjaCount = playerProgress.GetNinjaCount();
+			playerHighScoreInfo.Score = profileProgress.TotalScore;
+			playerHighScoreInfo.SpecialItemCount = profileProgress.GetSpecialItemCount();
+			playerHighScoreInfo.BonusItemCount = profileProgress.GetBonusItemCount();
+			playerHighScoreInfo.Time = profileProgress.TotalTime;
+			playerHighScoreInfo.MaxCount = profileProgress.GetMaxCount();
+			playerHighScoreInfo.BearCount = profileProgress.GetBearCount();
+			playerHighScoreInfo.NinjaCount = profileProgress.GetNinjaCount();
 
 			return playerHighScoreInfo;
 		}

@@ -14,10 +14,10 @@ namespace AlroVia.RoadTrip.Controllers {
         protected override void Setup() {
             // Both counts are read from the player's progress for the current scene at setup time,
             // not passed in by the caller.
-            int itemsFound = playerProgress.GetSpecialItemCount(playerProgress.CurrentSceneName);
+            int specialItemsFound = playerProgress.GetSpecialItemCount(playerProgress.CurrentSceneName);
             int bonusItemsFound = playerProgress.GetBonusItemCount(playerProgress.CurrentSceneName);
             
-            dialogView.ShowSpecialItems(itemsFound);
+            dialogView.ShowSpecialItems(specialItemsFound);
             dialogView.ShowBonusItems(bonusItemsFound);
         }
 

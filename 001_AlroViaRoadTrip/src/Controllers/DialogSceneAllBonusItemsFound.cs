@@ -13,12 +13,12 @@ namespace AlroVia.RoadTrip.Controllers {
         [Inject] private Game.GameManager gameManager;
 
         protected override void Setup() {
-            int itemsFound = playerProgress.GetSpecialItemCount(playerProgress.CurrentSceneName);
+            int specialItemsFound = playerProgress.GetSpecialItemCount(playerProgress.CurrentSceneName);
             // Example: 5 special items in the scene with 3 found leaves 2 to show.
-            int itemsLeft = gameManager.MaxSpecialItemsInScene - itemsFound;
+            int specialItemsLeft = gameManager.MaxSpecialItemsInScene - specialItemsFound;
             // The mode counts as unlocked if the player's saved progress or the game manager says
             // so.
-            dialogView.Setup(gameManager.MaxTotalBonusItems, itemsLeft, playerProgress.IsBonusMiniGamesUnlocked || gameManager.GetIsBonusGamesModeUnlocked());
+            dialogView.Setup(gameManager.MaxTotalBonusItems, specialItemsLeft, playerProgress.IsBonusMiniGamesUnlocked || gameManager.GetIsBonusGamesModeUnlocked());
         }
 
         public void SetSceneName(string localizedSceneName) {

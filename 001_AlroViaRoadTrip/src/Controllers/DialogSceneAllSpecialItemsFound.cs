@@ -13,13 +13,13 @@ namespace AlroVia.RoadTrip.Controllers {
         [Inject] private Game.GameManager gameManager;
 
         protected override void Setup() {
-            int itemsFound = playerProgress.GetBonusItemCount(playerProgress.CurrentSceneName);
+            int bonusItemsFound = playerProgress.GetBonusItemCount(playerProgress.CurrentSceneName);
             // Remaining count is the scene maximum minus what the player has found in the current
             // scene.
-            int itemsLeft = gameManager.MaxBonusItemsInScene - itemsFound;
+            int bonusItemsLeft = gameManager.MaxBonusItemsInScene - bonusItemsFound;
             // Unlimited mode counts as unlocked from either the player's progress or the game
             // manager.
-            dialogView.Setup(gameManager.MaxTotalSpecialItems, itemsLeft, playerProgress.IsUnlimitedModeUnlocked || gameManager.GetIsUnlimitedModeUnlocked());
+            dialogView.Setup(gameManager.MaxTotalSpecialItems, bonusItemsLeft, playerProgress.IsUnlimitedModeUnlocked || gameManager.GetIsUnlimitedModeUnlocked());
         }
 
         public void SetSceneName(string localizedSceneName) {

@@ -49,7 +49,7 @@ namespace AlroVia.RoadTrip.Controllers {
             PlayerProfile playerProfile = null;
             // SingleOrDefault expects at most one selected cell; OnSelectPlayerProfile deselects
             // all others.
-            Views.PlayerProfileItem player = playerCells.SingleOrDefault(player1 => player1.IsSelected);
+            Views.PlayerProfileItem player = playerCells.SingleOrDefault(cell => cell.IsSelected);
             if (player == null) {
                 // With no selection the first cell is used.
                 player = playerCells.First();
@@ -68,7 +68,7 @@ namespace AlroVia.RoadTrip.Controllers {
             
             // Cells and profiles are matched by Id, not by name, so duplicate names do not mix
             // them up.
-            Views.PlayerProfileItem selectedPlayer = playerCells.SingleOrDefault(player1 => player1.Id.Equals(selectedPlayerProfile.Id));
+            Views.PlayerProfileItem selectedPlayer = playerCells.SingleOrDefault(cell => cell.Id.Equals(selectedPlayerProfile.Id));
             if (selectedPlayer != null) {
                 OnSelectPlayerProfile(selectedPlayer);
                 // Scrolls the list to the selected cell's index.
@@ -224,7 +224,7 @@ namespace AlroVia.RoadTrip.Controllers {
             
             // The selection is captured before the cells are rebuilt, because UpdateContent clears
             // every highlight.
-            Views.PlayerProfileItem selectedPlayer = playerCells.SingleOrDefault(player1 => player1.IsSelected);
+            Views.PlayerProfileItem selectedPlayer = playerCells.SingleOrDefault(cell => cell.IsSelected);
             
             playerProfiles.Remove(playerProfile);
             playerCells.Remove(player);

@@ -33,8 +33,7 @@ namespace AlroVia.RoadTrip.Controllers
         {
             if (string.IsNullOrEmpty(buildInfo))
             {
-                var buildManifest = new BuildManifest();
-                buildInfo = buildManifest.GetInfo();
+                buildInfo = new BuildManifest().GetInfo();
             }
 
             dialogView.Info.text = buildInfo;

@@ -216,30 +216,30 @@ namespace AlroVia.RoadTrip.Controllers
         /// </summary>
         private void CountTiles()
         {
-            var dictionary = new Dictionary<TileSet, Dictionary<string, int>>();
+            var countsByTileSet = new Dictionary<TileSet, Dictionary<string, int>>();
             foreach (var tile in tilesBase.GetAll())
             {
                 var tileSet = tile.TileSet;
-                if (!dictionary.ContainsKey(tileSet))
+                if (!countsByTileSet.ContainsKey(tileSet))
                 {
-                    dictionary.Add(tileSet, new Dictionary<string, int>());
+                    countsByTileSet.Add(tileSet, new Dictionary<string, int>());
                 }
 
-                var item = dictionary[tileSet];
+                var valueCounts = countsByTileSet[tileSet];
                 var key = tile.Value;
-                if (!item.ContainsKey(key))
+                if (!valueCounts.ContainsKey(key))
                 {
-                    item.Add(key, 0);
+                    valueCounts.Add(key, 0);
                 }
 
-                item[key]++;
+                valueCounts[key]++;
             }
 
-            foreach (var dict in dictionary)
+            foreach (var entry in countsByTileSet)
             {
-                foreach (var pair in dictionary[dict.Key].OrderBy(pair => pair.Key))
+                foreach (var pair in countsByTileSet[entry.Key].OrderBy(pair => pair.Key))
                 {
-                    log.Log($"tileset {dict.Key.name} value {pair.Key} count {pair.Value}");
+                    log.Log($"tileset {entry.Key.name} value {pair.Key} count {pair.Value}");
                 }
             }
         }
@@ -320,20 +320,20 @@ namespace AlroVia.RoadTrip.Controllers
             sw.Start();
 
             var count = numAttempts;
-            bool b;
+            bool isSolvable;
             do
             {
                 ShuffleTiles(tilesBase, false);
-                b = Solver.GetIsSolvable(tilesBase);
+                isSolvable = Solver.GetIsSolvable(tilesBase);
 
-                if (b)
+                if (isSolvable)
                 {
                     break;
                 }
             } while (--count > 0);
 
             Debug.LogFormat("numAttempts {0}", numAttempts - count);
-            return b;
+            return isSolvable;
         }
 
         /// <summary>
@@ -354,9 +354,9 @@ namespace AlroVia.RoadTrip.Controllers
             var tileSetInfos = GetAvailableTileSetTiles();
             var shuffledTileSetInfos = ShuffleTileSetInfos(tileSetInfos, random).ToList();
 
-            using (IEnumerator<TileSetInfo> a =
+            using (IEnumerator<TileSetInfo> fourOfEachPool =
                 shuffledTileSetInfos.Where(info => info.TileSet.NumOfEachTile == 4).ToList().GetEnumerator())
-            using (IEnumerator<TileSetInfo> b =
+            using (IEnumerator<TileSetInfo> oneOfEachPool =
                 shuffledTileSetInfos.Where(info => info.TileSet.NumOfEachTile == 1).ToList().GetEnumerator())
             {
                 var tiles = tilesBase.GetAll();
@@ -371,7 +371,7 @@ namespace AlroVia.RoadTrip.Controllers
                     var tileB = tiles[tileLayout.PairIndices[i + 2]];
                     // The four-of-each and one-of-each sets are dealt from separate pools, so each
                     // pair draws from the pool its count asks for.
-                    var enumerator = numOfEachTile == 4 ? a : b;
+                    var enumerator = numOfEachTile == 4 ? fourOfEachPool : oneOfEachPool;
 
                     var tileSetInfo = GetTileSetInfo(ref enumerator);
                     SetTile(tileSetInfo, tileA, true);
@@ -420,11 +420,8 @@ namespace AlroVia.RoadTrip.Controllers
 
         private void SetTile(TileSetInfo tileSetInfo, Tile tile, bool updateFace)
         {
-            var tileSet = tileSetInfo.TileSet;
-            var value = tileSetInfo.Value;
-
-            tile.TileSet = tileSet;
-            tile.Value = value;
+            tile.TileSet = tileSetInfo.TileSet;
+            tile.Value = tileSetInfo.Value;
 
             if (updateFace)
             {
@@ -787,11 +784,11 @@ namespace AlroVia.RoadTrip.Controllers
 
         public bool GetIsInsideGridBounds(Vector3 point)
         {
-            var min = transform.position.x;
-            var max = min + grid.Width;
+            var minX = transform.position.x;
+            var maxX = minX + grid.Width;
             var minY = transform.position.y;
             var maxY = minY + grid.Height;
-            return point.x >= min && point.x <= max &&
+            return point.x >= minX && point.x <= maxX &&
                    point.y >= minY && point.y <= maxY;
         }
 

@@ -532,8 +532,7 @@ namespace AlroVia.RoadTrip.Controllers
         private LockTile InstantiateLock(LockType lockType)
         {
             var lockPrefab = lockType == LockType.Chains ? (LockTile) chainsLockPrefab : fenceLockTilePrefab;
-            var lockTile = Instantiate(lockPrefab);
-            return lockTile;
+            return Instantiate(lockPrefab);
         }
 
         /// <summary>
@@ -1342,8 +1341,8 @@ namespace AlroVia.RoadTrip.Controllers
         /// </summary>
         private bool GetCanMoveDiagonally(int row, int col)
         {
-            var tileBelow = board.GetTileAt(row, col);
-            return tileBelow == null && !grid.GetIsFree(row, col) || tileBelow != null && tileBelow.IsLocked && grid.GetIsFree(row, col);
+            var sideTile = board.GetTileAt(row, col);
+            return sideTile == null && !grid.GetIsFree(row, col) || sideTile != null && sideTile.IsLocked && grid.GetIsFree(row, col);
         }
 
         private bool GenerateDropTiles(float t)
@@ -1370,8 +1369,8 @@ namespace AlroVia.RoadTrip.Controllers
                 return false;
             }
 
-            var t0 = GetTileType(row - 1, col);
-            var tile = InstantiateBoardTile(row, col, t0);
+            var tileTypeName = GetTileType(row - 1, col);
+            var tile = InstantiateBoardTile(row, col, tileTypeName);
 
             if (tile != null)
             {
@@ -1868,8 +1867,8 @@ namespace AlroVia.RoadTrip.Controllers
         /// </summary>
         private TileTypeInfo GetTileType()
         {
-            var tileType = UnityEngine.Random.Range(0, selectedTileTypeInfos.Count);
-            return selectedTileTypeInfos[tileType];
+            var tileTypeIndex = UnityEngine.Random.Range(0, selectedTileTypeInfos.Count);
+            return selectedTileTypeInfos[tileTypeIndex];
         }
     }
 }

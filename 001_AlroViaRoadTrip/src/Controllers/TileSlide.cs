@@ -329,7 +329,7 @@ namespace AlroVia.RoadTrip.Controllers
             {
                 if (enumerator.Current != null)
                 {
-                    var tile = tiles.SingleOrDefault(tile1 => tile1.Value == enumerator.Current.CellValue);
+                    var tile = tiles.SingleOrDefault(candidate => candidate.Value == enumerator.Current.CellValue);
                     if (tile != null)
                     {
                         MoveTile(tile, moveDuration);
@@ -359,13 +359,13 @@ namespace AlroVia.RoadTrip.Controllers
 
             // reset the tiles
             var index = 0;
-            // index counts cell positions, while index1 is the tile value to place there.
-            foreach (var index1 in indices)
+            // index counts cell positions, while tileValue is the tile value to place there.
+            foreach (var tileValue in indices)
             {
                 var row = (int)(index / (float)layout.MaxSize);
                 var col = index % layout.MaxSize;
 
-                var tile = tiles.SingleOrDefault(tile1 => tile1.Value == index1);
+                var tile = tiles.SingleOrDefault(candidate => candidate.Value == tileValue);
                 if (tile != null)
                 {
                     tile.Row = row;

@@ -335,7 +335,7 @@ namespace AlroVia.RoadTrip.Controllers
 		/// </summary>
 		private void GetHint()
 		{
-			var tilesToChooseFrom = tiles.Where(tile1 => !tile1.IsLocked).Shuffle(random).ToList();
+			var tilesToChooseFrom = tiles.Where(tile => !tile.IsLocked).Shuffle(random).ToList();
 			var hintTileA = tilesToChooseFrom.First();
 
 			var hintTileB = tilesToChooseFrom
@@ -580,8 +580,8 @@ namespace AlroVia.RoadTrip.Controllers
 
 					// Each shuffled tile moves to the current position of tiles[currentTile],
 					// which matches the solved layout only before any swaps are made.
-					var tileToMove = tiles[currentTile];
-					tilesToMove[currentTile++].Move(tileToMove.RectTransform.anchoredPosition, shuffleDuration, null, easing);
+					var targetTile = tiles[currentTile];
+					tilesToMove[currentTile++].Move(targetTile.RectTransform.anchoredPosition, shuffleDuration, null, easing);
 				}
 			}
 
