@@ -512,20 +512,20 @@ namespace AlroVia.RoadTrip.Controllers
             var fromCol = block.Col;
 
             Debug.LogFormat("drag {0} collider {1} row {2} col {3} row2 {4} col2 {5}",
-                block, raycast.collider, fromRow, fromCol, block.Row2, block.Col2);
+                block, raycast.collider, fromRow, fromCol, block.LastRow, block.LastCol);
 
             var blockOther = raycast.collider.GetComponent<Block>();
 
             if (blockOther != null)
             {
                 Debug.LogFormat("other {0} row {1} col {2} row2 {3} col2 {4}",
-                    blockOther, blockOther.Row, blockOther.Col, blockOther.Row2, blockOther.Col2);
+                    blockOther, blockOther.Row, blockOther.Col, blockOther.LastRow, blockOther.LastCol);
 
                 // Slides until the block touches the hit block. For example, with block.Col 5 and
-                // blockOther.Col2 1, the target col is 2 and the distance is 3.
+                // blockOther.LastCol 1, the target col is 2 and the distance is 3.
                 if (direction == Vector2.left)
                 {
-                    MoveBlock(block, fromRow, blockOther.Col2 + 1, block.Col - (blockOther.Col2 + 1));
+                    MoveBlock(block, fromRow, blockOther.LastCol + 1, block.Col - (blockOther.LastCol + 1));
                 }
 
                 if(direction == Vector2.right)
@@ -543,9 +543,9 @@ namespace AlroVia.RoadTrip.Controllers
 
                 if(direction == Vector2.down)
                 {
-                    // Down lowers Row. The block stops on top of blockOther.Row2, so the distance
+                    // Down lowers Row. The block stops on top of blockOther.LastRow, so the distance
                     // is the current Row minus the target.
-                    MoveBlock(block, blockOther.Row2 + 1, fromCol, block.Row - (blockOther.Row2 + 1));
+                    MoveBlock(block, blockOther.LastRow + 1, fromCol, block.Row - (blockOther.LastRow + 1));
                 }
             }
             else

@@ -24,8 +24,8 @@ namespace AlroVia.RoadTrip.MiniGames.BlockSlide
         /// Offset of the shadow from the block, captured in Setup and reapplied whenever the block
         /// moves.
         /// </summary>
-        private Vector3 shadowOrigin;
-        private Vector3 lastPosition;
+        private Vector3 shadowOffset;
+        private Vector3 pressPosition;
 
         // drag *******************************
         private Vector2 originR, originL, originT, originB;
@@ -73,8 +73,8 @@ namespace AlroVia.RoadTrip.MiniGames.BlockSlide
         /// <summary>
         /// Last occupied row; a vertical block of height 2 at row 3 spans rows 3 to 4.
         /// </summary>
-        public int Row2 => direction == Direction.Vertical ? Row + Height - 1 : Row;
-        public int Col2 => (direction == Direction.Horizontal) ? Col + Width - 1 : Col;
+        public int LastRow => direction == Direction.Vertical ? Row + Height - 1 : Row;
+        public int LastCol => (direction == Direction.Horizontal) ? Col + Width - 1 : Col;
 
         // *****************************************************************
         public void Start()
@@ -136,18 +136,17 @@ namespace AlroVia.RoadTrip.MiniGames.BlockSlide
         public void OnMouseDown()
         {
             if (IsMoving || !IsInteractable) return;
-            lastPosition = Input.mousePosition;
+            pressPosition = Input.mousePosition;
         }
 
         public void OnMouseDrag()
         {
             if (IsMoving || !IsInteractable) return;
-            var distance = Input.mousePosition - lastPosition;
-            // Moves under 3 pixels are ignored as jitter; lastPosition is not updated, so distance
-            // is measured from the press point.
-            if (Vector3.Distance(Input.mousePosition, lastPosition) < 3) return;
-            var x = distance.x;
-            var y = distance.y;
+            var delta = Input.mousePosition - pressPosition;
+            // Moves under 3 pixels are ignored as jitter; delta is measured from the press point.
+            if (Vector3.Distance(Input.mousePosition, pressPosition) < 3) return;
+            var x = delta.x;
+            var y = delta.y;
             // The dominant drag axis must match the block's direction, otherwise the drag is
             // dropped.
             if (Mathf.Abs(x) > Mathf.Abs(y))
@@ -193,7 +192,7 @@ namespace AlroVia.RoadTrip.MiniGames.BlockSlide
         public void ResetBlock(Vector2 position)
         {
             RectTransform.anchoredPosition = position;
-            shadow.transform.position = this.transform.position + shadowOrigin;
+            shadow.transform.position = this.transform.position + shadowOffset;
         }
 
         /// <summary>
@@ -203,7 +202,7 @@ namespace AlroVia.RoadTrip.MiniGames.BlockSlide
         public void Setup(Vector2 position)
         {
             RectTransform.anchoredPosition = position;
-            shadowOrigin = shadow.transform.position - this.transform.position;
+            shadowOffset = shadow.transform.position - this.transform.position;
         }
 
         public void Move(Vector3 position, float time, Ease easing, Action onComplete)
@@ -221,7 +220,7 @@ namespace AlroVia.RoadTrip.MiniGames.BlockSlide
             IsMoving = true;
             var t = this.transform.DOLocalMove(end, time).SetEase(easing).OnUpdate(() =>
             {
-                shadow.transform.position = this.transform.position + shadowOrigin;
+                shadow.transform.position = this.transform.position + shadowOffset;
             });
 
             yield return t.WaitForCompletion();

@@ -151,7 +151,7 @@ namespace AlroVia.RoadTrip.MiniGames.Jigsaw
             }
         }
         
-        private void OnMove(JigsawPiece source, Vector3 move)
+        private void OnMove(JigsawPiece source, Vector3 position)
         {
             foreach (JigsawPiece piece in pieces)
             {
@@ -162,7 +162,7 @@ namespace AlroVia.RoadTrip.MiniGames.Jigsaw
                 
                 // Each piece keeps its offset from source, so the group keeps its shape.
                 Vector3 pieceOffsetPosition = piece.transform.position - source.transform.position;
-                piece.Move(move + pieceOffsetPosition);
+                piece.Move(position + pieceOffsetPosition);
             }
         }
 

@@ -169,11 +169,11 @@ namespace AlroVia.RoadTrip.MiniGames.Jigsaw
                 var delta = target - RectTransform.position;
                 // The group's bounds shifted by this frame's delta are checked before anything
                 // moves, so a rejected move leaves every piece in place.
-                var res = onPreMoveGroup?.Invoke(Group.GetBounds(new Vector3(delta.x, delta.y)));
+                var canMove = onPreMoveGroup?.Invoke(Group.GetBounds(new Vector3(delta.x, delta.y)));
 
                 // Throws if onPreMoveGroup is unset, because the nullable result is read with
                 // .Value.
-                if (res.Value)
+                if (canMove.Value)
                 {
                     // The other group members are moved through onMove before this piece moves,
                     // while its old position is still in place.
@@ -415,9 +415,9 @@ namespace AlroVia.RoadTrip.MiniGames.Jigsaw
             return null;
         }
 
-        public void Move(Vector3 move)
+        public void Move(Vector3 position)
         {
-            RectTransform.position = move;
+            RectTransform.position = position;
             shadow.transform.position = RectTransform.position + shadowOffset;
             UpdateBounds();
         }
@@ -474,10 +474,10 @@ namespace AlroVia.RoadTrip.MiniGames.Jigsaw
                 // then check if the pieces are close enough to snap together
                 if (isWithinDistance)
                 {
-                    var res = onGroup?.Invoke(this, other);
+                    var canGroup = onGroup?.Invoke(this, other);
 
                     // Throws if onGroup is unset, because the nullable result is read with .Value.
-                    if (res.Value)
+                    if (canGroup.Value)
                     {
                         UpdateGrouping(other);
                         // Both sides drop each other so the same pair is never grouped twice.

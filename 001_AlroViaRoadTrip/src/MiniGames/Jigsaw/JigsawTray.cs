@@ -25,7 +25,7 @@ namespace AlroVia.RoadTrip.MiniGames.Jigsaw
 
         private bool fastSwipe;
         private bool fastSwipeTimer;
-        private bool lerp;
+        private bool isLerping;
         private int fastSwipeCounter;
         private Vector3 lerpTarget;
         private int currentIndex;
@@ -145,8 +145,7 @@ namespace AlroVia.RoadTrip.MiniGames.Jigsaw
 
         private void AddVirtualSpace(Vector2 size)
         {
-            var gameObject = new GameObject("vspace", typeof(RectTransform));
-            virtualSpace = gameObject.GetComponent<RectTransform>();
+            virtualSpace = new GameObject("vspace", typeof(RectTransform)).GetComponent<RectTransform>();
             virtualSpace.SetParent(scrollRect.content);
             // With an index of -1 the gap goes to the end of the content.
             virtualSpace.SetSiblingIndex(virtualIndex);
@@ -260,14 +259,14 @@ namespace AlroVia.RoadTrip.MiniGames.Jigsaw
             }
             else
             {
-                lerp = true;
+                isLerping = true;
                 lerpTarget = positions[index];
             }
         }
 
         public void Update()
         {
-            if (lerp)
+            if (isLerping)
             {
                 // Eases a fixed fraction of the remaining distance each frame and stops once
                 // within 0.005 units.
@@ -278,7 +277,7 @@ namespace AlroVia.RoadTrip.MiniGames.Jigsaw
 
                 if (Vector3.Distance(scrollRect.content.localPosition, lerpTarget) < 0.005f)
                 {
-                    lerp = false;
+                    isLerping = false;
                 }
             }
 

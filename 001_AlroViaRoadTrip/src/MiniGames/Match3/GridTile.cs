@@ -31,15 +31,15 @@ namespace AlroVia.RoadTrip.MiniGames.Match3
             if (TileType != GridTileType.Empty) return;
 
             // Gizmo color and matrix are shared state, so both are saved here and restored below.
-            Color temp = Gizmos.color;
-            Matrix4x4 tempMatrix = Gizmos.matrix;
+            Color originalColor = Gizmos.color;
+            Matrix4x4 originalMatrix = Gizmos.matrix;
 
             Gizmos.color = Color.black;
             Gizmos.matrix = transform.localToWorldMatrix;
             Gizmos.DrawCube(Vector3.zero, new Vector3(1.65f, 1.6f, 0f));
 
-            Gizmos.color = temp;
-            Gizmos.matrix = tempMatrix;
+            Gizmos.color = originalColor;
+            Gizmos.matrix = originalMatrix;
         }
 
         /// <summary>

@@ -116,14 +116,14 @@ namespace AlroVia.RoadTrip.MiniGames.Solitaire
         public void OnPostAnimIn()
         {
             //Make the next card, if there is one, in the reserve pile selectable.
-            GetTopmost();
+            EnableTopmost();
         }
 
         /// <summary>
         /// Safe to call repeatedly. It only enables the current top card and does nothing when the
         /// reserve is empty.
         /// </summary>
-        public void GetTopmost()
+        public void EnableTopmost()
         {
             //Make the next card, if there is one, in the reserve pile selectable.
             var card = Topmost;

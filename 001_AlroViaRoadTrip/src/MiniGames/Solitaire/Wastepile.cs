@@ -110,7 +110,7 @@ namespace AlroVia.RoadTrip.MiniGames.Solitaire
             
             // The discarded card has left the reserve, so the next reserve card, if any, becomes
             // selectable.
-            reserve.GetTopmost();
+            reserve.EnableTopmost();
 
             onDiscarded?.Invoke();
         }

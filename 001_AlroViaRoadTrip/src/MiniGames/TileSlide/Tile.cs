@@ -109,7 +109,7 @@ namespace AlroVia.RoadTrip.MiniGames.TileSlide
         {
             Origin = position;
 
-            var conversion = 100f;
+            var pixelsPerUnit = 100f;
             var size = background.GetComponent<RectTransform>().sizeDelta;
             var halfSize = size / 2f;
             var scale = sprite.texture.width / 2560f;
@@ -117,7 +117,7 @@ namespace AlroVia.RoadTrip.MiniGames.TileSlide
             var rect = new Rect(calculatedPosition, size * scale);
 
             log.Log($"scale {scale} position {position} offset {offset} rect {rect}");
-            background.sprite = Sprite.Create(sprite.texture, rect, new Vector2(0.5f, 0.5f), conversion);
+            background.sprite = Sprite.Create(sprite.texture, rect, new Vector2(0.5f, 0.5f), pixelsPerUnit);
             // The label shows the GameObject name, so tile objects are expected to be named by
             // their number.
             indexLabel.text = name;

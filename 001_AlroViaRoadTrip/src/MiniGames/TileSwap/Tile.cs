@@ -111,7 +111,7 @@ namespace AlroVia.RoadTrip.MiniGames.TileSwap
         {
             Origin = position;
 
-            var conversion = 100f;
+            var pixelsPerUnit = 100f;
             var size = background.GetComponent<RectTransform>().sizeDelta;
             var halfSize = size / 2f;
             var scale = sprite.texture.width / 2560f;
@@ -119,7 +119,7 @@ namespace AlroVia.RoadTrip.MiniGames.TileSwap
             var rect = new Rect(calculatedPosition, size * scale);
 
             log.Log($"scale {scale} position {position} offset {offset} rect {rect}");
-            background.sprite = Sprite.Create(sprite.texture, rect, new Vector2(0.5f, 0.5f), conversion);
+            background.sprite = Sprite.Create(sprite.texture, rect, new Vector2(0.5f, 0.5f), pixelsPerUnit);
             label.text = index.ToString();
         }
 

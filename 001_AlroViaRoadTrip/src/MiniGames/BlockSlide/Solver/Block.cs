@@ -1,5 +1,3 @@
-using System.IO;
-
 namespace AlroVia.RoadTrip.MiniGames.BlockSlide.Solver
 {
     /// <summary>
@@ -76,9 +74,7 @@ namespace AlroVia.RoadTrip.MiniGames.BlockSlide.Solver
 
         public override string ToString()
         {
-            var sw = new StringWriter();
-            sw.Write($"{Id}: r {Row} c {Col} len {Length}");
-            return sw.ToString();
+            return $"{Id}: r {Row} c {Col} len {Length}";
         }
     }
 }//(ns AlroVia.RoadTrip.MiniGames.BlockSlide.Solver)

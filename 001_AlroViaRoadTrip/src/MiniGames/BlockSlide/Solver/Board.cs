@@ -93,13 +93,13 @@ namespace AlroVia.RoadTrip.MiniGames.BlockSlide.Solver
             int id = 1;
             foreach (var item in layout.GridLayout)
             {
-                var instance = item.Prefab;
+                var prefab = item.Prefab;
                 // Relies on both direction enums sharing the Horizontal, Vertical order.
-                var orientation = (Block.Orientation)instance.Direction;
+                var orientation = (Block.Orientation)prefab.Direction;
                 var row = item.Row;
                 var col = item.Col;
-                var isKey = instance is Key;
-                var length = orientation == Block.Orientation.Horizontal ? instance.Width : instance.Height;
+                var isKey = prefab is Key;
+                var length = orientation == Block.Orientation.Horizontal ? prefab.Width : prefab.Height;
 
                 var block = new Block()
                 {
@@ -172,21 +172,21 @@ namespace AlroVia.RoadTrip.MiniGames.BlockSlide.Solver
 
                 if (block.IsHorizontal)
                 {
-                    for (var firstHorz = Block.Direction.Left; firstHorz <= Block.Direction.Right; firstHorz++)
+                    for (var direction = Block.Direction.Left; direction <= Block.Direction.Right; direction++)
                     {
-                        if (GetCanMove(block, firstHorz, out var moveDistance))
+                        if (GetCanMove(block, direction, out var moveDistance))
                         {
-                            yield return CreateMovedInstance(i, firstHorz, moveDistance);
+                            yield return CreateMovedInstance(i, direction, moveDistance);
                         }
                     }
                 }
                 else
                 {
-                    for (var firstVert = Block.Direction.Up; firstVert <= Block.Direction.Down; firstVert++)
+                    for (var direction = Block.Direction.Up; direction <= Block.Direction.Down; direction++)
                     {
-                        if (GetCanMove(block, firstVert, out var moveDistance))
+                        if (GetCanMove(block, direction, out var moveDistance))
                         {
-                            yield return CreateMovedInstance(i, firstVert, moveDistance);
+                            yield return CreateMovedInstance(i, direction, moveDistance);
                         }
                     }
                 }

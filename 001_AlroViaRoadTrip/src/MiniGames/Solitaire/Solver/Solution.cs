@@ -97,8 +97,8 @@ namespace AlroVia.RoadTrip.MiniGames.Solitaire.Solver
 			for (int j = 0; j < Tableau.Count; j++)
 			{
 				ISolutionCard solutionCard = Tableau[j];
-				bool found = Active[solutionCard.Index];
-				if (found) return false;
+				bool isActive = Active[solutionCard.Index];
+				if (isActive) return false;
 			}
 
 			return true;

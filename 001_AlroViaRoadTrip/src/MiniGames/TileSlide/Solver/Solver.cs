@@ -47,8 +47,7 @@ namespace AlroVia.RoadTrip.MiniGames.TileSlide.Solver
 				}
 
 				IOrderedEnumerable<Board> orderedMoves = current.Board.GetMoves().OrderBy(board => board.Distance);
-				List<Board> list = orderedMoves.ToList();
-				foreach (Board board in list)
+				foreach (Board board in orderedMoves)
 				{
 					if (closed.Contains(board) == false)
 					{
