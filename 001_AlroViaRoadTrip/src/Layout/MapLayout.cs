@@ -78,11 +78,11 @@ namespace AlroVia.RoadTrip.Layout
 		public int GetTotalGroups(int availableCount)
 		{
 			// group count items
-			var x = mapLayoutInfos.GroupBy(info => info.Group);
+			var groupings = mapLayoutInfos.GroupBy(info => info.Group);
 			int groups = 0;
 			int sum = 0;
 
-			foreach (var grouping in x)
+			foreach (var grouping in groupings)
 			{
 				Debug.Log($"{grouping.Key} count {grouping.Count()}");
 				groups++;

@@ -29,11 +29,11 @@ namespace AlroVia.RoadTrip.Views
         {
             // The count is localized only when the label has a params manager; otherwise it falls
             // back to plain "count / total" text.
-            var param = label.GetComponent<I2.Loc.LocalizationParamsManager>();
-            if (param != null)
+            var paramsManager = label.GetComponent<I2.Loc.LocalizationParamsManager>();
+            if (paramsManager != null)
             {
-                param.SetParameterValue("COUNT", count.ToString());
-                param.SetParameterValue("TOTAL", total.ToString());
+                paramsManager.SetParameterValue("COUNT", count.ToString());
+                paramsManager.SetParameterValue("TOTAL", total.ToString());
                 // The parameters are set before the translation is fetched, so the text picks up
                 // the new values.
                 label.text = I2.Loc.LocalizationManager.GetTranslation("ACHIEVEMENTS_COUNT", true, 0, true, true, label.gameObject);

@@ -102,7 +102,7 @@ namespace AlroVia.RoadTrip.Views
         {
             // Only languages whose code appears in the config's supported list get a row; order
             // follows the serialized list.
-            foreach (LanguageInfo languageInfo in languageInfos.Where(GetSupportedLanguage).ToList())
+            foreach (LanguageInfo languageInfo in languageInfos.Where(GetIsSupportedLanguage).ToList())
             {
                 SettingsLanguage language = Instantiate(languagePrefab, Vector3.zero, Quaternion.identity);
                 if (language != null)
@@ -129,7 +129,7 @@ namespace AlroVia.RoadTrip.Views
             }
         }
 
-        private bool GetSupportedLanguage(LanguageInfo languageInfo)
+        private bool GetIsSupportedLanguage(LanguageInfo languageInfo)
         {
             return config.SupportedLanguages.Contains(languageInfo.Code);
         }

@@ -128,8 +128,8 @@ namespace AlroVia.RoadTrip.Views
         {
             // Slides the label out by its own height, up or down, while fading it; the swap to the
             // next item happens in OnNextItem.
-            var currentY = direction == Direction.Up ? labelRectTransform.rect.height : -labelRectTransform.rect.height;
-            labelRectTransform.DOAnchorPosY(currentY, fadeOut);
+            var targetY = direction == Direction.Up ? labelRectTransform.rect.height : -labelRectTransform.rect.height;
+            labelRectTransform.DOAnchorPosY(targetY, fadeOut);
             label.DOFade(0f, fadeOut).OnComplete(OnNextItem);
         }
 
@@ -326,8 +326,8 @@ namespace AlroVia.RoadTrip.Views
             // Listeners update this label's content before it is placed back at the far side and
             // slid into view.
             OnNextItemEvent();
-            var currentY = direction == Direction.Up ? -labelRectTransform.rect.height : labelRectTransform.rect.height;
-            labelRectTransform.anchoredPosition = new Vector2(labelRectTransform.anchoredPosition.x, currentY);
+            var startY = direction == Direction.Up ? -labelRectTransform.rect.height : labelRectTransform.rect.height;
+            labelRectTransform.anchoredPosition = new Vector2(labelRectTransform.anchoredPosition.x, startY);
             labelRectTransform.DOAnchorPosY(0, fadeOut);
             label.DOFade(1f, fadeIn);
         }

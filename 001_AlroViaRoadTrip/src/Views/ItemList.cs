@@ -38,10 +38,10 @@ namespace AlroVia.RoadTrip.Views
         public void FadeItemList(float duration, float targetAlpha)
         {
             // Fading is skipped when there is no CanvasGroup on this object.
-            var currentAlpha = GetComponent<CanvasGroup>();
-            if (currentAlpha != null)
+            var canvasGroup = GetComponent<CanvasGroup>();
+            if (canvasGroup != null)
             {
-                currentAlpha.DOFade(targetAlpha, duration);
+                canvasGroup.DOFade(targetAlpha, duration);
             }
         }
         

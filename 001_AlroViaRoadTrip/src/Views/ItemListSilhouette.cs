@@ -39,7 +39,7 @@ namespace AlroVia.RoadTrip.Views
         {
             // Exactly one slot must hold the item's set; none throws, and more than one makes
             // SingleOrDefault throw. Slots left without a set match nothing.
-            var matchItem = itemSilhouettes.SingleOrDefault(tab => item.Set.Equals(tab.Set));
+            var matchItem = itemSilhouettes.SingleOrDefault(silhouette => item.Set.Equals(silhouette.Set));
 
             if (matchItem == null) throw new ArgumentNullException();
 

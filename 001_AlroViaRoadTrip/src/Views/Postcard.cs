@@ -41,7 +41,7 @@ namespace AlroVia.RoadTrip.Views
 		public void		FadeIn(Action onCompleted)
 		{
 			// onCompleted fires only after the fade and the extra waitDuration.
-			var sequence = DOTween.Sequence()
+			DOTween.Sequence()
 				.Append(canvasGroup.DOFade(1, duration))
 				.AppendInterval(waitDuration)
 				.OnComplete(() => onCompleted?.Invoke());

@@ -82,8 +82,8 @@ namespace AlroVia.RoadTrip.Views
                 {
                     // The label is derived from the fill, so it shows seconds remaining on the
                     // same 60 second scale.
-                    float v = progress.fillAmount * 60f;
-                    label.text = string.Format("<mspace=60>{0:00}</mspace>", v);
+                    float secondsLeft = progress.fillAmount * 60f;
+                    label.text = string.Format("<mspace=60>{0:00}</mspace>", secondsLeft);
                 }));
             sequence.Append(RectTransform.DOScale(Vector3.zero, scaleDuration).SetEase(Ease.InBack));
             sequence.OnComplete(() => onComplete());

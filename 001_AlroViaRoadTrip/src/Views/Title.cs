@@ -96,8 +96,7 @@ namespace AlroVia.RoadTrip.Views
             // the logo at 0.5.
             for (int i = 0; i < cards.Length; ++i)
             {
-                var r = cards[i].rectTransform;
-                seq.Insert(time, MoveCard(r));
+                seq.Insert(time, MoveCard(cards[i].rectTransform));
                 time += intervalStep;
             }
 
