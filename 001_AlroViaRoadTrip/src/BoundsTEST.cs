@@ -56,9 +56,9 @@ namespace AlroVia.RoadTrip
             rt.GetWorldCorners(corners);
             // Opposite corners 0 and 2 give width and height, so rotation of the rect is not
             // accounted for.
-            float scaleX = corners[2].x - corners[0].x;
-            float scaleY = corners[2].y - corners[0].y;
-            return new Rect(corners[0], new Vector2(scaleX, scaleY)); 
+            float width = corners[2].x - corners[0].x;
+            float height = corners[2].y - corners[0].y;
+            return new Rect(corners[0], new Vector2(width, height)); 
         }
 
         /// <summary>

@@ -130,8 +130,8 @@ namespace AlroVia.RoadTrip.Achievements {
         /// Writes every id in unlocked to player progress, then clears the set.
         /// </summary>
         public void SetAchievements() {
-            foreach (var achievement in unlocked) {
-                playerProgress.SetIsAchievementUnlocked(achievement, false);
+            foreach (var achievementId in unlocked) {
+                playerProgress.SetIsAchievementUnlocked(achievementId, false);
             }
             unlocked.Clear();
         }

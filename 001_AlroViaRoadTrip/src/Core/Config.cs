@@ -110,13 +110,13 @@ namespace AlroVia.RoadTrip.Core
                 {
                     // Null and default values in the file are ignored, so they keep the serialized
                     // defaults instead of overwriting them.
-                    JsonSerializer data = new JsonSerializer
+                    JsonSerializer serializer = new JsonSerializer
                     {
                         TypeNameHandling = TypeNameHandling.None,
                         NullValueHandling = NullValueHandling.Ignore,
                         DefaultValueHandling = DefaultValueHandling.Ignore
                     };
-                    data.Error += (sender, args) =>
+                    serializer.Error += (sender, args) =>
                     {
                         // Each error is logged only once, at the object where it happened, and not
                         // again as it passes up through parent objects.
@@ -125,7 +125,7 @@ namespace AlroVia.RoadTrip.Core
                             log.LogFormat(LogType.Warning, "{0}", args.ErrorContext.Error.Message);
                         }
                     };
-                    data.Populate(reader, this);
+                    serializer.Populate(reader, this);
                 }
             }
 

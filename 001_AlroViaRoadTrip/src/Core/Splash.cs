@@ -215,7 +215,7 @@ namespace AlroVia.RoadTrip.Core
 
         private void BuildTopAndBottom(Transform parent, float height, Color backgroundColor, bool isTop)
         {
-            var backgroundGameObject = new GameObject(isTop ? "top" : "bottom", new System.Type[] { typeof(Image) });
+            var backgroundGameObject = new GameObject(isTop ? "top" : "bottom", typeof(Image));
             // SetParent keeps world position, so localScale is reset next to cancel any parent
             // scaling.
             backgroundGameObject.transform.SetParent(parent);
@@ -241,7 +241,7 @@ namespace AlroVia.RoadTrip.Core
 
         private void BuildLeftAndRight(Transform parent, float width, Color backgroundColor, bool isLeft)
         {
-            var backgroundGameObject = new GameObject(isLeft ? "left" : "right", new System.Type[] { typeof(Image) });
+            var backgroundGameObject = new GameObject(isLeft ? "left" : "right", typeof(Image));
             backgroundGameObject.transform.SetParent(parent);
             backgroundGameObject.GetComponent<Image>().color = backgroundColor;
             var backgroundRectTransform = backgroundGameObject.GetComponent<RectTransform>();

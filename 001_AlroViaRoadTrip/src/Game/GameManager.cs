@@ -196,14 +196,13 @@ namespace AlroVia.RoadTrip.Game
         /// </summary>
         public void LoadGameMode(Action onGameModeLoadedAction, Action<float> onLoadingAction)
         {
-            var foundGameMode = currentGameMode;
-            if (foundGameMode.GameModeType.Equals(GameModeType.Scene))
+            if (currentGameMode.GameModeType.Equals(GameModeType.Scene))
             {
                 LoadScene(playerProgress.CurrentSceneName, onGameModeLoadedAction, onLoadingAction);
             }
             else
             {
-                LoadPuzzleGame(foundGameMode, onGameModeLoadedAction, onLoadingAction);
+                LoadPuzzleGame(currentGameMode, onGameModeLoadedAction, onLoadingAction);
             }
         }
 

@@ -24,14 +24,14 @@ namespace AlroVia.RoadTrip.Game
             // stale entries.
             cache.Clear();
 
-            foreach (var sceneInfo in sceneLevels)
+            foreach (var levels in sceneLevels)
             {
-                if (sceneInfo != null)
+                if (levels != null)
                 {
                     // Asset names are expected as scene name plus "_levels"; a later duplicate key
                     // overwrites an earlier one.
-                    var sceneName = sceneInfo.name.Replace("_levels", "");
-                    cache[sceneName] = sceneInfo;
+                    var sceneName = levels.name.Replace("_levels", "");
+                    cache[sceneName] = levels;
 
                     log.Log(LogType.Log, "loaded " + sceneName);
                 }

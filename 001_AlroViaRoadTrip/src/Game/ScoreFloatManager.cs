@@ -164,21 +164,21 @@ namespace AlroVia.RoadTrip.Game
         {
             // Half the canvas width in canvas units, since anchored positions are measured from
             // the centre. Example: 1920 pixels at scale 2 gives 480.
-            float screenWidth = canvas.pixelRect.width / canvas.scaleFactor / 2;
+            float halfScreenWidth = canvas.pixelRect.width / canvas.scaleFactor / 2;
             var halfWidth = layoutElement.preferredWidth * 0.5f;
             var position = rectTransform.anchoredPosition;
             float xMin = position.x - halfWidth;
             float xMax = position.x + halfWidth;
             // Shifts the label so its edge sits on the screen edge; only one side is corrected, so
             // a label wider than the screen still overflows on the right.
-            if (xMin <= -screenWidth)
+            if (xMin <= -halfScreenWidth)
             {
-                position.x = -screenWidth + halfWidth;
+                position.x = -halfScreenWidth + halfWidth;
                 rectTransform.anchoredPosition = position;
             }
-            else if (xMax >= screenWidth)
+            else if (xMax >= halfScreenWidth)
             {
-                position.x = screenWidth - halfWidth;
+                position.x = halfScreenWidth - halfWidth;
                 rectTransform.anchoredPosition = position;
             }
         }

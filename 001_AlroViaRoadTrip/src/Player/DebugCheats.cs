@@ -36,17 +36,17 @@ namespace AlroVia.RoadTrip.Player
 
         public void OnGUI()
         {
-            var eventI = Event.current;
+            var currentEvent = Event.current;
             // OnGUI may run several times a frame; filtering on KeyDown makes each key press
             // trigger once.
-            if (eventI.type == EventType.KeyDown)
+            if (currentEvent.type == EventType.KeyDown)
             {
                 foreach (var listenerInfo in listeners)
                 {
                     // Modifiers must match exactly, so Ctrl+Shift+K does not fire a Ctrl+K
                     // listener.
-                    if (eventI.modifiers == listenerInfo.EventModifiers &&
-                        eventI.keyCode == listenerInfo.KeyCode)
+                    if (currentEvent.modifiers == listenerInfo.EventModifiers &&
+                        currentEvent.keyCode == listenerInfo.KeyCode)
                     {
                         listenerInfo.Action();
                     }

@@ -704,10 +704,10 @@ namespace AlroVia.RoadTrip.Player
         /// </summary>
         private IEnumerable<string> GetHiddenItemsWithId(string id)
         {
-            foreach (var values in Scenes.Values)
+            foreach (var sceneData in Scenes.Values)
             {
-                var dictionary = values.GetPlayerItemCountForHiddenItems();
-                foreach (var s in dictionary.Keys.Where(s => s.Contains(id)))                
+                var hiddenItemCount = sceneData.GetPlayerItemCountForHiddenItems();
+                foreach (var s in hiddenItemCount.Keys.Where(s => s.Contains(id)))                
                 {
                     yield return s;
                 }
