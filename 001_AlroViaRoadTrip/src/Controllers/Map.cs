@@ -522,9 +522,7 @@ namespace AlroVia.RoadTrip.Controllers
 
                 sceneCards.Add(newSceneCard);
                 
-                var newRectTransform = newSceneCard.RectTransform;
-
-                return newRectTransform;
+                return newSceneCard.RectTransform;
             }
             return null;
         }
@@ -625,9 +623,7 @@ namespace AlroVia.RoadTrip.Controllers
 
         private int GetWordLevelIndex(SceneLevels sceneLevels, int levelIndex)
         {
-            var wordLevelIndex = sceneLevels.GetWordOnlySceneLevelIndex(levelIndex, app.IsCollectorsEdition);
-
-            return wordLevelIndex;
+            return sceneLevels.GetWordOnlySceneLevelIndex(levelIndex, app.IsCollectorsEdition);
         }
 
         /// <summary>

@@ -690,7 +690,7 @@ namespace AlroVia.RoadTrip.Controllers
             itemList.PauseSequence(true);
 
             dialogNotification.Load();
-            dialogNotification.SetTitle(LocalizationManager.GetTranslation("HINT", true, 0, true, false, null, null)).SetBody(LocalizationManager.GetTranslation("TIP_HINT", true, 0, true, false, null, null));
+            dialogNotification.SetTitle(LocalizationManager.GetTranslation("HINT")).SetBody(LocalizationManager.GetTranslation("TIP_HINT"));
             dialogNotification.OnAfterClose(notification =>
             {
                 playerProgress.SetDialogOpenedCount("dialog_hint", playerProgress.GetDialogOpenedCount("dialog_hint") + 1);
@@ -754,7 +754,7 @@ namespace AlroVia.RoadTrip.Controllers
             playerProgress.Save(playerProfiles.GetPlayerProfileDataPath());
 
             dialogNotification.Load();
-            dialogNotification.SetTitle(LocalizationManager.GetTranslation("TIP_PROTIP", true, 0, true, false, null, null)).SetBody(LocalizationManager.GetTranslation("TIP_SPECIALITEMS", true, 0, true, false, null, null));
+            dialogNotification.SetTitle(LocalizationManager.GetTranslation("TIP_PROTIP")).SetBody(LocalizationManager.GetTranslation("TIP_SPECIALITEMS"));
             dialogNotification.OnAfterClose(notification => { StartScene(); });
             dialogNotification.Open(0f);
         }
@@ -896,8 +896,7 @@ namespace AlroVia.RoadTrip.Controllers
         {
             // This is a single global flag, so the first-time dialog appears only for the first
             // bonus item ever found.
-            var isFoundFirstTime = !playerProgress.GetIsFirstTimeFound("bonusitem");
-            return isFoundFirstTime;
+            return !playerProgress.GetIsFirstTimeFound("bonusitem");
         }
 
         private void ShowFirstTimeBonusItemFoundDialog(ItemBase bonusItem, string bonusItemName = null)
@@ -913,7 +912,7 @@ namespace AlroVia.RoadTrip.Controllers
             sceneView.IsInteractable = false;
             EnableScene(false);
 
-            var text = string.Format(LocalizationManager.GetTranslation("FIRST_TIME_FOUND_BONUSITEM", true, 0, true, false, null, null), gameManager.MaxTotalBonusItems);
+            var text = string.Format(LocalizationManager.GetTranslation("FIRST_TIME_FOUND_BONUSITEM"), gameManager.MaxTotalBonusItems);
             dialogFirstTimeItemFound.Load().SetBody(text).ShowBonusItem();
             dialogFirstTimeItemFound.OnAfterClose(found =>
             {
@@ -1046,8 +1045,7 @@ namespace AlroVia.RoadTrip.Controllers
 
         private bool GetCanShowFirstTimeHiddenItemFoundDialog(string hiddenItemName)
         {
-            var isFirstTime = !playerProgress.GetIsFirstTimeFound(hiddenItemName);
-            return isFirstTime;
+            return !playerProgress.GetIsFirstTimeFound(hiddenItemName);
         }
 
         private void ShowFirstTimeHiddenItemFoundDialog(ItemBase hiddenItem, string hiddenItemName)
@@ -1074,7 +1072,7 @@ namespace AlroVia.RoadTrip.Controllers
                 characterName = "Ninja";
             }
 
-            var text = string.Format(LocalizationManager.GetTranslation("FIRST_TIME_FOUND_HIDDENITEM", true, 0, true, false, null, null), characterName);
+            var text = string.Format(LocalizationManager.GetTranslation("FIRST_TIME_FOUND_HIDDENITEM"), characterName);
             dialogFirstTimeItemFound.Load().SetBody(text).ShowHiddenItem(hiddenItemName);
             dialogFirstTimeItemFound.OnAfterClose(found =>
             {
@@ -1244,8 +1242,7 @@ namespace AlroVia.RoadTrip.Controllers
 
         private bool GetCanShowFirstTimeSpecialItemFoundDialog()
         {
-            var isFoundFirstTime = !playerProgress.GetIsFirstTimeFound("specialitem");
-            return isFoundFirstTime;
+            return !playerProgress.GetIsFirstTimeFound("specialitem");
         }
 
         private void ShowFirstTimeSpecialItemFoundDialog(SpecialItem specialItem)
@@ -1259,7 +1256,7 @@ namespace AlroVia.RoadTrip.Controllers
             sceneView.IsInteractable = false;
             EnableScene(false);
 
-            var text = string.Format(LocalizationManager.GetTranslation("FIRST_TIME_FOUND_SPECIALITEM", true, 0, true, false, null, null), gameManager.MaxTotalSpecialItems);
+            var text = string.Format(LocalizationManager.GetTranslation("FIRST_TIME_FOUND_SPECIALITEM"), gameManager.MaxTotalSpecialItems);
             dialogFirstTimeItemFound.Load().SetBody(text).ShowSpecialItem();
             dialogFirstTimeItemFound.OnAfterClose(found =>
             {
@@ -1336,8 +1333,7 @@ namespace AlroVia.RoadTrip.Controllers
             var sets = scene.Sets;
             var filteredSets = FilterInBounds(sets).ToList();
             var splitSets = ApplySplitSets(filteredSets, splitWeighting).ToList();
-            var filteredSets2 = FilterOutSmallItems(splitSets).ToList();
-            return filteredSets2;
+            return FilterOutSmallItems(splitSets).ToList();
         }
 
         private IEnumerable<Set> FilterOutSmallItems(IEnumerable<Set> sets)
@@ -1845,7 +1841,7 @@ namespace AlroVia.RoadTrip.Controllers
             SceneComplete();
 
             dialogNotification.Load();
-            dialogNotification.SetTitle(LocalizationManager.GetTranslation("OUTOFTIME", true, 0, true, false, null, null)).SetBody(LocalizationManager.GetTranslation("OUTOFTIME1", true, 0, true, false, null, null));
+            dialogNotification.SetTitle(LocalizationManager.GetTranslation("OUTOFTIME")).SetBody(LocalizationManager.GetTranslation("OUTOFTIME1"));
             dialogNotification.OnAfterClose(dialog => { ReturnToMap(false); });
             dialogNotification.Open(0f);
         }
@@ -2146,7 +2142,7 @@ namespace AlroVia.RoadTrip.Controllers
                     EnableScene(false);
 
                     dialogNotification.Load();
-                    dialogNotification.SetTitle(LocalizationManager.GetTranslation("OUT_OF_HINTS_TITLE", true, 0, true, false, null, null)).SetBody(LocalizationManager.GetTranslation("OUT_OF_HINTS", true, 0, true, false, null, null));
+                    dialogNotification.SetTitle(LocalizationManager.GetTranslation("OUT_OF_HINTS_TITLE")).SetBody(LocalizationManager.GetTranslation("OUT_OF_HINTS"));
                     dialogNotification.OnAfterClose(notification =>
                     {
                         sceneView.IsInteractable = true;
@@ -2278,20 +2274,17 @@ namespace AlroVia.RoadTrip.Controllers
         private int GetTotalItemsFound()
         {
             // Saved totals plus this session's finds, so thresholds can be reached mid-level.
-            var totalItemsFound = playerProgress.GetTotalItemCount() + numItemFound;
-            return totalItemsFound;
+            return playerProgress.GetTotalItemCount() + numItemFound;
         }
 
         private int GetTotalSpecialItemsFound()
         {
-            var totalSpecialItems = playerProgress.GetSpecialItemCount() + numSpecialItemFound;
-            return totalSpecialItems;
+            return playerProgress.GetSpecialItemCount() + numSpecialItemFound;
         }
 
         private int GetTotalBonusItemsFound()
         {
-            var totalBonusItems = playerProgress.GetBonusItemCount() + numBonusItemFound;
-            return totalBonusItems;
+            return playerProgress.GetBonusItemCount() + numBonusItemFound;
         }
 
         private bool CheckFoundAllHiddenItem(string hiddenItemName, int totalCount)

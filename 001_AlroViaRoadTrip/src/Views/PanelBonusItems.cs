@@ -38,7 +38,7 @@ namespace AlroVia.RoadTrip.Views
         localizationParamsManager.SetParameterValue("Y", maxBonusItems.ToString());
         // A parameter manager on the label gives a localized "X of Y" text; without one a plain "x
         // / y" string is used.
-        bonusItemsLabel.text = LocalizationManager.GetTranslation("X_OF_Y", true, 0, true, true, bonusItemsLabel.gameObject, null);
+        bonusItemsLabel.text = LocalizationManager.GetTranslation("X_OF_Y", true, 0, true, true, bonusItemsLabel.gameObject);
       }
       else
         bonusItemsLabel.text = string.Format("{0:0} / {1:0}", bonusItemsCount, maxBonusItems);

@@ -35,8 +35,7 @@ namespace AlroVia.RoadTrip.MiniGames.Mahjong
         /// </summary>
         public TileSet AddTileSet(TileSetType tileSetType)
         {
-            var tileSet = TileSet.CreateTileSet(tileSetType);
-            return tileSet;
+            return TileSet.CreateTileSet(tileSetType);
         }
 
         public void SetTileSet(TileSetType tileSetType, TileSet tileSet)
