@@ -9,8 +9,6 @@ namespace AlroVia.RoadTrip.Controllers {
     public interface IDialog<T> {
         IDialog<T> OnBeforeOpen(Action<T> onBeforeOpen);
 
-        IDialog<T> OnAfterOpen(Action<T> onAfterOpen);
-
         IDialog<T> OnBeforeClose(Action<T> onBeforeClose);
 
         IDialog<T> OnAfterClose(Action<T> onAfterClose);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
-using DG.Tweening.Core;
 using AlroVia.GameKit.UI;
 using AlroVia.RoadTrip.Layout;
 using AlroVia.RoadTrip.UI;
