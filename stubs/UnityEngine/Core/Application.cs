@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Application (Unity engine): the paths (dataPath = the "Assets" folder beside the
 // program, or UNITY_DATA_PATH; persistentDataPath = EngineLoop.PersistentDataPath, from
 // UNITY_PERSISTENT_DATA_PATH or ~/.local/share/AlroVia/RoadTrip; streamingAssetsPath = dataPath/StreamingAssets),
-// the desktop player's flags, the log event, and Quit(), which sends OnApplicationQuit and sets
+// the desktop player's flags, and Quit(), which sends OnApplicationQuit and sets
 // EngineLoop.QuitRequested.
 using System;
 using System.IO;
@@ -10,16 +10,6 @@ namespace UnityEngine
 {
     public static class Application
     {
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-
-        /// <summary>Raised for every message logged through Debug / Debug.unityLogger.</summary>
-        public static event LogCallback logMessageReceived;
-
-        public static event LogCallback logMessageReceivedThreaded;
-
-        /// <summary>Raised by Quit() after OnApplicationQuit.</summary>
-        public static event Action quitting;
-
         public static string dataPath
         {
             get
@@ -112,31 +102,6 @@ namespace UnityEngine
             }
             EngineLoop.RequestQuit();
             EngineLoop.SendToAll("OnApplicationQuit");
-            var handler = quitting;
-            if (handler != null)
-            {
-                try
-                {
-                    handler();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
-            }
-        }
-
-        internal static void RaiseLog(string condition, string stackTrace, LogType type)
-        {
-            logMessageReceived?.Invoke(condition, stackTrace, type);
-            logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
-        }
-
-        internal static void Reset()
-        {
-            logMessageReceived = null;
-            logMessageReceivedThreaded = null;
-            quitting = null;
         }
     }
 }

@@ -134,7 +134,6 @@ namespace UnityEngine
             Coroutines.Clear();
             SceneManagement.SceneManager.Reset();
             Time.Reset();
-            Application.Reset();
             Debug.Reset();
             Screen.Reset();
             QualitySettings.Reset();

@@ -1,6 +1,6 @@
 // Stand-ins for Unity's logging types (Unity engine): LogType, ILogHandler, ILogger and Logger. The default
 // handler behind Debug.unityLogger prints each message as one line on the console ("[Log] …",
-// "[Warning] …", "[Error] …", "[Exception] …", "[Assert] …") and raises Application.logMessageReceived.
+// "[Warning] …", "[Error] …", "[Exception] …", "[Assert] …").
 using System;
 using System.Globalization;
 
@@ -129,8 +129,6 @@ namespace UnityEngine
     internal sealed class ConsoleLogHandler : ILogHandler
     {
         private readonly object m_Lock = new object();
-        [ThreadStatic]
-        private static bool s_InCallback;
 
         public void LogFormat(LogType logType, Object context, string format, params object[] args)
         {
@@ -143,19 +141,18 @@ namespace UnityEngine
             {
                 message = format;
             }
-            Write(logType, message ?? "Null", string.Empty);
+            Write(logType, message ?? "Null");
         }
 
         public void LogException(Exception exception, Object context)
         {
             if (exception == null)
             {
-                Write(LogType.Exception, "Null", string.Empty);
+                Write(LogType.Exception, "Null");
                 return;
             }
             string message = exception.GetType().FullName + ": " + exception.Message;
-            string stackTrace = exception.StackTrace ?? string.Empty;
-            Write(LogType.Exception, message, stackTrace);
+            Write(LogType.Exception, message);
             if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("UNITY_LOG_STACKTRACE")))
             {
                 lock (m_Lock)
@@ -165,31 +162,11 @@ namespace UnityEngine
             }
         }
 
-        private void Write(LogType logType, string message, string stackTrace)
+        private void Write(LogType logType, string message)
         {
             lock (m_Lock)
             {
                 Console.Out.WriteLine("[" + Label(logType) + "] " + message);
-            }
-            if (s_InCallback)
-            {
-                return;
-            }
-            s_InCallback = true;
-            try
-            {
-                Application.RaiseLog(message, stackTrace, logType);
-            }
-            catch (Exception e)
-            {
-                lock (m_Lock)
-                {
-                    Console.Out.WriteLine("[Exception] " + e.GetType().FullName + ": " + e.Message);
-                }
-            }
-            finally
-            {
-                s_InCallback = false;
             }
         }
 
