@@ -1,8 +1,7 @@
 // Stand-in for UnityEngine.Application (Unity engine): the paths (dataPath = the "Assets" folder beside the
 // program, or UNITY_DATA_PATH; persistentDataPath = EngineLoop.PersistentDataPath, from
 // UNITY_PERSISTENT_DATA_PATH or ~/.local/share/AlroVia/RoadTrip; streamingAssetsPath = dataPath/StreamingAssets),
-// the desktop player's flags, and Quit(), which sends OnApplicationQuit and sets
-// EngineLoop.QuitRequested.
+// the desktop player's flags, and Quit(), which sets EngineLoop.QuitRequested.
 using System;
 using System.IO;
 
@@ -93,7 +92,7 @@ namespace UnityEngine
             Quit(0);
         }
 
-        /// <summary>Sends OnApplicationQuit to the live behaviours and asks the player loop to stop.</summary>
+        /// <summary>Asks the player loop to stop.</summary>
         public static void Quit(int exitCode)
         {
             if (EngineLoop.QuitRequested)
@@ -101,7 +100,6 @@ namespace UnityEngine
                 return;
             }
             EngineLoop.RequestQuit();
-            EngineLoop.SendToAll("OnApplicationQuit");
         }
     }
 }

@@ -166,17 +166,6 @@ namespace UnityEngine
             s_QuitRequested = true;
         }
 
-        internal static void SendToAll(string message)
-        {
-            foreach (var component in Engine.ComponentsSnapshot())
-            {
-                if (component.IsAlive && component is MonoBehaviour && component.m_GameObject != null && component.m_GameObject.activeInHierarchy)
-                {
-                    Messages.Send(component, message);
-                }
-            }
-        }
-
         private static void RunStarts()
         {
             // Objects created by a Start get their own Start in the same pass, like Unity.

@@ -1,4 +1,4 @@
-// Engine-internal: finds Unity messages (Awake, Start, Update, OnApplicationQuit…, or OnTriggerEnter2D with its
+// Engine-internal: finds Unity messages (Awake, Start, Update…, or OnTriggerEnter2D with its
 // argument) by name and parameter count on an object's runtime type and its bases, with any access modifier, like
 // Unity, and calls them. An exception
 // thrown by a message is logged (Debug.LogException) and the engine goes on, as Unity does.

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.MonoBehaviour (Unity engine): the base of scripts. Its Unity messages (Awake,
-// OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit) are found by name and
+// OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy) are found by name and
 // called by the engine (EngineLoop); coroutines run on the player loop.
 using System.Collections;
 
