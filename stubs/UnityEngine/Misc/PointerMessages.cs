@@ -1,5 +1,5 @@
 // Stand-in for the part of Unity's input loop that sends the OnMouse* messages (OnMouseDown, OnMouseDrag, OnMouseUp,
-// OnMouseUpAsButton, OnMouseEnter, OnMouseOver, OnMouseExit) to the scripts of the object whose 2D collider is under
+// OnMouseEnter, OnMouseOver, OnMouseExit) to the scripts of the object whose 2D collider is under
 // the pointer, as seen by Camera.main (Physics2D.GetRayIntersection along Camera.main.ScreenPointToRay). Runs once per
 // frame on EngineLoop.BeforeUpdate, before Update as Unity sends them. Hover messages are sent only
 // while a mouse is present (InputSimulation.MousePresent).
@@ -47,10 +47,6 @@ namespace UnityEngine
                 if (s_Pressed != null)
                 {
                     Send(s_Pressed, "OnMouseUp");
-                    if (s_Pressed == under)
-                    {
-                        Send(s_Pressed, "OnMouseUpAsButton");
-                    }
                 }
 
                 s_Pressed = null;
