@@ -13,9 +13,6 @@ namespace UnityEngine
 
         public float progress { get; internal set; }
 
-        /// <summary>When false, a scene load stops at progress 0.9 until it is set back to true.</summary>
-        public bool allowSceneActivation { get; set; } = true;
-
         internal void Complete()
         {
             progress = 1f;

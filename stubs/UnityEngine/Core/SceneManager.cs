@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.SceneManagement.SceneManager and LoadSceneMode (Unity engine): named scenes with
 // their root GameObjects. The game starts with one loaded, active scene "main". LoadSceneAsync completes over
-// a few frames (progress rises to 0.9, waits for allowSceneActivation, then the scene is built by
+// a few frames (progress rises to 0.9, then the scene is built by
 // EngineLoop.SceneBuilders[name] if present, else left empty, and sceneLoaded fires); Single mode unloads the
 // other scenes first. UnloadSceneAsync completes over frames, destroys the scene's objects and fires
 // sceneUnloaded. SetActiveScene fires activeSceneChanged. New GameObjects go to the active scene (or to the
@@ -178,10 +178,6 @@ namespace UnityEngine.SceneManagement
                 if (handle.progress < 0.9f - 1e-4f)
                 {
                     handle.progress = Math.Min(0.9f, handle.progress + LoadStep);
-                    return;
-                }
-                if (!handle.allowSceneActivation)
-                {
                     return;
                 }
                 s_Operations.RemoveAt(0);
