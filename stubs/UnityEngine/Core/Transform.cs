@@ -61,7 +61,6 @@ namespace UnityEngine
         public Vector3 eulerAngles
         {
             get { return TransformMath.ToEuler(rotation); }
-            set { rotation = TransformMath.FromEuler(value); }
         }
 
         /// <summary>World scale, the product of the local scales up the chain (like Unity, ignoring skew).</summary>
@@ -73,13 +72,11 @@ namespace UnityEngine
         public Vector3 right
         {
             get { return rotation * new Vector3(1f, 0f, 0f); }
-            set { rotation = Quaternion.FromToRotation(new Vector3(1f, 0f, 0f), value); }
         }
 
         public Vector3 up
         {
             get { return rotation * new Vector3(0f, 1f, 0f); }
-            set { rotation = Quaternion.FromToRotation(new Vector3(0f, 1f, 0f), value); }
         }
 
         public Vector3 forward
@@ -127,7 +124,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return m_Parent; }
-            set { SetParent(value, true); }
         }
 
         public Transform root

@@ -20,18 +20,7 @@ namespace UnityEngine
             return b == 0f ? 0f : a / b;
         }
 
-        /// <summary>Unity's Quaternion.Euler: rotation about Z, then X, then Y (degrees), composed axis by axis.</summary>
-        internal static Quaternion FromEuler(Vector3 euler)
-        {
-            double d2r = Math.PI / 180.0;
-            double hx = euler.x * d2r * 0.5, hy = euler.y * d2r * 0.5, hz = euler.z * d2r * 0.5;
-            var qx = new Quaternion((float)Math.Sin(hx), 0f, 0f, (float)Math.Cos(hx));
-            var qy = new Quaternion(0f, (float)Math.Sin(hy), 0f, (float)Math.Cos(hy));
-            var qz = new Quaternion(0f, 0f, (float)Math.Sin(hz), (float)Math.Cos(hz));
-            return qy * qx * qz;
-        }
-
-        /// <summary>Euler angles (degrees, 0..360) of a rotation, inverse of FromEuler.</summary>
+        /// <summary>Euler angles (degrees, 0..360) of a rotation.</summary>
         internal static Vector3 ToEuler(Quaternion q)
         {
             q = Quaternion.Normalize(q);

@@ -51,7 +51,6 @@ namespace UnityEngine
         public Vector3 eulerAngles
         {
             get { return ToEulerAngles(this); }
-            set { this = Euler(value); }
         }
 
         private static Vector3 ToEulerAngles(Quaternion q)
@@ -109,32 +108,6 @@ namespace UnityEngine
         }
 
         // ---- Construction ------------------------------------------------------------------
-
-        public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
-        {
-            double fl = Math.Sqrt(fromDirection.x * fromDirection.x + fromDirection.y * fromDirection.y + fromDirection.z * fromDirection.z);
-            double tl = Math.Sqrt(toDirection.x * toDirection.x + toDirection.y * toDirection.y + toDirection.z * toDirection.z);
-            if (fl < 1e-9 || tl < 1e-9)
-            {
-                return identity;
-            }
-            double fx = fromDirection.x / fl, fy = fromDirection.y / fl, fz = fromDirection.z / fl;
-            double tx = toDirection.x / tl, ty = toDirection.y / tl, tz = toDirection.z / tl;
-            double d = fx * tx + fy * ty + fz * tz;
-            if (d < -0.999999)
-            {
-                // opposite: rotate 180 degrees about any perpendicular axis
-                double ax = 0, ay = -fz, az = fy;
-                if (ay * ay + az * az < 1e-9)
-                {
-                    ax = fz; ay = 0; az = -fx;
-                }
-                double al = Math.Sqrt(ax * ax + ay * ay + az * az);
-                return new Quaternion((float)(ax / al), (float)(ay / al), (float)(az / al), 0f);
-            }
-            double cx = fy * tz - fz * ty, cy = fz * tx - fx * tz, cz = fx * ty - fy * tx;
-            return Normalize(new Quaternion((float)cx, (float)cy, (float)cz, (float)(1 + d)));
-        }
 
         // Rotation whose local Z axis points along forward and whose Y axis is as close to upwards as possible.
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
