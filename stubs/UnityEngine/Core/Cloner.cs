@@ -107,8 +107,6 @@ namespace UnityEngine
             var go = new GameObject(source.name, sceneHandle, true);
             go.m_ActiveSelf = source.m_ActiveSelf;
             go.tag = source.tag;
-            go.layer = source.layer;
-            go.isStatic = source.isStatic;
             map[source] = go;
 
             var transform = (Transform)go.CreateComponentInstance(source.transform.GetType());

@@ -22,11 +22,6 @@ namespace UnityEngine
         internal bool m_Live;
         private string m_Tag = "Untagged";
 
-        public GameObject()
-            : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
             : this(name, new Type[0])
         {
@@ -116,8 +111,6 @@ namespace UnityEngine
             get { return m_Transform; }
         }
 
-        public int layer { get; set; }
-
         public string tag
         {
             get { return m_Tag; }
@@ -128,8 +121,6 @@ namespace UnityEngine
         {
             return m_Tag == tag;
         }
-
-        public bool isStatic { get; set; }
 
         /// <summary>Scene handle of this object's root (0 for prefab assets).</summary>
         internal int RootSceneHandle
