@@ -195,7 +195,7 @@ namespace UnityEngine
                     }
                     var fresh = field.GetValue(target);
                     var value = field.GetValue(source);
-                    field.SetValue(target, CopyValue(value, field.FieldType, fresh, map));
+                    field.SetValue(target, CopyValue(value, fresh, map));
                 }
             }
         }
@@ -241,7 +241,7 @@ namespace UnityEngine
             return IsSerializableClass(type);
         }
 
-        private static object CopyValue(object value, Type declaredType, object fresh, Dictionary<object, object> map)
+        private static object CopyValue(object value, object fresh, Dictionary<object, object> map)
         {
             if (value == null)
             {
@@ -276,19 +276,18 @@ namespace UnityEngine
                 map[value] = copy;
                 for (int i = 0; i < array.Length; i++)
                 {
-                    copy.SetValue(CopyValue(array.GetValue(i), elementType, null, map), i);
+                    copy.SetValue(CopyValue(array.GetValue(i), null, map), i);
                 }
                 return copy;
             }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && IsCopyableType(type))
             {
                 var list = (IList)value;
-                var elementType = type.GetGenericArguments()[0];
                 var copy = (IList)Activator.CreateInstance(type, list.Count);
                 map[value] = copy;
                 foreach (var item in list)
                 {
-                    copy.Add(CopyValue(item, elementType, null, map));
+                    copy.Add(CopyValue(item, null, map));
                 }
                 return copy;
             }
@@ -313,7 +312,7 @@ namespace UnityEngine
                             continue;
                         }
                         var freshField = field.GetValue(copy);
-                        field.SetValue(copy, CopyValue(field.GetValue(value), field.FieldType, freshField, map));
+                        field.SetValue(copy, CopyValue(field.GetValue(value), freshField, map));
                     }
                 }
                 return copy;
@@ -353,7 +352,7 @@ namespace UnityEngine
                 var fieldValue = field.GetValue(boxed);
                 if (fieldValue != null && !fieldValue.GetType().IsPrimitive)
                 {
-                    field.SetValue(boxed, CopyValue(fieldValue, field.FieldType, null, map));
+                    field.SetValue(boxed, CopyValue(fieldValue, null, map));
                 }
             }
             return boxed;
