@@ -4,7 +4,6 @@
 // Deviation: CustomYieldInstruction derives from YieldInstruction here (Unity's doesn't) so that
 // DOTween's WaitForCompletion() can return one as a YieldInstruction.
 using System;
-using System.Collections;
 
 namespace UnityEngine
 {
@@ -34,23 +33,9 @@ namespace UnityEngine
     }
 
     /// <summary>A yield instruction that keeps the coroutine waiting while keepWaiting is true.</summary>
-    public abstract class CustomYieldInstruction : YieldInstruction, IEnumerator
+    public abstract class CustomYieldInstruction : YieldInstruction
     {
         public abstract bool keepWaiting { get; }
-
-        public object Current
-        {
-            get { return null; }
-        }
-
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
-
-        public virtual void Reset()
-        {
-        }
     }
 
     public sealed class WaitWhile : CustomYieldInstruction
