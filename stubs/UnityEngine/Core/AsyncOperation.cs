@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.AsyncOperation (Unity engine): the handle of a scene load or unload. Its
-// progress and isDone are advanced by the SceneManager on the player loop; a coroutine yielding it waits
-// until isDone.
+// progress and isDone are advanced by the SceneManager on the player loop.
 namespace UnityEngine
 {
     public class AsyncOperation : YieldInstruction

@@ -2,7 +2,7 @@
 // its first step when started, then resumes on the player loop according to what it yielded:
 // null or anything unknown (next frame), WaitForSeconds (Time.time reached, computed at each yield),
 // WaitForEndOfFrame / WaitForFixedUpdate (end-of-frame pass), CustomYieldInstruction (WaitWhile,
-// tween completion…: while keepWaiting), Coroutine (until it finishes), AsyncOperation (until isDone), and a
+// tween completion…: while keepWaiting), Coroutine (until it finishes), and a
 // nested IEnumerator (run inside this coroutine, first step at once).
 using System;
 using System.Collections;
@@ -23,7 +23,6 @@ namespace UnityEngine
         internal int m_EndOfFrame;
         internal CustomYieldInstruction m_Custom;
         internal Coroutine m_Other;
-        internal AsyncOperation m_Operation;
         internal readonly List<Coroutine> m_Waiters = new List<Coroutine>();
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -39,8 +38,7 @@ namespace UnityEngine
             Seconds,
             EndOfFrame,
             Custom,
-            Coroutine,
-            Operation
+            Coroutine
         }
     }
 
@@ -124,8 +122,6 @@ namespace UnityEngine
                     return frame > coroutine.m_YieldFrame && !KeepWaiting(coroutine);
                 case Coroutine.WaitKind.Coroutine:
                     return coroutine.m_Other == null || coroutine.m_Other.m_Done;
-                case Coroutine.WaitKind.Operation:
-                    return coroutine.m_Operation == null || coroutine.m_Operation.isDone;
                 default:
                     return false;
             }
@@ -224,15 +220,6 @@ namespace UnityEngine
                     coroutine.m_Wait = Coroutine.WaitKind.Coroutine;
                     other.m_Waiters.Add(coroutine);
                     return true;
-                case AsyncOperation operation:
-                    if (operation.isDone)
-                    {
-                        coroutine.m_Wait = Coroutine.WaitKind.NextFrame;
-                        return true;
-                    }
-                    coroutine.m_Operation = operation;
-                    coroutine.m_Wait = Coroutine.WaitKind.Operation;
-                    return true;
                 case IEnumerator nested:
                     coroutine.m_Stack.Push(nested);
                     return false;
@@ -251,7 +238,6 @@ namespace UnityEngine
             coroutine.m_Done = true;
             coroutine.m_Wait = Coroutine.WaitKind.None;
             coroutine.m_Custom = null;
-            coroutine.m_Operation = null;
             if (coroutine.m_Other != null)
             {
                 coroutine.m_Other.m_Waiters.Remove(coroutine);

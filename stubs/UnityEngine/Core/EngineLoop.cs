@@ -1,7 +1,7 @@
 // Stand-in-only (no Unity counterpart): the player loop that the host program and the tests drive frame by
 // frame. One Step(): Time advances; Start for enabled behaviours not yet started; FixedUpdate; trigger messages;
 // input messages; Update; coroutines waiting on null / WaitForSeconds / WaitWhile / Coroutine /
-// CustomYieldInstruction / AsyncOperation; the Updating event (DOTween, SuperInvoke); LateUpdate; coroutines waiting on
+// CustomYieldInstruction; the Updating event (DOTween, SuperInvoke); LateUpdate; coroutines waiting on
 // WaitForEndOfFrame / WaitForFixedUpdate; pending scene loads and unloads advance; pending Destroy()s are
 // carried out.
 using System;
