@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.AudioSource (Unity audio): no sound. Play starts a silent playback of the clip that
-// counts as playing until clip.length seconds of Time.time have passed (forever when loop is set); Stop ends it.
+// counts as playing until clip.length seconds of Time.time have passed; Stop ends it.
 // isPlaying is computed from Time.time, so nothing runs per frame. A disabled source does not play.
 namespace UnityEngine
 {
@@ -18,8 +18,6 @@ namespace UnityEngine
             set { sourceVolume = Mathf.Clamp01(value); }
         }
 
-        public bool loop { get; set; }
-
         public bool isPlaying
         {
             get
@@ -27,11 +25,6 @@ namespace UnityEngine
                 if (!hasPlayback || clip == null)
                 {
                     return false;
-                }
-
-                if (loop)
-                {
-                    return true;
                 }
 
                 // A delayed playback counts as playing from the call, as a scheduled source does in Unity.
