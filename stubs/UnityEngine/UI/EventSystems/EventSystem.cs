@@ -19,14 +19,6 @@ namespace UnityEngine.EventSystems
         public static EventSystem current
         {
             get { return enabledSystems.Count > 0 ? enabledSystems[0] : null; }
-            set
-            {
-                enabledSystems.Remove(value);
-                if (value != null)
-                {
-                    enabledSystems.Insert(0, value);
-                }
-            }
         }
 
         public GameObject currentSelectedGameObject => selected;
