@@ -66,7 +66,7 @@ namespace UnityEngine.UI
             {
                 // A toggle copied with its group reference joins the group on first use.
                 toggleGroup.RegisterToggle(this);
-                if (!value && !toggleGroup.allowSwitchOff && !toggleGroup.AnyOtherToggleOn(this))
+                if (!value && !toggleGroup.AnyOtherToggleOn(this))
                 {
                     return;
                 }

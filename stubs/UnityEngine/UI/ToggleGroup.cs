@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.UI.ToggleGroup (Unity UI): the toggles that joined it; when one turns on
-// the others turn off. allowSwitchOff says whether the last toggle on may be turned off.
+// the others turn off. The last toggle on may not be turned off.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -7,14 +7,7 @@ namespace UnityEngine.UI
 {
     public class ToggleGroup : UIBehaviour
     {
-        [SerializeField] private bool groupAllowSwitchOff;
         private readonly List<Toggle> toggles = new List<Toggle>();
-
-        public bool allowSwitchOff
-        {
-            get { return groupAllowSwitchOff; }
-            set { groupAllowSwitchOff = value; }
-        }
 
         internal void RegisterToggle(Toggle toggle)
         {
