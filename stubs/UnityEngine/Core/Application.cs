@@ -1,8 +1,7 @@
 // Stand-in for UnityEngine.Application (Unity engine): the paths (dataPath = the "Assets" folder beside the
 // program, or UNITY_DATA_PATH; persistentDataPath = EngineLoop.PersistentDataPath, from
 // UNITY_PERSISTENT_DATA_PATH or ~/.local/share/AlroVia/RoadTrip; streamingAssetsPath = dataPath/StreamingAssets),
-// the desktop player's flags, the log event, and Quit(), which sends OnApplicationQuit and sets
-// EngineLoop.QuitRequested.
+// the desktop player's flags, and Quit(), which sets EngineLoop.QuitRequested.
 using System;
 using System.IO;
 
@@ -10,16 +9,6 @@ namespace UnityEngine
 {
     public static class Application
     {
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-
-        /// <summary>Raised for every message logged through Debug / Debug.unityLogger.</summary>
-        public static event LogCallback logMessageReceived;
-
-        public static event LogCallback logMessageReceivedThreaded;
-
-        /// <summary>Raised by Quit() after OnApplicationQuit.</summary>
-        public static event Action quitting;
-
         public static string dataPath
         {
             get
@@ -103,7 +92,7 @@ namespace UnityEngine
             Quit(0);
         }
 
-        /// <summary>Sends OnApplicationQuit to the live behaviours and asks the player loop to stop.</summary>
+        /// <summary>Asks the player loop to stop.</summary>
         public static void Quit(int exitCode)
         {
             if (EngineLoop.QuitRequested)
@@ -111,32 +100,6 @@ namespace UnityEngine
                 return;
             }
             EngineLoop.RequestQuit();
-            EngineLoop.SendToAll("OnApplicationQuit");
-            var handler = quitting;
-            if (handler != null)
-            {
-                try
-                {
-                    handler();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
-            }
-        }
-
-        internal static void RaiseLog(string condition, string stackTrace, LogType type)
-        {
-            logMessageReceived?.Invoke(condition, stackTrace, type);
-            logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
-        }
-
-        internal static void Reset()
-        {
-            logMessageReceived = null;
-            logMessageReceivedThreaded = null;
-            quitting = null;
         }
     }
 }

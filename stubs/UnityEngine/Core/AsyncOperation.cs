@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.AsyncOperation (Unity engine): the handle of a scene load or unload. Its
-// progress and isDone are advanced by the SceneManager on the player loop; a coroutine yielding it waits
-// until isDone.
+// progress and isDone are advanced by the SceneManager on the player loop.
 namespace UnityEngine
 {
     public class AsyncOperation : YieldInstruction
@@ -12,9 +11,6 @@ namespace UnityEngine
         public bool isDone { get; internal set; }
 
         public float progress { get; internal set; }
-
-        /// <summary>When false, a scene load stops at progress 0.9 until it is set back to true.</summary>
-        public bool allowSceneActivation { get; set; } = true;
 
         internal void Complete()
         {

@@ -1,7 +1,7 @@
 // Stand-in-only (no Unity counterpart): the player loop that the host program and the tests drive frame by
 // frame. One Step(): Time advances; Start for enabled behaviours not yet started; FixedUpdate; trigger messages;
 // input messages; Update; coroutines waiting on null / WaitForSeconds / WaitWhile / Coroutine /
-// CustomYieldInstruction / AsyncOperation; the Updating event (DOTween, SuperInvoke); LateUpdate; coroutines waiting on
+// CustomYieldInstruction; the Updating event (DOTween, SuperInvoke); LateUpdate; coroutines waiting on
 // WaitForEndOfFrame / WaitForFixedUpdate; pending scene loads and unloads advance; pending Destroy()s are
 // carried out.
 using System;
@@ -134,7 +134,6 @@ namespace UnityEngine
             Coroutines.Clear();
             SceneManagement.SceneManager.Reset();
             Time.Reset();
-            Application.Reset();
             Debug.Reset();
             Screen.Reset();
             QualitySettings.Reset();
@@ -165,17 +164,6 @@ namespace UnityEngine
         internal static void RequestQuit()
         {
             s_QuitRequested = true;
-        }
-
-        internal static void SendToAll(string message)
-        {
-            foreach (var component in Engine.ComponentsSnapshot())
-            {
-                if (component.IsAlive && component is MonoBehaviour && component.m_GameObject != null && component.m_GameObject.activeInHierarchy)
-                {
-                    Messages.Send(component, message);
-                }
-            }
         }
 
         private static void RunStarts()
