@@ -71,32 +71,20 @@ namespace DG.Tweening
         }
 
         // Plays from `fromValue` to the end value given at creation. `setImmediately` puts the target
-        // at the from value now; `isRelative` adds the from value to the target's current value.
-        public static TweenerCore<T1, T2, TPlugOptions> From<T1, T2, TPlugOptions>(this TweenerCore<T1, T2, TPlugOptions> t, T2 fromValue, bool setImmediately = true, bool isRelative = false)
+        // at the from value now.
+        public static TweenerCore<T1, T2, TPlugOptions> From<T1, T2, TPlugOptions>(this TweenerCore<T1, T2, TPlugOptions> t, T2 fromValue, bool setImmediately = true)
             where TPlugOptions : struct, IPlugOptions
         {
             if (t == null || !t.active || t.creationLocked)
             {
                 return t;
             }
-            try
-            {
-                T2 start = fromValue;
-                if (isRelative)
-                {
-                    start = t.plugin.Add(t.plugin.ToStartValue(t, t.getter()), fromValue);
-                }
-                SetFrom(t, start, setImmediately);
-            }
-            catch (Exception e)
-            {
-                Debug.LogWarning("DOTween: From could not read the tween's target > " + e.Message);
-            }
+            SetFrom(t, fromValue, setImmediately);
             return t;
         }
 
         // Colour tweens (DOFade) take only the starting alpha.
-        public static TweenerCore<Color, Color, ColorOptions> From(this TweenerCore<Color, Color, ColorOptions> t, float fromAlphaValue, bool setImmediately = true, bool isRelative = false)
+        public static TweenerCore<Color, Color, ColorOptions> From(this TweenerCore<Color, Color, ColorOptions> t, float fromAlphaValue, bool setImmediately = true)
         {
             if (t == null || !t.active || t.creationLocked)
             {
@@ -105,8 +93,7 @@ namespace DG.Tweening
             try
             {
                 Color current = t.getter();
-                float alpha = isRelative ? current.a + fromAlphaValue : fromAlphaValue;
-                SetFrom(t, new Color(current.r, current.g, current.b, alpha), setImmediately);
+                SetFrom(t, new Color(current.r, current.g, current.b, fromAlphaValue), setImmediately);
             }
             catch (Exception e)
             {

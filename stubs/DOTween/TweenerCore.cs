@@ -75,8 +75,6 @@ namespace DG.Tweening.Core
     {
         internal abstract T2 ToStartValue(TweenerCore<T1, T2, TPlugOptions> t, T1 value);
 
-        internal abstract T2 Add(T2 a, T2 b);
-
         // The value at the eased fraction (0 = start, 1 = end; may go beyond for Back/Elastic).
         internal abstract T1 Evaluate(TweenerCore<T1, T2, TPlugOptions> t, float fraction);
 
@@ -104,11 +102,6 @@ namespace DG.Tweening.Core
             return value;
         }
 
-        internal override float Add(float a, float b)
-        {
-            return a + b;
-        }
-
         internal override float Evaluate(TweenerCore<float, float, FloatOptions> t, float fraction)
         {
             return Lerp(t.startValue, t.endValue, fraction);
@@ -124,11 +117,6 @@ namespace DG.Tweening.Core
             return value;
         }
 
-        internal override int Add(int a, int b)
-        {
-            return a + b;
-        }
-
         internal override int Evaluate(TweenerCore<int, int, NoOptions> t, float fraction)
         {
             return (int)Math.Round(t.startValue + (double)(t.endValue - t.startValue) * fraction);
@@ -142,11 +130,6 @@ namespace DG.Tweening.Core
         internal override Vector2 ToStartValue(TweenerCore<Vector2, Vector2, VectorOptions> t, Vector2 value)
         {
             return value;
-        }
-
-        internal override Vector2 Add(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.x + b.x, a.y + b.y);
         }
 
         internal override Vector2 Evaluate(TweenerCore<Vector2, Vector2, VectorOptions> t, float fraction)
@@ -179,11 +162,6 @@ namespace DG.Tweening.Core
         internal override Vector3 ToStartValue(TweenerCore<Vector3, Vector3, VectorOptions> t, Vector3 value)
         {
             return value;
-        }
-
-        internal override Vector3 Add(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         }
 
         internal override Vector3 Evaluate(TweenerCore<Vector3, Vector3, VectorOptions> t, float fraction)
@@ -222,11 +200,6 @@ namespace DG.Tweening.Core
             return value;
         }
 
-        internal override Color Add(Color a, Color b)
-        {
-            return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-        }
-
         internal override Color Evaluate(TweenerCore<Color, Color, ColorOptions> t, float fraction)
         {
             float a = Lerp(t.startValue.a, t.endValue.a, fraction);
@@ -251,11 +224,6 @@ namespace DG.Tweening.Core
         internal override Vector3 ToStartValue(TweenerCore<Quaternion, Vector3, QuaternionOptions> t, Quaternion value)
         {
             return value.eulerAngles;
-        }
-
-        internal override Vector3 Add(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         }
 
         internal override void OnStartup(TweenerCore<Quaternion, Vector3, QuaternionOptions> t)
@@ -315,11 +283,6 @@ namespace DG.Tweening.Core
             return value;
         }
 
-        internal override Vector3 Add(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
-        }
-
         internal override Vector3 Evaluate(TweenerCore<Vector3, Vector3, VectorOptions> t, float fraction)
         {
             if (fraction <= 0f || fraction >= 1f)
@@ -361,11 +324,6 @@ namespace DG.Tweening.Core
         internal override Vector3 ToStartValue(TweenerCore<Vector3, Vector3, VectorOptions> t, Vector3 value)
         {
             return value;
-        }
-
-        internal override Vector3 Add(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         }
 
         internal override void OnStartup(TweenerCore<Vector3, Vector3, VectorOptions> t)
