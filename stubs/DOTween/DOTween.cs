@@ -127,24 +127,20 @@ namespace DG.Tweening
             tweens.Remove(tween);
         }
 
-        internal static void Kill(Tween tween, bool complete)
+        internal static void Kill(Tween tween)
         {
-            if (complete)
-            {
-                tween.Complete();
-            }
             if (tween.active)
             {
                 Despawn(tween);
             }
         }
 
-        internal static int KillByTarget(object target, bool complete)
+        internal static int KillByTarget(object target)
         {
             var found = TweensOf(target);
             foreach (var tween in found)
             {
-                Kill(tween, complete);
+                Kill(tween);
             }
             return found.Count;
         }

@@ -61,9 +61,9 @@ namespace DG.Tweening
         }
 
         // Kills the tweens targeted at this component (the shortcuts target the object they animate).
-        public static int DOKill(this Component target, bool complete = false)
+        public static int DOKill(this Component target)
         {
-            return TweenManager.KillByTarget(target, complete);
+            return TweenManager.KillByTarget(target);
         }
     }
 }

@@ -153,19 +153,6 @@ namespace DG.Tweening
             return true;
         }
 
-        // Goes to the end at once (Kill(true)); tweens that loop forever have no end.
-        internal void Complete()
-        {
-            if (!active || isComplete || loops < 0)
-            {
-                return;
-            }
-            if (!Goto(FullDuration))
-            {
-                TweenManager.Despawn(this);
-            }
-        }
-
         private void Split(float position, out int loopIndex, out float local)
         {
             if (position >= FullDuration || duration <= 0f)

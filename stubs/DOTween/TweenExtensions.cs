@@ -7,14 +7,14 @@ namespace DG.Tweening
 {
     public static class TweenExtensions
     {
-        // Kills the tween; with `complete` it first jumps to the end and fires OnComplete.
+        // Kills the tween without completing it; `complete` is not acted on.
         public static void Kill(this Tween t, bool complete = false)
         {
             if (!CanControl(t))
             {
                 return;
             }
-            TweenManager.Kill(t, complete);
+            TweenManager.Kill(t);
         }
 
         public static T Play<T>(this T t) where T : Tween
