@@ -1,5 +1,5 @@
-// Stand-in for DG.Tweening.DOTween (DOTween): creates sequences and generic value tweens, and pauses or
-// validates tweens. TweenManager is the engine: it keeps the playing top-level tweens and advances them
+// Stand-in for DG.Tweening.DOTween (DOTween): creates sequences and generic value tweens, and validates
+// tweens. TweenManager is the engine: it keeps the playing top-level tweens and advances them
 // by Time.deltaTime on every frame (EngineLoop.Updating), after their delay; a finished tween is killed
 // (auto-kill). Tweens whose target object has been destroyed are killed without callbacks.
 // EngineLoop.Reset() drops every tween.
@@ -28,21 +28,6 @@ namespace DG.Tweening
         public static TweenerCore<float, float, FloatOptions> To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
         {
             return TweenManager.Create(getter, setter, endValue, duration, FloatPlugin.Instance, null);
-        }
-
-        // Pauses the top-level tweens whose target is the given object; returns how many.
-        public static int Pause(object targetOrId)
-        {
-            int count = 0;
-            foreach (var tween in TweenManager.TweensOf(targetOrId))
-            {
-                if (tween.isPlaying)
-                {
-                    tween.isPlaying = false;
-                    count++;
-                }
-            }
-            return count;
         }
 
         // Kills the tweens whose target has been destroyed; returns how many.
