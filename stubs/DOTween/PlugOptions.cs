@@ -36,7 +36,6 @@ namespace DG.Tweening.Plugins.Options
     internal enum AxisConstraint
     {
         None,
-        X,
         Y
     }
 }

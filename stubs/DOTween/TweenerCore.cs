@@ -139,11 +139,6 @@ namespace DG.Tweening.Core
             float y = Snap(Lerp(t.startValue.y, t.endValue.y, fraction), snap);
             switch (t.plugOptions.axisConstraint)
             {
-                case AxisConstraint.X:
-                {
-                    Vector2 current = t.getter();
-                    return new Vector2(x, current.y);
-                }
                 case AxisConstraint.Y:
                 {
                     Vector2 current = t.getter();
@@ -170,24 +165,7 @@ namespace DG.Tweening.Core
             float x = Snap(Lerp(t.startValue.x, t.endValue.x, fraction), snap);
             float y = Snap(Lerp(t.startValue.y, t.endValue.y, fraction), snap);
             float z = Snap(Lerp(t.startValue.z, t.endValue.z, fraction), snap);
-            if (t.plugOptions.axisConstraint == AxisConstraint.None)
-            {
-                return new Vector3(x, y, z);
-            }
-            Vector3 current = t.getter();
-            switch (t.plugOptions.axisConstraint)
-            {
-                case AxisConstraint.X:
-                    current.x = x;
-                    break;
-                case AxisConstraint.Y:
-                    current.y = y;
-                    break;
-                default:
-                    current.z = z;
-                    break;
-            }
-            return current;
+            return new Vector3(x, y, z);
         }
     }
 
