@@ -1,4 +1,4 @@
-// Stand-in for Zenject's installers (Zenject / Extenject): IInstaller, MonoInstaller<T> and
+// Stand-in for Zenject's installers (Zenject / Extenject): MonoInstaller<T> and
 // ScriptableObjectInstaller<T>. An installer receives its container by injection
 // (container.Inject(installer) fills Container), then the host calls InstallBindings.
 using System;
@@ -6,15 +6,10 @@ using UnityEngine;
 
 namespace Zenject
 {
-    public interface IInstaller
-    {
-        void InstallBindings();
-    }
-
     /// <summary>
     /// An installer that lives on a GameObject in the scene.
     /// </summary>
-    public abstract class MonoInstallerBase : MonoBehaviour, IInstaller
+    public abstract class MonoInstallerBase : MonoBehaviour
     {
         [Inject]
         protected DiContainer Container { get; set; }
@@ -33,7 +28,7 @@ namespace Zenject
     /// <summary>
     /// An installer kept as a ScriptableObject asset.
     /// </summary>
-    public abstract class ScriptableObjectInstallerBase : ScriptableObject, IInstaller
+    public abstract class ScriptableObjectInstallerBase : ScriptableObject
     {
         [Inject]
         protected DiContainer Container { get; set; }
