@@ -240,40 +240,23 @@ namespace Zenject
             }
 
             ConstructorInfo constructor = ChooseConstructor(type);
-            object instance;
-            if (constructor == null)
+            ParameterInfo[] parameters = constructor.GetParameters();
+            var arguments = new object[parameters.Length];
+            for (int i = 0; i < parameters.Length; i++)
             {
-                // A struct without a declared constructor.
-                instance = Activator.CreateInstance(type);
+                ParameterInfo parameter = parameters[i];
+                TryResolveFor(parameter.ParameterType, false, out arguments[i], () =>
+                    $"constructor parameter '{parameter.Name}' of '{type.FullName}'");
             }
-            else
-            {
-                ParameterInfo[] parameters = constructor.GetParameters();
-                var arguments = new object[parameters.Length];
-                for (int i = 0; i < parameters.Length; i++)
-                {
-                    ParameterInfo parameter = parameters[i];
-                    bool optional = parameter.IsDefined(typeof(InjectOptionalAttribute), true) || parameter.HasDefaultValue;
-                    object value;
-                    if (TryResolveFor(parameter.ParameterType, optional, out value, () =>
-                        $"constructor parameter '{parameter.Name}' of '{type.FullName}'"))
-                    {
-                        arguments[i] = value;
-                    }
-                    else
-                    {
-                        arguments[i] = parameter.HasDefaultValue ? parameter.DefaultValue : DefaultOf(parameter.ParameterType);
-                    }
-                }
 
-                try
-                {
-                    instance = constructor.Invoke(arguments);
-                }
-                catch (TargetInvocationException e)
-                {
-                    throw new ZenjectException($"The constructor of '{type.FullName}' threw: {e.InnerException?.Message}", e.InnerException ?? e);
-                }
+            object instance;
+            try
+            {
+                instance = constructor.Invoke(arguments);
+            }
+            catch (TargetInvocationException e)
+            {
+                throw new ZenjectException($"The constructor of '{type.FullName}' threw: {e.InnerException?.Message}", e.InnerException ?? e);
             }
 
             Inject(instance);
@@ -282,27 +265,10 @@ namespace Zenject
 
         private static ConstructorInfo ChooseConstructor(Type type)
         {
-            ConstructorInfo[] all = type.GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            ConstructorInfo[] marked = all.Where(c => c.IsDefined(typeof(InjectAttribute), false)).ToArray();
-            if (marked.Length > 1)
-            {
-                throw new ZenjectException($"'{type.FullName}' has more than one [Inject] constructor.");
-            }
-
-            if (marked.Length == 1)
-            {
-                return marked[0];
-            }
-
-            ConstructorInfo[] candidates = all.Where(c => c.IsPublic).ToArray();
+            ConstructorInfo[] candidates = type.GetConstructors(BindingFlags.Instance | BindingFlags.Public);
             if (candidates.Length == 0)
             {
-                candidates = all;
-            }
-
-            if (candidates.Length == 0)
-            {
-                return null;
+                throw new ZenjectException($"Cannot construct '{type.FullName}': it has no public constructor.");
             }
 
             int fewest = candidates.Min(c => c.GetParameters().Length);
@@ -310,15 +276,10 @@ namespace Zenject
             if (shortest.Length > 1)
             {
                 throw new ZenjectException(
-                    $"'{type.FullName}' has several constructors with {fewest} parameters; mark the one to use with [Inject].");
+                    $"'{type.FullName}' has several constructors with {fewest} parameters.");
             }
 
             return shortest[0];
-        }
-
-        private static object DefaultOf(Type type)
-        {
-            return type.IsValueType ? Activator.CreateInstance(type) : null;
         }
 
         private void AddBinding(Binding binding)

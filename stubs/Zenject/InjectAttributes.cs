@@ -1,5 +1,5 @@
 // Stand-in for Zenject's InjectAttribute and InjectOptionalAttribute (Zenject / Extenject):
-// mark the fields, properties and constructor parameters DiContainer fills.
+// mark the fields and properties DiContainer fills.
 using System;
 
 namespace Zenject
@@ -8,7 +8,7 @@ namespace Zenject
     /// A required dependency: DiContainer.Inject throws ZenjectException when nothing is bound for
     /// the member's type.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Constructor | AttributeTargets.Parameter, AllowMultiple = false)]
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, AllowMultiple = false)]
     public class InjectAttribute : Attribute
     {
     }
@@ -16,7 +16,7 @@ namespace Zenject
     /// <summary>
     /// An optional dependency: when nothing is bound the member keeps the value it had.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Parameter, AllowMultiple = false)]
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, AllowMultiple = false)]
     public class InjectOptionalAttribute : Attribute
     {
     }
