@@ -479,13 +479,8 @@ namespace Zenject
                 setter = property.GetSetMethod(true);
                 if (setter == null)
                 {
-                    // A get-only auto-property: write its compiler-made backing field.
-                    field = declaringType.GetField($"<{property.Name}>k__BackingField", DeclaredInstanceMembers);
-                    if (field == null)
-                    {
-                        throw new ZenjectException(
-                            $"[Inject] property '{property.Name}' of '{declaringType.FullName}' has no setter.");
-                    }
+                    throw new ZenjectException(
+                        $"[Inject] property '{property.Name}' of '{declaringType.FullName}' has no setter.");
                 }
             }
 
