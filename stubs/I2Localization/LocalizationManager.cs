@@ -4,9 +4,9 @@
 // - Sources[0] is the built-in source: when the sources are first used (after start or a reset) it is
 //   imported from the Resources text asset "I2Languages" (a CSV, as I2 registers its I2Languages
 //   resource), or left empty when there is none. Imports over it (App's localization.csv) come after.
-// - Setting CurrentLanguage (by name) or CurrentLanguageCode (by code) selects a language some source
-//   has; an unknown one is ignored. While no source has any language yet, the value is kept as asked
-//   and matched against the languages once they are imported.
+// - Setting CurrentLanguageCode selects a language some source has; an unknown one is ignored. While
+//   no source has any language yet, the value is kept as asked and matched against the languages once
+//   they are imported.
 // - Before any language was set, the current language is the first language of the sources.
 // - GetTranslation returns the current language's text of the term from the first source that has
 //   one, or null: no text is made up and no other language is used instead. Right-to-left fixing is
@@ -48,29 +48,6 @@ namespace I2.Loc
                 string code;
                 GetCurrent(out name, out code);
                 return name;
-            }
-            set
-            {
-                if (string.IsNullOrEmpty(value))
-                {
-                    return;
-                }
-
-                if (!HasAnyLanguage())
-                {
-                    SetCurrent(value, null);
-                    return;
-                }
-
-                foreach (var source in Sources)
-                {
-                    int index = source.IndexOfLanguageName(value);
-                    if (index >= 0)
-                    {
-                        SetCurrent(source.Languages[index].Name, source.Languages[index].Code);
-                        return;
-                    }
-                }
             }
         }
 
