@@ -49,11 +49,6 @@ namespace I2.Loc
         /// </summary>
         public string Import_CSV(string Category, string CSVstring, eSpreadsheetUpdateMode UpdateMode = eSpreadsheetUpdateMode.Replace, char Separator = ',')
         {
-            if (UpdateMode == eSpreadsheetUpdateMode.None)
-            {
-                return string.Empty;
-            }
-
             var rows = I2CsvReader.Read(CSVstring, Separator);
             if (rows.Count == 0)
             {

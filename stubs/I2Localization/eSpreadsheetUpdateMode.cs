@@ -4,7 +4,6 @@ namespace I2.Loc
 {
     public enum eSpreadsheetUpdateMode
     {
-        None,        // nothing is imported
         Replace,     // all terms and languages of the source are dropped, then the sheet is imported
         AddNewTerms  // only terms the source does not have yet are added
     }
