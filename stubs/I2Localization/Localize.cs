@@ -1,10 +1,9 @@
 // Stand-in for I2.Loc.Localize (I2 Localization): a component that shows the translation of its term in
-// the text component (TextMeshPro TMP_Text, else UI Text) on its GameObject. It localizes when enabled,
+// the text component (TextMeshPro TMP_Text) on its GameObject. It localizes when enabled,
 // when its term is set, when its parameters change and on LocalizationManager.LocalizeAll /
 // a language change. With no translation for the term the text is left as it is.
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace I2.Loc
 {
@@ -51,13 +50,6 @@ namespace I2.Loc
             if (tmpText != null)
             {
                 tmpText.text = translation;
-                return;
-            }
-
-            var uiText = GetComponent<Text>();
-            if (uiText != null)
-            {
-                uiText.text = translation;
             }
         }
 
