@@ -75,8 +75,6 @@ namespace DG.Tweening.Core
     {
         internal abstract T2 ToStartValue(TweenerCore<T1, T2, TPlugOptions> t, T1 value);
 
-        internal abstract T2 Add(T2 a, T2 b);
-
         // The value at the eased fraction (0 = start, 1 = end; may go beyond for Back/Elastic).
         internal abstract T1 Evaluate(TweenerCore<T1, T2, TPlugOptions> t, float fraction);
 
@@ -104,11 +102,6 @@ namespace DG.Tweening.Core
             return value;
         }
 
-        internal override float Add(float a, float b)
-        {
-            return a + b;
-        }
-
         internal override float Evaluate(TweenerCore<float, float, FloatOptions> t, float fraction)
         {
             return Lerp(t.startValue, t.endValue, fraction);
@@ -122,11 +115,6 @@ namespace DG.Tweening.Core
         internal override int ToStartValue(TweenerCore<int, int, NoOptions> t, int value)
         {
             return value;
-        }
-
-        internal override int Add(int a, int b)
-        {
-            return a + b;
         }
 
         internal override int Evaluate(TweenerCore<int, int, NoOptions> t, float fraction)
@@ -144,11 +132,6 @@ namespace DG.Tweening.Core
             return value;
         }
 
-        internal override Vector2 Add(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.x + b.x, a.y + b.y);
-        }
-
         internal override Vector2 Evaluate(TweenerCore<Vector2, Vector2, VectorOptions> t, float fraction)
         {
             bool snap = t.plugOptions.snapping;
@@ -156,11 +139,6 @@ namespace DG.Tweening.Core
             float y = Snap(Lerp(t.startValue.y, t.endValue.y, fraction), snap);
             switch (t.plugOptions.axisConstraint)
             {
-                case AxisConstraint.X:
-                {
-                    Vector2 current = t.getter();
-                    return new Vector2(x, current.y);
-                }
                 case AxisConstraint.Y:
                 {
                     Vector2 current = t.getter();
@@ -181,35 +159,13 @@ namespace DG.Tweening.Core
             return value;
         }
 
-        internal override Vector3 Add(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
-        }
-
         internal override Vector3 Evaluate(TweenerCore<Vector3, Vector3, VectorOptions> t, float fraction)
         {
             bool snap = t.plugOptions.snapping;
             float x = Snap(Lerp(t.startValue.x, t.endValue.x, fraction), snap);
             float y = Snap(Lerp(t.startValue.y, t.endValue.y, fraction), snap);
             float z = Snap(Lerp(t.startValue.z, t.endValue.z, fraction), snap);
-            if (t.plugOptions.axisConstraint == AxisConstraint.None)
-            {
-                return new Vector3(x, y, z);
-            }
-            Vector3 current = t.getter();
-            switch (t.plugOptions.axisConstraint)
-            {
-                case AxisConstraint.X:
-                    current.x = x;
-                    break;
-                case AxisConstraint.Y:
-                    current.y = y;
-                    break;
-                default:
-                    current.z = z;
-                    break;
-            }
-            return current;
+            return new Vector3(x, y, z);
         }
     }
 
@@ -220,11 +176,6 @@ namespace DG.Tweening.Core
         internal override Color ToStartValue(TweenerCore<Color, Color, ColorOptions> t, Color value)
         {
             return value;
-        }
-
-        internal override Color Add(Color a, Color b)
-        {
-            return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
         }
 
         internal override Color Evaluate(TweenerCore<Color, Color, ColorOptions> t, float fraction)
@@ -251,11 +202,6 @@ namespace DG.Tweening.Core
         internal override Vector3 ToStartValue(TweenerCore<Quaternion, Vector3, QuaternionOptions> t, Quaternion value)
         {
             return value.eulerAngles;
-        }
-
-        internal override Vector3 Add(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         }
 
         internal override void OnStartup(TweenerCore<Quaternion, Vector3, QuaternionOptions> t)
@@ -315,11 +261,6 @@ namespace DG.Tweening.Core
             return value;
         }
 
-        internal override Vector3 Add(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
-        }
-
         internal override Vector3 Evaluate(TweenerCore<Vector3, Vector3, VectorOptions> t, float fraction)
         {
             if (fraction <= 0f || fraction >= 1f)
@@ -361,11 +302,6 @@ namespace DG.Tweening.Core
         internal override Vector3 ToStartValue(TweenerCore<Vector3, Vector3, VectorOptions> t, Vector3 value)
         {
             return value;
-        }
-
-        internal override Vector3 Add(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         }
 
         internal override void OnStartup(TweenerCore<Vector3, Vector3, VectorOptions> t)
