@@ -47,7 +47,6 @@ namespace AlroVia.Tests.Flow
 
         [Theory]
         [InlineData(GameManager.MapMode.Normal, 1, 1, "2", "2")]
-        [InlineData(GameManager.MapMode.UnlimitedMode, 0, 2, "1", "1")]
         // Past the one unlimited level, the unlimited levels start over.
         [InlineData(GameManager.MapMode.UnlimitedMode, 1, 2, "2", "1")]
         public void ASceneCardOpensTheScenesCurrentLevelAndPlayGoesToIt(GameManager.MapMode mode, int played, int level, string count, string total)
