@@ -9,7 +9,7 @@ using Xunit;
 
 namespace AlroVia.Tests.Dialogs
 {
-    /// <summary>J4: create, rename, select and delete player profiles through the player picker.</summary>
+    /// <summary>J4: create and rename player profiles through the player picker (selecting and deleting: MainMenuTests).</summary>
     public class PlayerDialogTests : DialogTest
     {
         private readonly RoadTrip.Controllers.DialogSelectPlayer selectPlayer;
@@ -84,67 +84,9 @@ namespace AlroVia.Tests.Dialogs
             Assert.Equal("avatar_bear", Named<Image>(Cells().Single(), "Avatar").sprite.name);
         }
 
-        [Fact]
-        public void SelectingAnotherPlayerMakesItCurrentWithItsOwnSettings()
-        {
-            var ann = AddProfile("Ann");
-            File.WriteAllText(Path.Combine(DataPath, ann.Id, "player_settings.json"), "{\"difficulty\":3,\"musicVolume\":0.5}");
-
-            var picker = OpenSelectPlayer();
-            Named<Toggle>(Cell("Ann"), "Selected").isOn = true;
-            Assert.False(Cell("Player 1").IsSelected);
-            Click(picker.SelectPlayerButton);
-
-            var settings = Resolve<PlayerSettings>();
-            Assert.Equal(ann.Id, Profiles.Current.Id);
-            Assert.Equal(ann.Id, PlayerPrefs.GetString("playerId"));
-            Assert.Equal(PlayerSettings.Difficulty.Hard, settings.CurrentDifficulty);
-            Assert.Equal(settings.ConvertToDb(0.5f), Scene.MusicPlayer.GetVolume(), 3);
-            Assert.Null(Shown<RoadTrip.Views.DialogSelectPlayer>());
-        }
-
-        [Fact]
-        public void DeletingTheCurrentPlayerKeepsItsFilesAndSelectsThePlayerAbove()
-        {
-            var ann = AddProfile("Ann");
-            var bob = AddProfile("Bob");
-            Profiles.ChangePlayerProfile(bob);
-
-            var picker = OpenSelectPlayer();
-            Assert.True(Cell("Bob").IsSelected);
-            Click(Named<Button>(Cell("Bob"), "Delete"));
-            var confirmation = Shown<RoadTrip.Views.DialogConfirmation>();
-            Assert.Contains("'Bob'", confirmation.Body.text);
-            Click(confirmation.YesButton);
-
-            Assert.Equal(new[] { "Player 1", "Ann" }, Profiles.Profiles.Select(profile => profile.Name));
-            Assert.DoesNotContain("Bob", ProfilesFile);
-            Assert.True(Directory.Exists(Path.Combine(DataPath, bob.Id)));
-            Assert.Equal(new[] { "Player 1", "Ann" }, Cells().Select(cell => cell.PlayerName.text));
-            Assert.True(Cell("Ann").IsSelected);
-
-            Click(picker.SelectPlayerButton);
-            Assert.Equal(ann.Id, Profiles.Current.Id);
-        }
-
-        private PlayerProfile AddProfile(string name)
-        {
-            var profile = Profiles.CreateNewPlayerProfile(name, "max");
-            Profiles.Add(profile);
-            return profile;
-        }
-
-        /// <summary>Opens the picker as the main menu's change-player button does: the row picked on close becomes current.</summary>
         private RoadTrip.Views.DialogSelectPlayer OpenSelectPlayer()
         {
-            selectPlayer.Load().OnBeforeClose(dialog =>
-            {
-                var profile = dialog.GetSelectedPlayerProfile();
-                if (profile != null && profile != Profiles.Current)
-                {
-                    Profiles.ChangePlayerProfile(profile);
-                }
-            }).Open();
+            selectPlayer.Load().Open();
             Settle();
             return Shown<RoadTrip.Views.DialogSelectPlayer>();
         }

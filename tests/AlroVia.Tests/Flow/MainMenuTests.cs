@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using AlroVia.RoadTrip.Game;
 using AlroVia.RoadTrip.HelpInfo;
 using AlroVia.RoadTrip.Player;
@@ -10,7 +11,7 @@ using Xunit;
 
 namespace AlroVia.Tests.Flow
 {
-    /// <summary>J2, J3, J27: the main menu's buttons, a new player's first run, and quitting.</summary>
+    /// <summary>J2, J3, J4, J27: the main menu's buttons, a new player's first run, switching and deleting players, and quitting.</summary>
     public class MainMenuTests : FlowTest
     {
         private RoadTrip.Views.MainMenu menu;
@@ -21,7 +22,8 @@ namespace AlroVia.Tests.Flow
                 "sceneInfos", Resources.Load<SceneInfos>("Scenes/scene_infos"), "mainMenuView", menu = Build<RoadTrip.Views.MainMenu>(root)));
             InstallDialogs();
             // What the dialog assets and prefabs hold beyond the views built: a help tree, a score table, row
-            // prefabs, lists whose content lays rows out, and avatar toggles named after their avatars.
+            // prefabs (the player row on a canvas group, its toggle in no group of its own), lists whose content
+            // lays rows out, and avatar toggles named after their avatars.
             var howTo = Set(ScriptableObject.CreateInstance<HelpMenu>(), "textId", "HOWTO", "subMenus", List<HelpMenu>());
             var help = Set(ScriptableObject.CreateInstance<HelpMenu>(), "subMenus", List(howTo));
             Set(Resolve<RoadTrip.Controllers.DialogHelp>(), "helpMenu", help, "helpMenuButtonPrefab", Build<HelpMenuButton>(prefabs));
@@ -29,6 +31,8 @@ namespace AlroVia.Tests.Flow
                 "playerHighScoresTable", ScriptableObject.CreateInstance<PlayerHighScoresTable>());
             var row = Build<PlayerProfileItem>(prefabs);
             row.gameObject.AddComponent<LayoutElement>();
+            row.gameObject.AddComponent<CanvasGroup>();
+            Get<Toggle>(row, "selectedToggle").group = null;
             var selectPlayer = Set(Resolve<RoadTrip.Controllers.DialogSelectPlayer>(), "playerPrefab", row);
             Rows(highScores.GetUICanvasGroup());
             Rows(selectPlayer.GetUICanvasGroup());
@@ -79,6 +83,68 @@ namespace AlroVia.Tests.Flow
             Assert.True(EngineLoop.RunUntil(() => Loaded("map") && !Loaded("mainMenu"), 300));
             Assert.Equal(GameManager.MapMode.Normal, GameManager.Mode);
         }
+
+        [Fact]
+        public void SelectingAnotherPlayerMakesItCurrentWithItsOwnSettings()
+        {
+            var ann = AddProfile("Ann");
+            File.WriteAllText(Path.Combine(DataPath, ann.Id, "player_settings.json"), "{\"difficulty\":3,\"musicVolume\":0.5}");
+
+            var picker = OpenSelectPlayer();
+            Named<Toggle>(Cell("Ann"), "selectedToggle").isOn = true;
+            Assert.False(Cell("Player 1").IsSelected);
+            Click(picker.SelectPlayerButton);
+
+            var settings = Resolve<PlayerSettings>();
+            Assert.Equal(ann.Id, Scene.PlayerProfiles.Current.Id);
+            Assert.Equal(ann.Id, PlayerPrefs.GetString("playerId"));
+            Assert.Equal(PlayerSettings.Difficulty.Hard, settings.CurrentDifficulty);
+            Assert.Equal(settings.ConvertToDb(0.5f), Scene.MusicPlayer.GetVolume(), 3);
+            Assert.Null(Shown<DialogSelectPlayer>());
+        }
+
+        [Fact]
+        public void DeletingTheCurrentPlayerKeepsItsFilesAndSelectsThePlayerAbove()
+        {
+            var ann = AddProfile("Ann");
+            var bob = AddProfile("Bob");
+            Scene.PlayerProfiles.ChangePlayerProfile(bob);
+
+            var picker = OpenSelectPlayer();
+            Assert.True(Cell("Bob").IsSelected);
+            Click(Named<Button>(Cell("Bob"), "deleteButton"));
+            var confirmation = Shown<DialogConfirmation>();
+            Assert.Contains("'Bob'", confirmation.Body.text);
+            Click(confirmation.YesButton);
+
+            Assert.Equal(new[] { "Player 1", "Ann" }, Scene.PlayerProfiles.Profiles.Select(profile => profile.Name));
+            Assert.DoesNotContain("Bob", File.ReadAllText(Path.Combine(DataPath, "profiles.json")));
+            Assert.True(Directory.Exists(Path.Combine(DataPath, bob.Id)));
+            Assert.Equal(new[] { "Player 1", "Ann" }, Cells().Select(cell => cell.PlayerName.text));
+            Assert.True(Cell("Ann").IsSelected);
+
+            Click(picker.SelectPlayerButton);
+            Assert.Equal(ann.Id, Scene.PlayerProfiles.Current.Id);
+        }
+
+        private PlayerProfile AddProfile(string name)
+        {
+            var profile = Scene.PlayerProfiles.CreateNewPlayerProfile(name, "max");
+            Scene.PlayerProfiles.Add(profile);
+            return profile;
+        }
+
+        /// <summary>Opens the player picker with the menu's change-player button: the menu makes the row picked on close current.</summary>
+        private DialogSelectPlayer OpenSelectPlayer()
+        {
+            Open();
+            Click(menu.PlayerButtonContainer.Button);
+            return Shown<DialogSelectPlayer>();
+        }
+
+        private PlayerProfileItem[] Cells() => Shown<DialogSelectPlayer>().Content.GetComponentsInChildren<PlayerProfileItem>();
+
+        private PlayerProfileItem Cell(string name) => Cells().Single(cell => cell.PlayerName.text == name);
 
         [Fact]
         public void ALockedModesButtonDoesNothingAndAnUnlockedOneOpensItsMap()
