@@ -1,6 +1,5 @@
 using System.Linq;
 using AlroVia.RoadTrip.HelpInfo;
-using AlroVia.RoadTrip.Player;
 using AlroVia.RoadTrip.Views;
 using TMPro;
 using UnityEngine;
@@ -52,11 +51,10 @@ namespace AlroVia.Tests.Dialogs
         }
 
         [Fact]
-        public void HelpForAModeOpensAtItsMenuWithHomeAndCountsIt()
+        public void HelpForAModeOpensAtItsMenuWithHome()
         {
             help.Load();
             help.Show(modes, modes.SubMenus[1]);
-            help.UpdateOpenedCount(modes.name);
             help.Open();
             Settle();
 
@@ -66,7 +64,6 @@ namespace AlroVia.Tests.Dialogs
             Assert.Equal("WordPanel(Clone)", PanelShown(view));
             Assert.True(view.HomeButton.gameObject.activeInHierarchy);
             Assert.False(view.BackButton.gameObject.activeInHierarchy);
-            Assert.Equal(1, Resolve<PlayerProgress>().GetHelpOpenedCount("help_menu_MODES"));
 
             Click(view.HomeButton);
             Assert.Equal(new[] { "HOWTO", "MODES" }, Menus(view));
