@@ -63,7 +63,7 @@ namespace AlroVia.Tests.MiniGames
             (top.localPosition, top.localScale) = (new Vector3(0f, 300f), new Vector3(600f, 1f, 1f));
             var exit = Add<BoxCollider2D>("exit");
             (exit.size, exit.isTrigger, exit.transform.localPosition) = (new Vector2(100f, 100f), true, new Vector3(350f, -50f));
-            Add<RoadTrip.Controllers.BlockSlide>("BlockSlide", null, "blockSlideView", view, "grid", grid, "blockSize", new Vector2(100f, 100f),
+            Add<RoadTrip.Controllers.BlockSlide>("BlockSlide", "blockSlideView", view, "grid", grid, "blockSize", new Vector2(100f, 100f),
                 "maxRows", 6, "maxCols", 6, "duration", 0.05f, "exitScore", 500, "skipDialogs", true);
             Play();
             var blocks = grid.GetComponentsInChildren<Block>().ToList();

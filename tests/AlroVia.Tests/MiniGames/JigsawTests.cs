@@ -68,7 +68,7 @@ namespace AlroVia.Tests.MiniGames
             table = Add<RectTransform>("Table");
             table.position = tablePosition;
             view = MiniGameView<RoadTrip.Views.MiniGameBase>();
-            Add<RoadTrip.Controllers.Jigsaw>("Jigsaw", null, "jigsawView", view, "piecePrefab", PiecePrefab(),
+            Add<RoadTrip.Controllers.Jigsaw>("Jigsaw", "jigsawView", view, "piecePrefab", PiecePrefab(),
                 "board", Add<RectTransform>("Board"), "table", table, "dragLayer", Add<RectTransform>("Drag"), "lockDuration", 0.2f, "matchScore", 100);
             Play();
             Settle();

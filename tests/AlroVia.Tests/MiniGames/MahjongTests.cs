@@ -20,7 +20,7 @@ namespace AlroVia.Tests.MiniGames
             Set(view, "panelTiles", Counter<PanelMiniGame>(view, "Tiles"), "panelMatches", Counter<PanelMiniGame>(view, "Matches"));
             var board = new GameObject("Board").transform;
             board.SetParent(Level.transform, false);
-            Add<RoadTrip.Controllers.Mahjong>("Mahjong", null, "mahjongView", view, "board", board, "tileSets", TileSets(),
+            Add<RoadTrip.Controllers.Mahjong>("Mahjong", "mahjongView", view, "board", board, "tileSets", TileSets(),
                 "grid", Grid(), "prefab", TilePrefab(), "numAttempts", 20, "shuffleIn", 0.1f, "shuffleOut", 0.1f, "skipDialogs", true);
             Play();
             Settle();

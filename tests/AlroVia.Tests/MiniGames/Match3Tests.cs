@@ -92,11 +92,11 @@ namespace AlroVia.Tests.MiniGames
                 "targetPanels", new List<PanelMatch3> { Set(target, "target", Child<Image>(target, "Image")) });
             var gridTile = Prefab<GridTile>("GridTile");
             Set(gridTile, "spriteRenderer", SpriteIn(gridTile, "Sprite"), "shadowSpriteRenderer", SpriteIn(gridTile, "Shadow"));
-            var grid = Add<Grid>("Grid", null, "gridTilePrefab", gridTile, "tileSize", Vector3.one);
-            board = Add<Board>("Board", null, "grid", grid);
+            var grid = Add<Grid>("Grid", "gridTilePrefab", gridTile, "tileSize", Vector3.one);
+            board = Add<Board>("Board", "grid", grid);
             var scoring = Set(ScriptableObject.CreateInstance<Scoring>(), "scoreInfos",
                 new List<ScoreInfo> { Set(new ScoreInfo(), "matchType", MatchType.Match3, "score", 30) });
-            Add<RoadTrip.Controllers.Match3>("Match3", null, "match3View", view, "grid", grid, "board", board, "scoring", scoring,
+            Add<RoadTrip.Controllers.Match3>("Match3", "match3View", view, "grid", grid, "board", board, "scoring", scoring,
                 "boardTilePrefab", TilePrefab(), "fadeOut", 0.1f, "preFillTime", 0.1f, "fillTime", 0.1f, "swapTime", 0.1f,
                 "swapDelayTime", 0.1f, "clearDelayTime", 0.05f, "skipDialogs", true);
             Play();

@@ -1,4 +1,3 @@
-using AlroVia.GameKit.UI;
 using AlroVia.RoadTrip.Game;
 using AlroVia.RoadTrip.Player;
 using AlroVia.RoadTrip.UI;
@@ -50,18 +49,18 @@ namespace AlroVia.Tests.MiniGames
             EngineLoop.Step();
         }
 
-        /// <summary>A component on a new object of the scene (or under parent), with its serialized fields.</summary>
-        protected T Add<T>(string name, Component parent = null, params object[] fields) where T : Component
+        /// <summary>A component on a new object of the scene, with its serialized fields.</summary>
+        protected T Add<T>(string name, params object[] fields) where T : Component
         {
-            var gameObject = typeof(UIBehaviour).IsAssignableFrom(typeof(T)) ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
-            gameObject.transform.SetParent(parent != null ? parent.transform : Level.transform, false);
+            var gameObject = new GameObject(name);
+            gameObject.transform.SetParent(Level.transform, false);
             return Set(gameObject.AddComponent<T>(), fields);
         }
 
         /// <summary>A mini-game view with the shared panels and buttons, plus its own fields.</summary>
         protected TView MiniGameView<TView>(params object[] fields) where TView : RoadTrip.Views.MiniGameBase
         {
-            var view = Add<CanvasGroup>("View", null).gameObject.AddComponent<TView>();
+            var view = Add<CanvasGroup>("View").gameObject.AddComponent<TView>();
             var stopWatch = Child<StopWatch>(view, "HintStopWatch");
             Set(stopWatch, "progress", Child<Image>(stopWatch, "Progress"), "label", Child<TextMeshProUGUI>(stopWatch, "Label"));
             var panelScore = Child<PanelScore>(view, "PanelScore");

@@ -32,7 +32,7 @@ namespace AlroVia.Tests.MiniGames
             var region = Add<SpotTheDifferenceCursorRegion>("CursorRegion");
             region.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(20f, 10f);
             Set(region, "cursor", Child<RectTransform>(region, "Cursor"));
-            Add<RoadTrip.Controllers.SpotTheDifference>("SpotTheDifference", null, "stdView", view, "scenePrefab", ScenePrefab(),
+            Add<RoadTrip.Controllers.SpotTheDifference>("SpotTheDifference", "stdView", view, "scenePrefab", ScenePrefab(),
                 "leftCamera", leftCamera, "rightCamera", rightCamera, "leftSide", leftSide, "rightSide", rightSide,
                 "spotTheDifferenceCursorRegion", region, "foundFx", Prefab<Transform>("FoundFx").gameObject, "itemScore", 100,
                 "tolerance", 0.5f, "skipDialogs", true);

@@ -75,7 +75,7 @@ namespace AlroVia.Tests.MiniGames
             Set(view, "panelMoves", Counter<PanelMiniGame>(view, "InPosition"), "restartButtonContainer", ButtonIn(view, "Restart"));
             var grid = Add<RectTransform>("Grid");
             var popup = Prefab<PopupMiniGame>("Popup");
-            Add<RoadTrip.Controllers.TileSlide>("TileSlide", null, "tileSlideView", view, "grid", grid, "tilePrefab", TilePrefab(),
+            Add<RoadTrip.Controllers.TileSlide>("TileSlide", "tileSlideView", view, "grid", grid, "tilePrefab", TilePrefab(),
                 "tileSize", new Vector2(100f, 100f), "moveDuration", 0.1f, "completionScore", 100, "skipDialogs", true,
                 "popupMiniGame", Set(popup, "label", Child<UIMultiTextGroup>(popup, "Label")));
             Play();

@@ -24,7 +24,7 @@ namespace AlroVia.Tests.MiniGames
                 "shadows", Child<RectTransform>(view, "Shadows"), "grid", Child<RectTransform>(view, "Grid"),
                 "highlights", Child<RectTransform>(view, "Highlights"), "swap", Child<RectTransform>(view, "Swap"),
                 "revealButtonContainer", ButtonIn(view, "Reveal"));
-            Add<RoadTrip.Controllers.TileSwap>("TileSwap", null, "tileSwapView", view, "tilePrefab", TilePrefab(), "maxRows", 3,
+            Add<RoadTrip.Controllers.TileSwap>("TileSwap", "tileSwapView", view, "tilePrefab", TilePrefab(), "maxRows", 3,
                 "maxCols", 3, "tileSize", new Vector2(100f, 100f), "shuffleDuration", 0.2f, "swapDuration", 0.1f, "matchScore", 50,
                 "skipDialogs", true);
             Play();
