@@ -57,8 +57,8 @@ namespace AlroVia.Tests.MiniGames
             return Set(gameObject.AddComponent<T>(), fields);
         }
 
-        /// <summary>A mini-game view with the shared panels and buttons, plus its own fields.</summary>
-        protected TView MiniGameView<TView>(params object[] fields) where TView : RoadTrip.Views.MiniGameBase
+        /// <summary>A mini-game view with the shared panels and buttons.</summary>
+        protected TView MiniGameView<TView>() where TView : RoadTrip.Views.MiniGameBase
         {
             var view = Add<CanvasGroup>("View").gameObject.AddComponent<TView>();
             var stopWatch = Child<StopWatch>(view, "HintStopWatch");
@@ -68,7 +68,7 @@ namespace AlroVia.Tests.MiniGames
                 "panelTop", Child<Panel>(view, "PanelTop"), "panel", Child<Panel>(view, "Panel"),
                 "panelScore", Set(panelScore, "scoreLabel", Child<TextMeshProUGUI>(panelScore, "Score")),
                 "hintStopWatch", stopWatch, "behind", Child<RectTransform>(view, "Behind"));
-            return Set(view, fields);
+            return view;
         }
 
         /// <summary>A counter panel whose label is named after it.</summary>
