@@ -21,7 +21,7 @@ namespace AlroVia.Tests.MiniGames
             Progress.OnGameModeComplete("scene1", "solitaire", 0, Scene.PlayerProfiles.GetPlayerProfileDataPath(), 0, 300, 0, false, false);
             Progress.TotalScore = 200;
 
-            var layout = SolitaireTests.Layout(GameManager);
+            SolitaireTests.Layout(GameManager);
             var tableau = SolitaireTests.Table(MiniGameView<RoadTrip.Views.Solitaire>(), Prefab<Card>("Card"));
             Play();
             Settle();
