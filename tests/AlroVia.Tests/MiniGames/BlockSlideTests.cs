@@ -81,7 +81,7 @@ namespace AlroVia.Tests.MiniGames
 
             Assert.Equal("500", Text(view, "Score"));
             Assert.NotNull(Shown<RoadTrip.Views.DialogMiniGameComplete>());
-            CloseDialog<RoadTrip.Views.DialogMiniGameComplete>();
+            Close<RoadTrip.Views.DialogMiniGameComplete>();
             Assert.Equal(500, Progress.GetPlayerLevelProgress("scene1", 0).Score);
         }
 

@@ -34,7 +34,7 @@ namespace AlroVia.Tests.MiniGames
 
             Assert.Equal(new Vector2(50f, 0f), pieces[1].RectTransform.anchoredPosition);
             Assert.Equal("100", Text(Shown<RoadTrip.Views.DialogMiniGameComplete>(), "Now"));
-            CloseDialog<RoadTrip.Views.DialogMiniGameComplete>();
+            Close<RoadTrip.Views.DialogMiniGameComplete>();
             var progress = Progress.GetPlayerLevelProgress("scene1", 0);
             Assert.Equal((100, 100, 1), (progress.Score, Progress.TotalScore, progress.HintCount));
         }

@@ -44,7 +44,7 @@ namespace AlroVia.Tests.MiniGames
             // The reshuffle has already dealt a solvable board: the two left are a pair.
             Assert.Equal(tiles[1].Value, tiles[2].Value);
 
-            CloseDialog<RoadTrip.Views.DialogNotification>();
+            Close<RoadTrip.Views.DialogNotification>();
             EngineLoop.Run(90);
             Assert.True(tiles[1].IsFree && tiles[2].IsFree);
             ClickOn(tiles[1]);

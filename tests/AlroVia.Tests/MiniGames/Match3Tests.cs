@@ -51,7 +51,7 @@ namespace AlroVia.Tests.MiniGames
             Assert.Equal("0", Text(view, "MovesCount"));
             Assert.NotNull(Shown<RoadTrip.Views.DialogNotification>());
 
-            CloseDialog<RoadTrip.Views.DialogNotification>();
+            Close<RoadTrip.Views.DialogNotification>();
             Assert.True(GameManager.IsPuzzleSkipped);
             Assert.Empty(board.GetComponentsInChildren<BoardTile>());
         }

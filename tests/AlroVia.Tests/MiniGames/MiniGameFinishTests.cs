@@ -40,7 +40,7 @@ namespace AlroVia.Tests.MiniGames
             Assert.Equal(new[] { "300", "500", "700" }, new[] { Text(dialog, "Previous"), Text(dialog, "Now"), Text(dialog, "Total") });
             Assert.True(Named<RectTransform>(dialog, "NewBest").gameObject.activeSelf);
 
-            CloseDialog<RoadTrip.Views.DialogMiniGameComplete>();
+            Close<RoadTrip.Views.DialogMiniGameComplete>();
             Assert.Equal(500, Progress.GetPlayerLevelProgress("scene1", 0).Score);
             Assert.Equal(700, Progress.TotalScore);
             Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName("postcard").isLoaded, 100));

@@ -1,6 +1,5 @@
 using AlroVia.RoadTrip.Game;
 using AlroVia.RoadTrip.Player;
-using AlroVia.RoadTrip.UI;
 using AlroVia.RoadTrip.Views;
 using AlroVia.Tests.Dialogs;
 using TMPro;
@@ -91,13 +90,6 @@ namespace AlroVia.Tests.MiniGames
             EngineLoop.Step();
             InputSimulation.ReleaseMouseButton(0);
             EngineLoop.Step();
-        }
-
-        /// <summary>The open dialog's close button, wired to the view's Close in the prefab.</summary>
-        protected void CloseDialog<TView>() where TView : UICanvasGroup
-        {
-            Shown<TView>().Close();
-            Settle();
         }
 
         protected static string Text(Component parent, string name) => Named<TextMeshProUGUI>(parent, name).text;

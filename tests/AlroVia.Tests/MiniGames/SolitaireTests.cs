@@ -56,7 +56,7 @@ namespace AlroVia.Tests.MiniGames
             Settle();
             Assert.Equal("Out of Moves", Text(Shown<RoadTrip.Views.DialogNotification>(), "Title"));
 
-            CloseDialog<RoadTrip.Views.DialogNotification>();
+            Close<RoadTrip.Views.DialogNotification>();
             var progress = Progress.GetPlayerLevelProgress("scene1", 0);
             Assert.Equal((true, 1), (progress.IsSkipped, progress.HintCount));
             Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName("postcard").isLoaded, 100));
@@ -76,7 +76,7 @@ namespace AlroVia.Tests.MiniGames
             EngineLoop.Run(120);
             Assert.Equal("<mspace=20>00:00</mspace>", Text(view, "TimeCount"));
             Assert.Equal("Out of Time", Text(Shown<RoadTrip.Views.DialogNotification>(), "Title"));
-            CloseDialog<RoadTrip.Views.DialogNotification>();
+            Close<RoadTrip.Views.DialogNotification>();
             Assert.True(Progress.GetPlayerLevelProgress("scene1", 0).IsSkipped);
         }
 
