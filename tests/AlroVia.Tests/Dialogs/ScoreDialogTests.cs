@@ -15,10 +15,10 @@ namespace AlroVia.Tests.Dialogs
         [Fact]
         public void HighScoresRankEveryProfileWithTheTableEntriesFirstOnATie()
         {
-            Scene.GameManager.Setup(10);
+            GameManager.Setup(10);
             AddProfile("Ann", 500, 0);
             AddProfile("Bob", 1500, 3725);
-            Resolve<PlayerProgress>().TotalScore = 1000;
+            Progress.TotalScore = 1000;
             var table = ScriptableObject.CreateInstance<PlayerHighScoresTable>();
             table.PlayerHighScoreInfos.Add(new PlayerHighScoreInfo { Name = "Max", Avatar = "max", Score = 1500 });
             table.PlayerHighScoreInfos.Add(new PlayerHighScoreInfo { Name = "Zed", Avatar = "max", Score = 100 });
@@ -41,9 +41,8 @@ namespace AlroVia.Tests.Dialogs
         [Fact]
         public void AchievementsArePagedAndTheUnlockedOnesShown()
         {
-            var progress = Resolve<PlayerProgress>();
-            progress.SetIsAchievementUnlocked("found_5_shields", true);
-            progress.SetIsAchievementUnlocked("score_over_1million", false);
+            Progress.SetIsAchievementUnlocked("found_5_shields", true);
+            Progress.SetIsAchievementUnlocked("score_over_1million", false);
             var achievements = Dialog<RoadTrip.Controllers.DialogAchievements>(AchievementsView(),
                 "achievementItemPrefab", Item(), "maxContainerSize", 8);
             Install(achievements);

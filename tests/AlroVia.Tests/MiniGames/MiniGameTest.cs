@@ -1,5 +1,3 @@
-using AlroVia.RoadTrip.Game;
-using AlroVia.RoadTrip.Player;
 using AlroVia.RoadTrip.Views;
 using AlroVia.Tests.Dialogs;
 using TMPro;
@@ -33,9 +31,6 @@ namespace AlroVia.Tests.MiniGames
             camera.transform.position = new Vector3(0f, 0f, -10f);
             camera.AddComponent<Camera>();
         }
-
-        protected GameManager GameManager => Scene.GameManager;
-        protected PlayerProgress Progress => Resolve<PlayerProgress>();
 
         /// <summary>Injects the scene's objects as the scene context does, activates them and runs the first frame.</summary>
         protected void Play()
