@@ -24,8 +24,8 @@ namespace AlroVia.Tests.MiniGames
             GameManager.ResourcePath = "MiniGames/BlockSlide/blockslide_00";
             var layout = GameManager.GetLayoutForBlockSlide();
             // The block prefabs the asset references.
-            Set(layout.GridLayout[0], "prefab", Set(Prefab<Key>("Key"), "direction", Orientation.Horizontal, "width", 2, "height", 1));
-            Set(layout.GridLayout[1], "prefab", Set(Prefab<Block>("Block"), "direction", Orientation.Vertical, "width", 1, "height", 3));
+            Set(layout.GridLayout[0], "prefab", BlockPrefab<Key>(Orientation.Horizontal, 2, 1));
+            Set(layout.GridLayout[1], "prefab", BlockPrefab<Block>(Orientation.Vertical, 1, 3));
 
             var board = new Board();
             board.Populate(layout);
