@@ -24,8 +24,8 @@ namespace AlroVia.Tests.MiniGames
             GameManager.ResourcePath = "MiniGames/BlockSlide/blockslide_00";
             var layout = GameManager.GetLayoutForBlockSlide();
             // The block prefabs the asset references.
-            Set(layout.GridLayout[0], "prefab", Set(Prefab<Key>("Key"), "direction", Orientation.Horizontal, "width", 2, "height", 1));
-            Set(layout.GridLayout[1], "prefab", Set(Prefab<Block>("Block"), "direction", Orientation.Vertical, "width", 1, "height", 3));
+            Set(layout.GridLayout[0], "prefab", BlockPrefab<Key>(Orientation.Horizontal, 2, 1));
+            Set(layout.GridLayout[1], "prefab", BlockPrefab<Block>(Orientation.Vertical, 1, 3));
 
             var board = new Board();
             board.Populate(layout);
@@ -63,7 +63,7 @@ namespace AlroVia.Tests.MiniGames
             (top.localPosition, top.localScale) = (new Vector3(0f, 300f), new Vector3(600f, 1f, 1f));
             var exit = Add<BoxCollider2D>("exit");
             (exit.size, exit.isTrigger, exit.transform.localPosition) = (new Vector2(100f, 100f), true, new Vector3(350f, -50f));
-            Add<RoadTrip.Controllers.BlockSlide>("BlockSlide", null, "blockSlideView", view, "grid", grid, "blockSize", new Vector2(100f, 100f),
+            Add<RoadTrip.Controllers.BlockSlide>("BlockSlide", "blockSlideView", view, "grid", grid, "blockSize", new Vector2(100f, 100f),
                 "maxRows", 6, "maxCols", 6, "duration", 0.05f, "exitScore", 500, "skipDialogs", true);
             Play();
             var blocks = grid.GetComponentsInChildren<Block>().ToList();
@@ -81,7 +81,7 @@ namespace AlroVia.Tests.MiniGames
 
             Assert.Equal("500", Text(view, "Score"));
             Assert.NotNull(Shown<RoadTrip.Views.DialogMiniGameComplete>());
-            CloseDialog<RoadTrip.Views.DialogMiniGameComplete>();
+            Close<RoadTrip.Views.DialogMiniGameComplete>();
             Assert.Equal(500, Progress.GetPlayerLevelProgress("scene1", 0).Score);
         }
 

@@ -34,7 +34,7 @@ namespace AlroVia.Tests.MiniGames
 
             Assert.Equal(new Vector2(50f, 0f), pieces[1].RectTransform.anchoredPosition);
             Assert.Equal("100", Text(Shown<RoadTrip.Views.DialogMiniGameComplete>(), "Now"));
-            CloseDialog<RoadTrip.Views.DialogMiniGameComplete>();
+            Close<RoadTrip.Views.DialogMiniGameComplete>();
             var progress = Progress.GetPlayerLevelProgress("scene1", 0);
             Assert.Equal((100, 100, 1), (progress.Score, Progress.TotalScore, progress.HintCount));
         }
@@ -68,7 +68,7 @@ namespace AlroVia.Tests.MiniGames
             table = Add<RectTransform>("Table");
             table.position = tablePosition;
             view = MiniGameView<RoadTrip.Views.MiniGameBase>();
-            Add<RoadTrip.Controllers.Jigsaw>("Jigsaw", null, "jigsawView", view, "piecePrefab", PiecePrefab(),
+            Add<RoadTrip.Controllers.Jigsaw>("Jigsaw", "jigsawView", view, "piecePrefab", PiecePrefab(),
                 "board", Add<RectTransform>("Board"), "table", table, "dragLayer", Add<RectTransform>("Drag"), "lockDuration", 0.2f, "matchScore", 100);
             Play();
             Settle();

@@ -20,7 +20,7 @@ namespace AlroVia.Tests.MiniGames
             Set(view, "panelTiles", Counter<PanelMiniGame>(view, "Tiles"), "panelMatches", Counter<PanelMiniGame>(view, "Matches"));
             var board = new GameObject("Board").transform;
             board.SetParent(Level.transform, false);
-            Add<RoadTrip.Controllers.Mahjong>("Mahjong", null, "mahjongView", view, "board", board, "tileSets", TileSets(),
+            Add<RoadTrip.Controllers.Mahjong>("Mahjong", "mahjongView", view, "board", board, "tileSets", TileSets(),
                 "grid", Grid(), "prefab", TilePrefab(), "numAttempts", 20, "shuffleIn", 0.1f, "shuffleOut", 0.1f, "skipDialogs", true);
             Play();
             Settle();
@@ -44,7 +44,7 @@ namespace AlroVia.Tests.MiniGames
             // The reshuffle has already dealt a solvable board: the two left are a pair.
             Assert.Equal(tiles[1].Value, tiles[2].Value);
 
-            CloseDialog<RoadTrip.Views.DialogNotification>();
+            Close<RoadTrip.Views.DialogNotification>();
             EngineLoop.Run(90);
             Assert.True(tiles[1].IsFree && tiles[2].IsFree);
             ClickOn(tiles[1]);

@@ -1,7 +1,3 @@
-using AlroVia.GameKit.UI;
-using AlroVia.RoadTrip.Game;
-using AlroVia.RoadTrip.Player;
-using AlroVia.RoadTrip.UI;
 using AlroVia.RoadTrip.Views;
 using AlroVia.Tests.Dialogs;
 using TMPro;
@@ -36,9 +32,6 @@ namespace AlroVia.Tests.MiniGames
             camera.AddComponent<Camera>();
         }
 
-        protected GameManager GameManager => Scene.GameManager;
-        protected PlayerProgress Progress => Resolve<PlayerProgress>();
-
         /// <summary>Injects the scene's objects as the scene context does, activates them and runs the first frame.</summary>
         protected void Play()
         {
@@ -50,18 +43,18 @@ namespace AlroVia.Tests.MiniGames
             EngineLoop.Step();
         }
 
-        /// <summary>A component on a new object of the scene (or under parent), with its serialized fields.</summary>
-        protected T Add<T>(string name, Component parent = null, params object[] fields) where T : Component
+        /// <summary>A component on a new object of the scene, with its serialized fields.</summary>
+        protected T Add<T>(string name, params object[] fields) where T : Component
         {
-            var gameObject = typeof(UIBehaviour).IsAssignableFrom(typeof(T)) ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
-            gameObject.transform.SetParent(parent != null ? parent.transform : Level.transform, false);
+            var gameObject = new GameObject(name);
+            gameObject.transform.SetParent(Level.transform, false);
             return Set(gameObject.AddComponent<T>(), fields);
         }
 
-        /// <summary>A mini-game view with the shared panels and buttons, plus its own fields.</summary>
-        protected TView MiniGameView<TView>(params object[] fields) where TView : RoadTrip.Views.MiniGameBase
+        /// <summary>A mini-game view with the shared panels and buttons.</summary>
+        protected TView MiniGameView<TView>() where TView : RoadTrip.Views.MiniGameBase
         {
-            var view = Add<CanvasGroup>("View", null).gameObject.AddComponent<TView>();
+            var view = Add<CanvasGroup>("View").gameObject.AddComponent<TView>();
             var stopWatch = Child<StopWatch>(view, "HintStopWatch");
             Set(stopWatch, "progress", Child<Image>(stopWatch, "Progress"), "label", Child<TextMeshProUGUI>(stopWatch, "Label"));
             var panelScore = Child<PanelScore>(view, "PanelScore");
@@ -69,7 +62,7 @@ namespace AlroVia.Tests.MiniGames
                 "panelTop", Child<Panel>(view, "PanelTop"), "panel", Child<Panel>(view, "Panel"),
                 "panelScore", Set(panelScore, "scoreLabel", Child<TextMeshProUGUI>(panelScore, "Score")),
                 "hintStopWatch", stopWatch, "behind", Child<RectTransform>(view, "Behind"));
-            return Set(view, fields);
+            return view;
         }
 
         /// <summary>A counter panel whose label is named after it.</summary>
@@ -92,13 +85,6 @@ namespace AlroVia.Tests.MiniGames
             EngineLoop.Step();
             InputSimulation.ReleaseMouseButton(0);
             EngineLoop.Step();
-        }
-
-        /// <summary>The open dialog's close button, wired to the view's Close in the prefab.</summary>
-        protected void CloseDialog<TView>() where TView : UICanvasGroup
-        {
-            Shown<TView>().Close();
-            Settle();
         }
 
         protected static string Text(Component parent, string name) => Named<TextMeshProUGUI>(parent, name).text;
